@@ -1,0 +1,73 @@
+using System.Collections.Generic;
+using System.Windows;
+using System.Windows.Controls;
+using ClinSchd.Infrastructure;
+using ClinSchd.Infrastructure.Models;
+using ClinSchd.Modules.Navigation.ViewModels;
+
+namespace ClinSchd.Modules.Navigation.Views
+{
+    /// <summary>
+    /// Interaction logic for WaitListDisposition.xaml
+    /// </summary>
+    public partial class WaitListDisposition : UserControl
+    {
+        public bool DialogResult { get; set; }
+
+        public WaitListDispositionViewModel WaitListDispositionViewModel { get; set; }
+
+        /// <summary>
+        /// Set by the caller before showing; RequestToRemove must be set before OK, since its
+        /// RequestManagmentIen is sent.
+        /// </summary>
+        public Patient PatientToRemove;
+        public AppointmentRequest RequestToRemove;
+
+        private OVIDDataTableRepository _adt;
+
+        public WaitListDisposition()
+        {
+            InitializeComponent();
+            WaitListDispositionViewModel = new WaitListDispositionViewModel();
+            DataContext = WaitListDispositionViewModel;
+        }
+
+        private void OK_Click(object sender, RoutedEventArgs e)
+        {
+            _adt = OVIDDataTableRepository.Instance;
+
+            // With no disposition chosen the dialog stays open and nothing is sent.
+            if (DispositionList.SelectedItem == null)
+            {
+                MessageBox.Show("Please select a Disposition");
+            }
+            else
+            {
+                var dispostionSelctedItem = DispositionList.SelectedItem.ToString();
+
+                // Sent in this order: request IEN, then disposition text.
+                var parameters = new List<string> {RequestToRemove.RequestManagmentIen, dispostionSelctedItem};
+                _adt.callOVIDRPC("SDEC WLCLOSE", parameters);
+
+                // Set only after the call returns; if callOVIDRPC throws, the window stays open.
+                DialogResult = true;
+                Window window = Window.GetWindow(this);
+                if (window != null)
+                    window.Close();
+            }
+        }
+
+        private void Cancel_Click(object sender, RoutedEventArgs e)
+        {
+            DialogResult = false;
+            Window window = Window.GetWindow(this);
+            if (window != null)
+                window.Close();
+        }
+
+        private void UserControl_Loaded(object sender, RoutedEventArgs e)
+        {
+            Keys.SetRenderingMode(this);
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace BELBERIA.Domain.Entities.Application
+{
+    public class Institute
+    {
+        public Institution Institution { get; set; }
+    }
+}

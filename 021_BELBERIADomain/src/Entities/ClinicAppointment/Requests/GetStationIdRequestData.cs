@@ -1,0 +1,10 @@
+namespace BELBERIA.Domain.Entities.ClinicAppointment.Requests
+{
+    /// <summary>
+    /// Carries no fields.
+    /// </summary>
+    public class GetStationIdRequestData
+    {
+        
+    }
+}

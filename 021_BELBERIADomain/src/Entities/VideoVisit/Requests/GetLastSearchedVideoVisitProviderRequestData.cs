@@ -1,0 +1,9 @@
+namespace BELBERIA.Domain.Entities.VideoVisit.Requests
+{
+    /// <summary>
+    /// Has no members, so every instance is the same.
+    /// </summary>
+    public class GetLastSearchedVideoVisitProviderRequestData
+    {
+    }
+}
