@@ -194,9 +194,9 @@ namespace ClinSchd.Infrastructure.TraceLogLibrary.Classes
                     viewModel.CloseCallback = new System.Action<LogItemModel>(o => this._traceLogView.Close());
                     this._traceLogView.Closing += this._traceLogView_Closing;
 
-                    this.InternalLog.SetMessageBoxRequestHandler(_traceLogView.ShowMessage, enable: true);
-                    this.InternalLog.SetSearchBoxRequestHandler(this.SearchTextRequestHandler, enable: true);
-                    this.InternalLog.SetSortedHandler(_traceLogView.SortedHandler, enable: true);
+                    this.InternalLog.SetMessageBoxRequestHandler(_traceLogView.ShowMessage, subscribe: true);
+                    this.InternalLog.SetSearchBoxRequestHandler(this.SearchTextRequestHandler, subscribe: true);
+                    this.InternalLog.SetSortedHandler(_traceLogView.SortedHandler, subscribe: true);
                 }
                 this._traceLogView.Title = title;
                 this._traceLogView.DataContext = viewModel;
@@ -279,13 +279,13 @@ namespace ClinSchd.Infrastructure.TraceLogLibrary.Classes
         }
 
         /// <summary>
-        /// Clearing the reference here makes the next view call build a new window. The sorted
-        /// handler is not unhooked here.
+        /// Clearing the reference here makes the next view call build a new window.
         /// </summary>
         void _traceLogView_Closing(object sender, CancelEventArgs e)
         {
-            this.InternalLog.SetSearchBoxRequestHandler(this.SearchTextRequestHandler, enable: false);
-            this.InternalLog.SetMessageBoxRequestHandler(_traceLogView.ShowMessage, enable: false);
+            this.InternalLog.SetSearchBoxRequestHandler(this.SearchTextRequestHandler, subscribe: false);
+            this.InternalLog.SetMessageBoxRequestHandler(_traceLogView.ShowMessage, subscribe: false);
+            this.InternalLog.SetSortedHandler(_traceLogView.SortedHandler, subscribe: false);
             this._traceLogView = null;
         }
 

@@ -434,7 +434,7 @@ namespace ClinSchd.Infrastructure.TraceLogLibrary.ViewModels
 					_typeFilters.Clear();
 					TrimLogSize();
 				}, _ =>
-					_classFilters.Count > 0 && _typeFilters.Count > 0);
+					_classFilters.Count > 0 || _typeFilters.Count > 0);
 			}
 		}
 
@@ -677,9 +677,9 @@ namespace ClinSchd.Infrastructure.TraceLogLibrary.ViewModels
 					{
 						string searchText = LastSearchText;
 
-						if (SelectedText != null && SelectedText != _displayItemsList[0])
+						if (SelectedType != null && SelectedType != _displayItemsList[0])
 						{
-							int startIndex = _displayItemsList.LastIndexOf(SelectedText) + 1;
+							int startIndex = _displayItemsList.LastIndexOf(SelectedType) + 1;
 							if (SearchTextRequestEvent(this, ref searchText))
 							{
 								int index = PerformTextSearch(searchText, startIndex, _displayItemsList.Count - 1);
@@ -702,18 +702,18 @@ namespace ClinSchd.Infrastructure.TraceLogLibrary.ViewModels
 			{
 				return GetCommand("SearchNextTextCommand", _ =>
 				{
-					if (SearchTypeRequestEvent != null)
+					if (SearchTextRequestEvent != null)
 					{
-						string searchType = LastSearchType;
+						string searchText = LastSearchText;
 
 						if (SelectedType != null && SelectedType != _displayItemsList[0])
 						{
 							int startIndex = _displayItemsList.LastIndexOf(SelectedType) + 1;
-							int index = PerformTypeSearch(searchType, startIndex, _displayItemsList.Count - 1);
+							int index = PerformTextSearch(searchText, startIndex, _displayItemsList.Count - 1);
 							if (index != -1)
 							{
 								NavigateToItem(index);
-								LastSearchType = searchType;
+								LastSearchText = searchText;
 							}
 						}
 					}
@@ -897,7 +897,8 @@ namespace ClinSchd.Infrastructure.TraceLogLibrary.ViewModels
 		}
 
 		/// <summary>
-		/// Unsubscribes or resubscribes the specified handler for the SearchTypeRequestEvent.
+		/// Unsubscribes or resubscribes the specified handler for the SearchTypeRequestEvent and
+		/// the SearchTextRequestEvent.
 		/// </summary>
 		/// <param name="handler"></param>
 		/// <param name="subscribe"></param>
@@ -908,6 +909,10 @@ namespace ClinSchd.Infrastructure.TraceLogLibrary.ViewModels
 				SearchTypeRequestEvent += handler;
 			else
 				SearchTypeRequestEvent -= handler;
+			if (subscribe)
+				SearchTextRequestEvent += handler;
+			else
+				SearchTextRequestEvent -= handler;
 		}
 
 		/// <summary>
@@ -983,7 +988,7 @@ namespace ClinSchd.Infrastructure.TraceLogLibrary.ViewModels
 				}
 				catch (Exception e)
 				{
-					_logItemsList.Add(new LogItemModel(_logItemsList.Count, GetType().Name, "LogItemUpdate", new Exception("Error logging text: " + logText, e)));
+					_logItemsList.Add(new LogItemModel(LogCount++, GetType().Name, "LogItemUpdate", new Exception("Error logging text: " + logText, e)));
 				}
 			}
 		}
@@ -1018,7 +1023,7 @@ namespace ClinSchd.Infrastructure.TraceLogLibrary.ViewModels
 				}
 				catch (Exception e)
 				{
-					_logItemsList.Add(new LogItemModel(_logItemsList.Count, GetType().Name, "LogItemUpdate", e));
+					_logItemsList.Add(new LogItemModel(LogCount++, GetType().Name, "LogItemUpdate", e));
 				}
 			}
 		}
@@ -1239,7 +1244,7 @@ namespace ClinSchd.Infrastructure.TraceLogLibrary.ViewModels
 			{
 				LogItemModel item = _displayItemsList[index];
 
-				string compareType = item.TypeText;
+				string compareType = item.MessageText;
 				// This test is case-sensitive, unlike PerformTypeSearch.
 				if (compareType.Contains(text))
 				{
