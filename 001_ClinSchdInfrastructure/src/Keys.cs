@@ -9,7 +9,6 @@ using System.Windows.Media;
 using Telerik.Windows.Controls;
 using System.Data;
 using ClinSchd.Infrastructure.Controls;
-using Microsoft.Practices.ServiceLocation;
 using System.Windows.Controls;
 using ClinSchd.Infrastructure.Models;
 using System.Reflection;

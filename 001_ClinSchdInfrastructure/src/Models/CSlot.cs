@@ -1,5 +1,5 @@
 using System;
-using ClinSchd.Infrastructure.Keys;
+using static ClinSchd.Infrastructure.Keys;
 
 namespace ClinSchd.Infrastructure.Models
 {

@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Media;
 using Telerik.Windows.Controls;
 using Telerik.Windows.Controls.ScheduleView;
-using ClinSchd.Infrastructure.Helpers;
 
 
 namespace ClinSchd.Infrastructure.Models

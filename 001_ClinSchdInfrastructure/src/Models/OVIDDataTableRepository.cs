@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
-using ClinSchd.Infrastructure.Mvvm;
 using System.Windows;
 using System.Windows.Controls;
 using ClinSchd.Infrastructure.TraceLogLibrary;

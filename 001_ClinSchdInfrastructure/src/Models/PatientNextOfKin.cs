@@ -1,5 +1,4 @@
 using ClinSchd.Infrastructure.Interfaces;
-using ClinSchd.Infrastructure.Mvvm;
 
 namespace ClinSchd.Infrastructure.Models
 {

@@ -1,4 +1,3 @@
-using ClinSchd.Infrastructure.Helpers;
 using System;
 using System.Collections.Generic;
 

@@ -1,0 +1,7 @@
+namespace ClinSchd.Infrastructure.Models
+{
+    public class PatientSensitiveRecord
+    {
+        public bool IsSensitiveRecord { get; set; }
+    }
+}

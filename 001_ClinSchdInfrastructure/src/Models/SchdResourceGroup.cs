@@ -1,0 +1,7 @@
+namespace ClinSchd.Infrastructure.Models
+{
+    public class SchdResourceGroup
+    {
+        public string Name { get; set; }
+    }
+}

@@ -1,0 +1,6 @@
+namespace ClinSchd.Infrastructure.Models
+{
+    public class SpecialNeedsPreferences
+    {
+    }
+}
