@@ -6,7 +6,7 @@ namespace ClinSchd.Infrastructure.Interfaces
     /// <summary>
     /// The back-end data calls the screens and models make.
     /// </summary>
-    public interface IDataAccessService
+    public partial interface IDataAccessService
     {
         bool IsSensitive(string patientIen);
         IList<Patient> GetPatients(string searchString, int maxRecords);

@@ -274,6 +274,7 @@ namespace ClinSchd.Infrastructure.Models
             lock (_adtLock)
             {
                 DataTable ret = null;
+                _dataRepo.IsSingleValueReturn = false;
 
                 try
                 {
@@ -311,6 +312,7 @@ namespace ClinSchd.Infrastructure.Models
             lock (_adtLock)
             {
                 DataTable ret = null;
+                _dataRepo.IsSingleValueReturn = false;
 
                 try
                 {
