@@ -6,6 +6,7 @@
 // was right-clicked (the clicked element or its nearest ancestor of that type).
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Input;
 
 namespace Telerik.Windows.Controls
 {
@@ -55,16 +56,29 @@ namespace Telerik.Windows.Controls
             if (!(element is FrameworkElement owner))
                 return;
             owner.ContextMenuOpening -= OnOwnerContextMenuOpening;
+            owner.PreviewMouseRightButtonDown -= OnOwnerRightButtonDown;
             owner.ContextMenu = (RadContextMenu)e.NewValue;
             if (e.NewValue != null)
+            {
                 owner.ContextMenuOpening += OnOwnerContextMenuOpening;
+                owner.PreviewMouseRightButtonDown += OnOwnerRightButtonDown;
+            }
+        }
+
+        private static void OnOwnerRightButtonDown(object sender, MouseButtonEventArgs e)
+        {
+            if (GetContextMenu((DependencyObject)sender) is RadContextMenu menu)
+                menu._clickedElement = e.OriginalSource as DependencyObject;
         }
 
         private static void OnOwnerContextMenuOpening(object sender, ContextMenuEventArgs e)
         {
             if (!(GetContextMenu((DependencyObject)sender) is RadContextMenu menu))
                 return;
-            menu._clickedElement = e.OriginalSource as DependencyObject;
+            // The element the menu was opened on: the event's source, or (when the event comes from
+            // the owner itself) the element last right-clicked.
+            if (e.OriginalSource is DependencyObject source && !ReferenceEquals(source, sender))
+                menu._clickedElement = source;
             var opening = new RadRoutedEventArgs(OpeningEvent, menu);
             menu.RaiseEvent(opening);
             if (opening.Handled)
