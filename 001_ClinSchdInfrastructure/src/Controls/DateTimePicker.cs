@@ -70,7 +70,7 @@ namespace ClinSchd.Infrastructure.Controls
         public static void ParseTimeString(RadDateTimePicker picker, ParseDateTimeEventArgs args)
         {
             TimeSpan time;
-            args.IsParsingSuccessful = TryParseTime(args.Input, out time);
+            args.IsParsingSuccessful = TryParseTime(args.TextToParse, out time);
             if (args.IsParsingSuccessful)
                 args.Result = (picker.SelectedValue ?? DateTime.Today).Date + time;
         }
@@ -84,7 +84,7 @@ namespace ClinSchd.Infrastructure.Controls
 
         private static bool TryParseTime(string text, out TimeSpan time)
         {
-            DateTime parsed;
+            DateTime parsed = DateTime.MinValue;
             bool ok = !string.IsNullOrWhiteSpace(text) && DateTime.TryParseExact(text.Trim().ToUpper(), TimeFormats,
                 CultureInfo.InvariantCulture, DateTimeStyles.None, out parsed);
             time = ok ? parsed.TimeOfDay : TimeSpan.Zero;
