@@ -5,6 +5,10 @@ namespace System.Windows
 {
     public enum MessageBoxResult { None = 0, OK = 1, Cancel = 2, Yes = 6, No = 7 }
 
+    public enum MessageBoxButton { OK = 0, OKCancel = 1, YesNoCancel = 3, YesNo = 4 }
+
+    public enum MessageBoxImage { None = 0, Error = 16, Question = 32, Warning = 48, Information = 64 }
+
     public static class MessageBox
     {
         public static MessageBoxResult Show(string messageBoxText, string caption)
