@@ -2,8 +2,10 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Interop;
 using ClinSchd.Infrastructure;
+using ClinSchd.Infrastructure.Interfaces;
 using ClinSchd.Infrastructure.Models;
 using ClinSchd.Infrastructure.TraceLogLibrary.Classes;
+using ClinSchd.Modules.DataAccess.Services;
 using Microsoft.Practices.Composite.Events;
 using Microsoft.Practices.Composite.Presentation.Regions;
 using Microsoft.Practices.Composite.Regions;
@@ -24,6 +26,7 @@ namespace ClinSchd.Shell
         {
             Container.RegisterType<IEventAggregator, EventAggregator>(new ContainerControlledLifetimeManager());
             Container.RegisterType<IRegionManager, RegionManager>(new ContainerControlledLifetimeManager());
+            Container.RegisterType<IDataAccessService, DataAccessService>(new ContainerControlledLifetimeManager());
         }
 
         public void Run()
