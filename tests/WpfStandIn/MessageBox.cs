@@ -11,6 +11,11 @@ namespace System.Windows
 
     public static class MessageBox
     {
+        public static MessageBoxResult Show(string messageBoxText)
+        {
+            throw new InvalidOperationException(messageBoxText);
+        }
+
         public static MessageBoxResult Show(string messageBoxText, string caption)
         {
             throw new InvalidOperationException(caption + ": " + messageBoxText);

@@ -23,7 +23,7 @@ namespace ClinSchd.Infrastructure.TraceLogLibrary.Classes
     /// </summary>
     public class TraceLogClass
     {
-        readonly TraceLogViewModel _traceLogViewModel;
+        TraceLogViewModel _traceLogViewModel;
         
         TraceLogViewer _traceLogView;
 
@@ -58,11 +58,14 @@ namespace ClinSchd.Infrastructure.TraceLogLibrary.Classes
             _enabled =
                 (parms.FindAll(a => a.IndexOf("/trace", StringComparison.OrdinalIgnoreCase) >= 0).Count > 0);
 
-            this._traceLogViewModel = new TraceLogViewModel();
+            // The in-memory log is built here only when logging is on; otherwise on first use.
+            if (_enabled)
+                this._traceLogViewModel = new TraceLogViewModel();
 
             // This has to come after the view model is created, because the AutoDump setter
             // forwards to it.
-            AutoDump = (parms.FindAll(a => a.IndexOf("/AutoDumpTrace", StringComparison.OrdinalIgnoreCase) >= 0).Count > 0);
+            if (_enabled)
+                AutoDump = (parms.FindAll(a => a.IndexOf("/AutoDumpTrace", StringComparison.OrdinalIgnoreCase) >= 0).Count > 0);
         }
 
         public string DumpFileLocation
@@ -131,7 +134,7 @@ namespace ClinSchd.Infrastructure.TraceLogLibrary.Classes
 
         private TraceLogViewModel InternalLog
         {
-            get { return this._traceLogViewModel; }
+            get { return this._traceLogViewModel ?? (this._traceLogViewModel = new TraceLogViewModel()); }
         }
 
         public string SessionID { get; set; }
@@ -177,7 +180,7 @@ namespace ClinSchd.Infrastructure.TraceLogLibrary.Classes
         /// </summary>
         public string ReadLog()
         {
-            return this._traceLogViewModel.ReadLog();
+            return this.InternalLog.ReadLog();
         }
 
         /// <summary>
@@ -275,7 +278,7 @@ namespace ClinSchd.Infrastructure.TraceLogLibrary.Classes
 
         public void SetMaxLogCount(int maxCount)
         {
-            _traceLogViewModel.LogMax = maxCount;
+            InternalLog.LogMax = maxCount;
         }
 
         /// <summary>
