@@ -189,8 +189,8 @@ namespace BELBERIA.Data.VistaRpc.Gateways
             }
             catch (Exception ex)
             {
-                TraceLog.LogInfo("Web Service Error", "GetRemoteVisits", ex.InnerException?.Message);
-                throw new Exception(ex.InnerException?.Message);
+                TraceLog.LogInfo("Web Service Error", "GetRemoteVisits", ex.InnerException?.Message ?? ex.Message);
+                throw new Exception(ex.InnerException?.Message ?? ex.Message);
             }
         }
 
@@ -229,8 +229,8 @@ namespace BELBERIA.Data.VistaRpc.Gateways
             }
             catch (Exception ex)
             {
-                TraceLog.LogInfo("Web Service Error", "GetDemographics", ex.InnerException?.Message);
-                throw new Exception(ex.InnerException?.Message);
+                TraceLog.LogInfo("Web Service Error", "GetDemographics", ex.InnerException?.Message ?? ex.Message);
+                throw new Exception(ex.InnerException?.Message ?? ex.Message);
             }
         }
 

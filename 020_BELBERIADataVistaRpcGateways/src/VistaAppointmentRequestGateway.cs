@@ -61,9 +61,7 @@ namespace BELBERIA.Data.VistaRpc.Gateways
                 requestData?.AppointmentDate,
                 requestData?.ClinicIen
             };
-            // The call is made with json: false, but the reply is still converted to an object on
-            // the next line.
-            var vistaResult = _adt.CallVistaRpcJson("SDES GET MISSION ACT ELIG", parms, json: false);
+            var vistaResult = _adt.CallVistaRpcJson("SDES GET MISSION ACT ELIG", parms, false);
             var schedulingMissionActEligibilityResponse = vistaResult.ToObject<DetermineMissionActEligibilityResponse>();
             // Any non-null Errors collection aborts the call, and its entries are joined with
             // newlines into one exception message.
@@ -85,7 +83,7 @@ namespace BELBERIA.Data.VistaRpc.Gateways
                 requestData?.ClinicIen,
                 null
             };
-            var vistaResult = _adt.CallVistaRpcJson("SDES GET MISSION ACT ELIG FEDT", parms, json: false);
+            var vistaResult = _adt.CallVistaRpcJson("SDES GET MISSION ACT ELIG FEDT", parms, false);
             var schedulingMissionActEligibilityResponse = vistaResult.ToObject<DetermineMissionActEligibilityResponse>();
             if (schedulingMissionActEligibilityResponse?.Errors != null) throw new Exception(string.Join("\n", schedulingMissionActEligibilityResponse.Errors));
             return schedulingMissionActEligibilityResponse ?? new DetermineMissionActEligibilityResponse() { MissionActEligibility = new MissionActEligibility() { Code = 0, Message = string.Empty }, MissionActAvailabilities = new List<MissionActAvailability>() };

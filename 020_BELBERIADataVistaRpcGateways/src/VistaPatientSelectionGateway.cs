@@ -34,7 +34,7 @@ namespace BELBERIA.Data.VistaRpc.Gateways
 
         public VistaPatientKeys RecallVistaPatient()
         {
-            var values = _adt.CallVistaRpc("ORWPT TOP", new List<string>(), json:false);
+            var values = _adt.CallVistaRpc("ORWPT TOP", new List<string>(), false);
             // A null reply yields empty patient keys rather than null.
             if (values == null)
             {
@@ -49,7 +49,7 @@ namespace BELBERIA.Data.VistaRpc.Gateways
             {
                 patientIen
             };
-            var vistaResult = _adt.CallVistaRpcJson("SDES GET INSURANCE VERIFY REQ", parms, json: false);
+            var vistaResult = _adt.CallVistaRpcJson("SDES GET INSURANCE VERIFY REQ", parms, false);
             var result = vistaResult.ToObject<GetInsuranceValidationResponseRoot>();
             if (result.Errors != null) throw new System.Exception(string.Join("\n", result.Errors));
             // Only IsValidated is copied from the root response into the returned object.

@@ -23,7 +23,7 @@ namespace BELBERIA.Data.VistaRpc.Gateways
             // All three methods format the date with the same arguments, so save, get and delete
             // send it in one form.
             var parms = new List<string>() { patientIen, clinicIen, appointmentDate.ConvertToExternalDateTimeFormat(true, false), videoVisitAppointmentId};
-            var result = _adt.CallVistaRpcString("SDEC VVS SAVE ID", parms, json:false);
+            var result = _adt.CallVistaRpcString("SDEC VVS SAVE ID", parms, false);
             // Any occurrence of "-1" in the reply is treated as a failure, not only a leading one,
             // and the raw reply becomes the exception message.
             if (result.Contains("-1"))
@@ -36,7 +36,7 @@ namespace BELBERIA.Data.VistaRpc.Gateways
         public string GetVideoVisitAppointmentId(string patientIen, string resourceId, DateTime appointmentDate)
         {
             var parms = new List<string>() { patientIen, resourceId, appointmentDate.ConvertToExternalDateTimeFormat(true, false) };
-            var result = _adt.CallVistaRpcString("SDEC VVS GET ID", parms, json:false);
+            var result = _adt.CallVistaRpcString("SDEC VVS GET ID", parms, false);
             // A GUID can contain "-1" as text, so a reply that parses as a GUID is returned
             // instead of thrown.
             if (result.Contains("-1") && !Guid.TryParse(result, out Guid _))
@@ -49,7 +49,7 @@ namespace BELBERIA.Data.VistaRpc.Gateways
         public string DeleteVideoVisitAppointmentId(string patientIen, string resourceId, DateTime appointmentDate)
         {
             var parms = new List<string>() { patientIen, resourceId, appointmentDate.ConvertToExternalDateTimeFormat(true, false) };
-            var result = _adt.CallVistaRpcString("SDEC VVS DELETE ID", parms, json: false);
+            var result = _adt.CallVistaRpcString("SDEC VVS DELETE ID", parms, false);
             if (result.Contains("-1"))
             {
                 throw new RPCException(result);

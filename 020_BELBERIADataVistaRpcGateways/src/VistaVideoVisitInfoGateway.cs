@@ -27,7 +27,7 @@ namespace BELBERIA.Data.VistaRpc.Gateways
         {
             var parms = new List<string>() { identifier, providerIen };
             // A reply containing "-1" anywhere throws RPCException carrying the raw reply.
-            var result = _adt.CallVistaRpcString("SDEC SPACEBAR", parms, json:false);
+            var result = _adt.CallVistaRpcString("SDEC SPACEBAR", parms, false);
             if (result.Contains("-1"))
             {
                 throw new RPCException(result);
@@ -38,7 +38,7 @@ namespace BELBERIA.Data.VistaRpc.Gateways
         public VideoVisitProvider GetLastSearchedVideoVisitProvider()
         {
             var parms = new List<string>() { };
-            var result = _adt.CallVistaRpcString("SDEC SPACEBAR VVS PRO", parms, json:false);
+            var result = _adt.CallVistaRpcString("SDEC SPACEBAR VVS PRO", parms, false);
             if (result.Contains("-1"))
             {
                 throw new RPCException(result);
@@ -52,17 +52,17 @@ namespace BELBERIA.Data.VistaRpc.Gateways
         public VistaVideoVisitInfo GetVistaVideoVisitInfo(string patientIen, string clinicIen, string appointmentDateTime)
         {
             var parms = new List<string>() { patientIen, clinicIen, appointmentDateTime};
-            var vistaResult = _adt.CallVistaRpcJson("SDEC GETVVSMAKEINFO JSON", parms, json: false);
+            var vistaResult = _adt.CallVistaRpcJson("SDEC GETVVSMAKEINFO JSON", parms, false);
             var info = vistaResult.ToObject<VistaVideoVisitInfoBase>();
             if (info.Errors != null) throw new System.Exception(string.Join("\n", info.Errors));
 
 			// The following block is needed to ensure dates for Arizonans using Observed Time are displayed correctly on mobile devices
 			string arizona = Domain.Entities.VideoVisit.Enums.TimeZoneEnums.ARIZONA.ToString().ToUpper();
-			// The zone is replaced with US mountain only when the site zone is Arizona and the
+			// The zone is replaced with mountain only when the site zone is Arizona and the
 			// exception flag is exactly "1". Both sides of the zone comparison are uppercased.
 			if (info?.VistaVideoVisitInfo?.SystemInfo?.Timezone.ToUpper() == arizona && info?.VistaVideoVisitInfo?.SystemInfo?.TimeZoneException == "1")
 			{
-				string mountain = Domain.Entities.VideoVisit.Enums.TimeZoneEnums.US_MOUNTAIN.ToString()?.ToUpper();
+				string mountain = Domain.Entities.VideoVisit.Enums.TimeZoneEnums.MOUNTAIN.ToString()?.ToUpper();
 				info.VistaVideoVisitInfo.SystemInfo.Timezone =mountain;
 			}
             // A null info yields an empty object rather than null.
@@ -72,7 +72,7 @@ namespace BELBERIA.Data.VistaRpc.Gateways
         public List<VideoVisitProvider> SearchVistaVideoVisitProviders(string searchString)
         {
             var parms = new List<string>() { searchString};
-            var vistaResult = _adt.CallVistaRpcJson("SDEC SEARCH VVS PROVIDERS JSON", parms, json: false);
+            var vistaResult = _adt.CallVistaRpcJson("SDEC SEARCH VVS PROVIDERS JSON", parms, false);
             var providers = vistaResult.ToObject<ProviderSearchBase>();
             if (providers.Errors != null) throw new System.Exception(string.Join("\n", providers.Errors));
             // A null provider list becomes an empty list, so callers can enumerate it without a
@@ -83,7 +83,7 @@ namespace BELBERIA.Data.VistaRpc.Gateways
         public string GetPatientIcn(string patientIen)
         {
             var parms = new List<string>() { patientIen};
-            var result = _adt.CallVistaRpcString("SDEC GET ICN", parms, json:false);
+            var result = _adt.CallVistaRpcString("SDEC GET ICN", parms, false);
             if (result.Contains("-1"))
             {
                 throw new RPCException(result);

@@ -17,7 +17,6 @@ using CancellationToken = System.Threading.CancellationToken;
 using CancelVideoVisitMapper = BELBERIA.Data.WebServices.Mapper.CancelVideoVisitMapper;
 using CreateEditVideoVisitMapper = BELBERIA.Data.WebServices.Mapper.CreateEditVideoVisitMapper;
 using IVideoVisitsGateway = BELBERIA.Domain.Interfaces.GatewayInterfaces.IVideoVisitsGateway;
-using Patient = BELBERIA.Domain.Entities.VideoVisit.Patient;
 using ResendVideoVisitNotificationMapper = BELBERIA.Data.WebServices.Mapper.ResendVideoVisitNotificationMapper;
 using VALoanedDeviceWebServiceClient =
     BELBERIA.Data.WebServices.VALoanedDeviceWebService.VALoanedDeviceWebServiceClient;
@@ -60,6 +59,30 @@ namespace BELBERIA.Data.WebServices.Gateways
                 // other failures are rethrown without an error log line.
                 var innerException = e.InnerException as SwaggerException;
                 if (innerException != null) TraceLog.LogInfo("Web Service Error", "GetAppointmentById", innerException.StatusCode + "|" + innerException.Response);
+                throw;
+            }
+        }
+
+        /// <summary>
+        /// Lists the appointments the service holds for a patient identified by ICN. The call
+        /// carries no token of its own.
+        /// </summary>
+        public List<VideoVisit> GetAppointmentForPatient(string patientICN)
+        {
+            var vvsClient = new VideoVisitWebServiceClient(vvsEndpoint, getHttpClient(null));
+
+            TraceLog.LogInfo("Web Service Call", "GetAppointmentForPatient", patientICN);
+            var appointments = vvsClient.GetAppointmentsAsync("ICN", patientICN);
+            try
+            {
+                var videoVisits = AppointmentToVideoVisitMapper.ToVideoVisitModel(appointments.Result);
+                TraceLog.LogInfo("Web Service Response", "GetAppointmentForPatient", JsonConvert.SerializeObject(videoVisits));
+                return videoVisits;
+            }
+            catch (Exception e)
+            {
+                var innerException = e.InnerException as SwaggerException;
+                if (innerException != null) TraceLog.LogInfo("Web Service Error", "GetAppointmentForPatient", innerException.StatusCode + "|" + innerException.Response);
                 throw;
             }
         }

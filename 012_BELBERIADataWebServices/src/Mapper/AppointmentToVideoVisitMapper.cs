@@ -71,7 +71,8 @@ namespace BELBERIA.Data.WebServices.Mapper
         }
 
         /// <summary>
-        /// Sms, Email or Both depends only on whether Mobile and AlternativeEmail are filled in.
+        /// Phone, SecondaryEmail or Both depends only on whether Mobile and AlternativeEmail are
+        /// filled in.
         /// PreferredEmail is ignored here.
         /// </summary>
         private static ProviderPreferredContactMethodEnum GetProviderContactPreference(VVSSGetAppointmentResponse appt)
@@ -86,11 +87,11 @@ namespace BELBERIA.Data.WebServices.Mapper
             if (string.IsNullOrEmpty(thisProvider.ContactInformation.Mobile) && string.IsNullOrEmpty(thisProvider.ContactInformation.AlternativeEmail))
                 return ProviderPreferredContactMethodEnum.None;
             else if (!string.IsNullOrEmpty(thisProvider.ContactInformation.Mobile) && string.IsNullOrEmpty(thisProvider.ContactInformation.AlternativeEmail))
-                return ProviderPreferredContactMethodEnum.Sms;
+                return ProviderPreferredContactMethodEnum.Phone;
             else if (!string.IsNullOrEmpty(thisProvider.ContactInformation.Mobile) && !string.IsNullOrEmpty(thisProvider.ContactInformation.AlternativeEmail))
                 return ProviderPreferredContactMethodEnum.Both;
             else if (string.IsNullOrEmpty(thisProvider.ContactInformation.Mobile) && !string.IsNullOrEmpty(thisProvider.ContactInformation.AlternativeEmail))
-                return ProviderPreferredContactMethodEnum.Email;
+                return ProviderPreferredContactMethodEnum.SecondaryEmail;
 
             return ProviderPreferredContactMethodEnum.None;
         }
@@ -111,7 +112,7 @@ namespace BELBERIA.Data.WebServices.Mapper
             if (string.IsNullOrEmpty(thisPatient.ContactInformation.Mobile) && string.IsNullOrEmpty(thisPatient.ContactInformation.PreferredEmail))
                 return PatientPreferredContactMethodEnum.Email;
             else if (!string.IsNullOrEmpty(thisPatient.ContactInformation.Mobile) && string.IsNullOrEmpty(thisPatient.ContactInformation.PreferredEmail))
-                return PatientPreferredContactMethodEnum.Sms;
+                return PatientPreferredContactMethodEnum.Phone;
             else if (!string.IsNullOrEmpty(thisPatient.ContactInformation.Mobile) && !string.IsNullOrEmpty(thisPatient.ContactInformation.PreferredEmail))
                 return PatientPreferredContactMethodEnum.Both;
 

@@ -17,8 +17,8 @@ namespace BELBERIA.Data.WebServices.Mapper
     public static class CreateEditVideoVisitMapper
     {
         /// <summary>
-        /// A missing time zone for the patient, provider or facility is sent as the plain AKDT
-        /// member name.
+        /// A missing time zone for the patient, provider or facility is sent as Alaska's
+        /// (America/Anchorage).
         /// </summary>
         public static VideoVisitWebService.Appointment ToServiceModel(this ICreateEditVideoVisitRequestData domainModel)
         {
@@ -50,7 +50,7 @@ namespace BELBERIA.Data.WebServices.Mapper
                     Mobile = domainModel.PatientMobile,
                     TimeZone = domainModel.PatientTimeZone.HasValue
                         ? TimeZoneMapper.ToServiceModel(domainModel.PatientTimeZone.GetValueOrDefault())
-                        : TimeZone.AKDT.ToString()
+                        : TimeZone.America_Anchorage.ToServiceModel()
                 }
             };
 
@@ -93,7 +93,7 @@ namespace BELBERIA.Data.WebServices.Mapper
                     Mobile = domainModel.ProviderMobile,
                     TimeZone = domainModel.ProviderTimeZone.HasValue
                         ? TimeZoneMapper.ToServiceModel(domainModel.ProviderTimeZone.GetValueOrDefault())
-                        : TimeZone.AKDT.ToString()
+                        : TimeZone.America_Anchorage.ToServiceModel()
                 },
 
                 Name = new PersonName
@@ -111,7 +111,7 @@ namespace BELBERIA.Data.WebServices.Mapper
                         SiteCode = domainModel.FacilitySiteCode,
                         TimeZone = domainModel.FacilityTimeZone.HasValue
                             ? TimeZoneMapper.ToServiceModel(domainModel.FacilityTimeZone.GetValueOrDefault())
-                            : TimeZone.AKDT.ToString()
+                            : TimeZone.America_Anchorage.ToServiceModel()
                     },
 
                     Clinic = new Clinic

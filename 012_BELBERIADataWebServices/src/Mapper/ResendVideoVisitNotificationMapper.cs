@@ -13,7 +13,7 @@ namespace BELBERIA.Data.WebServices.Mapper
         public static NotificationContactSendRequest ToServiceModel(this BELBERIA.Domain.Entities.VideoVisit.Requests.ResendVideoVisitNotificationRequestData domainModel)
         {
             // The list always holds exactly two entries, patient first and then provider. Each
-            // entry falls back to AKDT when its time zone is missing.
+            // entry falls back to Alaska's zone when its time zone is missing.
             var personAppointmentContactList = new List<VideoVisitWebService.PersonAppointmentContact>();
             personAppointmentContactList.Add(new PersonAppointmentContact
             {
@@ -22,7 +22,7 @@ namespace BELBERIA.Data.WebServices.Mapper
                 Icn = domainModel.PatientIcn,
                 TimeZone = domainModel.PatientTimeZone.HasValue
                     ? TimeZoneMapper.ToServiceModel(domainModel.PatientTimeZone.GetValueOrDefault())
-                    : TimeZone.AKDT.ToString()
+                    : TimeZone.America_Anchorage.ToServiceModel()
             });
 
             personAppointmentContactList.Add(new PersonAppointmentContact
@@ -32,7 +32,7 @@ namespace BELBERIA.Data.WebServices.Mapper
                 Icn = domainModel.PatientIcn,
                 TimeZone = domainModel.ProviderTimeZone.HasValue
                     ? TimeZoneMapper.ToServiceModel(domainModel.ProviderTimeZone.GetValueOrDefault())
-                    : TimeZone.AKDT.ToString()
+                    : TimeZone.America_Anchorage.ToServiceModel()
             });
 
             return new NotificationContactSendRequest

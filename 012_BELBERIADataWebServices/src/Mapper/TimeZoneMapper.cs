@@ -1,3 +1,5 @@
+using System.Reflection;
+using System.Runtime.Serialization;
 using BELBERIA.Domain.Entities.VideoVisit.Enums;
 using TimeZone = BELBERIA.Domain.Entities.VideoVisit.Enums.TimeZone;
 
@@ -9,103 +11,86 @@ namespace BELBERIA.Data.WebServices.Mapper
     public static class TimeZoneMapper
     {
         /// <summary>
-        /// Each domain value maps to one TimeZone member name, with underscores after region
-        /// prefixes turned into slashes. This mirrors VVSSTimeZoneToTimeZoneEnumMapper in the other
-        /// direction.
+        /// Each domain value maps to one TimeZone member, sent as that member's IANA name. This
+        /// mirrors VVSSTimeZoneToTimeZoneEnumMapper in the other direction.
         /// </summary>
         public static string ToServiceModel(this TimeZoneEnums value)
         {
             switch (value)
             {
-                case TimeZoneEnums.America_Buenos_Aires:
-                    return DecoupleVVSTimeZone(TimeZone.AEG.ToString());
-                case TimeZoneEnums.America_Anchorage:
-                    return DecoupleVVSTimeZone(TimeZone.AKDT.ToString());
-                case TimeZoneEnums.Pacific_Gambier:
-                    return DecoupleVVSTimeZone(TimeZone.AKS.ToString());
-                case TimeZoneEnums.America_Halifax:
-                    return DecoupleVVSTimeZone(TimeZone.AST.ToString());
-                case TimeZoneEnums.Atlantic_Azores:
-                    return DecoupleVVSTimeZone(TimeZone.BST_Atlantic.ToString());
-                case TimeZoneEnums.Europe_Isle_of_Man:
-                    return DecoupleVVSTimeZone(TimeZone.BST_Europe.ToString());
-                case TimeZoneEnums.Iran:
-                    return DecoupleVVSTimeZone(TimeZone.CAT.ToString());
-                case TimeZoneEnums.Pacific_Samoa:
-                    // "CATAtlantic_Cape_Verde" becomes "CATAtlantic/Cape_Verde", because only the
-                    // first underscore directly after a listed prefix is replaced.
-                    return DecoupleVVSTimeZone(TimeZone.CATAtlantic_Cape_Verde.ToString());
-                case TimeZoneEnums.Europe_Andorra:
-                    return DecoupleVVSTimeZone(TimeZone.CET.ToString());
-                case TimeZoneEnums.Pacific_Chatham:
-                    return DecoupleVVSTimeZone(TimeZone.CHAST.ToString());
-                case TimeZoneEnums.America_Marigot:
-                    return DecoupleVVSTimeZone(TimeZone.CVST.ToString());
-                case TimeZoneEnums.Indian_Antananarivo:
-                    return DecoupleVVSTimeZone(TimeZone.EAT.ToString());
-                case TimeZoneEnums.America_New_York:
-                    return DecoupleVVSTimeZone(TimeZone.EDT.ToString());
-                case TimeZoneEnums.America_Cayenne:
-                    return DecoupleVVSTimeZone(TimeZone.EGTAfrica_Algiers.ToString());
-                case TimeZoneEnums.America_Cancun:
-                    return DecoupleVVSTimeZone(TimeZone.EST.ToString());
-                case TimeZoneEnums.Europe_Moscow:
-                    return DecoupleVVSTimeZone(TimeZone.FET.ToString());
-                case TimeZoneEnums.Atlantic_South_Georgia:
-                    return DecoupleVVSTimeZone(TimeZone.Gulf_Standard.ToString());
-                case TimeZoneEnums.Etc_GMT:
-                    // "GMTEurope_London" becomes "GMTEurope/London".
-                    return DecoupleVVSTimeZone(TimeZone.GMTEurope_London.ToString());
-                case TimeZoneEnums.Europe_Simferopol:
-                    return DecoupleVVSTimeZone(TimeZone.HAEC.ToString());
-                case TimeZoneEnums.America_Scoresbysund:
-                    return DecoupleVVSTimeZone(TimeZone.HDT.ToString());
-                case TimeZoneEnums.Pacific_Rarotonga:
-                    return DecoupleVVSTimeZone(TimeZone.HST.ToString());
-                case TimeZoneEnums.Pacific_Nome:
-                    return DecoupleVVSTimeZone(TimeZone.SST.ToString());
-                case TimeZoneEnums.Asia_Jerusalem:
-                    return DecoupleVVSTimeZone(TimeZone.IDT.ToString());
-                case TimeZoneEnums.America_Thule:
-                    return DecoupleVVSTimeZone(TimeZone.IOT.ToString());
-                case TimeZoneEnums.America_Coral_Harbour:
-                    return DecoupleVVSTimeZone(TimeZone.IRDT.ToString());
-                case TimeZoneEnums.Pacific_Pohnpei:
-                    return DecoupleVVSTimeZone(TimeZone.IRKT.ToString());
-                case TimeZoneEnums.America_Tehran:
-                    return DecoupleVVSTimeZone(TimeZone.IRST.ToString());
-                case TimeZoneEnums.Pacific_Midway:
-                    return DecoupleVVSTimeZone(TimeZone.IST.ToString());
-                case TimeZoneEnums.Asia_Urumqi:
-                    return DecoupleVVSTimeZone(TimeZone.KGT.ToString());
-                case TimeZoneEnums.America_Boise:
-                    return DecoupleVVSTimeZone(TimeZone.MDT.ToString());
-                // Unlisted values send the same string as America_Cayenne.
+                case TimeZoneEnums.CUBA:
+                    return TimeZone.America_Havana.ToServiceModel();
+                case TimeZoneEnums.EASTERN:
+                    return TimeZone.America_New_York.ToServiceModel();
+                case TimeZoneEnums.ALASKA:
+                    return TimeZone.America_Anchorage.ToServiceModel();
+                case TimeZoneEnums.ARABIA:
+                    return TimeZone.Asia_Baghdad.ToServiceModel();
+                case TimeZoneEnums.ARGENTINA:
+                    return TimeZone.America_Argentina_BuenosAires.ToServiceModel();
+                case TimeZoneEnums.ATLANTIC:
+                    return TimeZone.Atlantic_Bermuda.ToServiceModel();
+                case TimeZoneEnums.AZORES:
+                    return TimeZone.Atlantic_Azores.ToServiceModel();
+                case TimeZoneEnums.BRASILIA:
+                    return TimeZone.America_Sao_Paulo.ToServiceModel();
+                case TimeZoneEnums.BRITISH:
+                    return TimeZone.Europe_London.ToServiceModel();
+                case TimeZoneEnums.CENTRAL:
+                    return TimeZone.America_Chicago.ToServiceModel();
+                case TimeZoneEnums.PACIFIC:
+                    return TimeZone.America_Los_Angeles.ToServiceModel();
+                case TimeZoneEnums.HAWAII_ALEUTIAN:
+                    return TimeZone.Pacific_Honolulu.ToServiceModel();
+                case TimeZoneEnums.MOUNTAIN:
+                    return TimeZone.America_Denver.ToServiceModel();
+                case TimeZoneEnums.GREENWICH:
+                    return TimeZone.Etc_GMT.ToServiceModel();
+                case TimeZoneEnums.IRISH:
+                    return TimeZone.Europe_Dublin.ToServiceModel();
+                case TimeZoneEnums.WESTERN_EUROPEAN:
+                    return TimeZone.Etc_UTC.ToServiceModel();
+                case TimeZoneEnums.CENTRAL_EUROPEAN:
+                    return TimeZone.Europe_Brussels.ToServiceModel();
+                case TimeZoneEnums.ISRAEL:
+                    return TimeZone.Asia_Jerusalem.ToServiceModel();
+                case TimeZoneEnums.EASTERN_EUROPEAN:
+                    return TimeZone.Europe_Athens.ToServiceModel();
+                case TimeZoneEnums.CENTRAL_AFRICAN:
+                    return TimeZone.Africa_Bangui.ToServiceModel();
+                case TimeZoneEnums.ACRE:
+                    return TimeZone.Brazil_Acre.ToServiceModel();
+                case TimeZoneEnums.AMAZON:
+                    return TimeZone.America_Manaus.ToServiceModel();
+                case TimeZoneEnums.CHAMORRO:
+                    return TimeZone.Pacific_Guam.ToServiceModel();
+                case TimeZoneEnums.CHATHAM_ISLAND:
+                    return TimeZone.Pacific_Chatham.ToServiceModel();
+                case TimeZoneEnums.COCOS_ISLANDS:
+                    return TimeZone.Indian_Cocos.ToServiceModel();
+                case TimeZoneEnums.FERNANDO_DE_NORONHA:
+                    return TimeZone.Brazil_DeNoronha.ToServiceModel();
+                case TimeZoneEnums.NEWFOUNDLAND:
+                    return TimeZone.Canada_Newfoundland.ToServiceModel();
+                case TimeZoneEnums.PHILIPPINE:
+                    return TimeZone.Asia_Manila.ToServiceModel();
+                case TimeZoneEnums.SAMOA:
+                    return TimeZone.Pacific_Samoa.ToServiceModel();
+                case TimeZoneEnums.ARIZONA:
+                    return TimeZone.America_Phoenix.ToServiceModel();
+                // Every domain value is listed; an undefined number is sent as UTC.
                 default:
-                    return DecoupleVVSTimeZone(TimeZone.EGTAfrica_Algiers.ToString());
+                    return TimeZone.Etc_UTC.ToServiceModel();
             }
         }
 
         /// <summary>
-        /// Replacement runs in the listed order. A name without any listed prefix followed by an
-        /// underscore, such as "BST_Atlantic" or "AKDT", comes back unchanged.
+        /// The service's name of a zone is the IANA name the domain declares on the member with
+        /// EnumMember, e.g. America_Argentina_BuenosAires is "America/Argentina/Buenos_Aires".
         /// </summary>
-        private static string DecoupleVVSTimeZone(string val)
+        public static string ToServiceModel(this TimeZone value)
         {
-            val = val.Replace("Pacific_", "Pacific/");
-            val = val.Replace("Atlantic_", "Atlantic/");
-            val = val.Replace("Africa_", "Africa/");
-            val = val.Replace("Etc_", "Etc/");
-            val = val.Replace("Europe_", "Europe/");
-            val = val.Replace("Asia_", "Asia/");
-            val = val.Replace("Indian_", "Indian/");
-            val = val.Replace("Australia_", "Australia/");
-            val = val.Replace("America_", "America/");
-            val = val.Replace("America_Argentina_", "America/Argentina/");
-            val = val.Replace("Brazil_", "Brazil/");
-            val = val.Replace("Canada_", "Canada/");
-
-            return val;
+            return typeof(TimeZone).GetField(value.ToString()).GetCustomAttribute<EnumMemberAttribute>().Value;
         }
     }
 }

@@ -1,3 +1,5 @@
+using System.Reflection;
+using System.Runtime.Serialization;
 using BELBERIA.Domain.Entities.VideoVisit.Enums;
 using TimeZone = BELBERIA.Domain.Entities.VideoVisit.Enums.TimeZone;
 
@@ -10,100 +12,91 @@ namespace BELBERIA.Data.WebServices.Mapper
     {
         /// <summary>
         /// Parsing is case-sensitive. A name that matches no TimeZone member throws
-        /// ArgumentException, and a null input throws inside DecoupleVVSTimeZone before parsing.
+        /// ArgumentException, and a null input throws ArgumentNullException.
         /// </summary>
         public static TimeZoneEnums ConvertToTimeZoneEnums(string enumVal)
         {
-            // The service sends slash-separated names. They are rewritten with underscores first
-            // so they can match enum member names.
+            // The service sends IANA names. They are turned into the member name first so they
+            // can be parsed.
             var result = (TimeZone)System.Enum.Parse(typeof(TimeZone), DecoupleVVSTimeZone(enumVal));
 
             switch (result)
             {
-                case TimeZone.AEG:
-                    return TimeZoneEnums.America_Buenos_Aires;
-                case TimeZone.AKDT:
-                    return TimeZoneEnums.America_Anchorage;
-                case TimeZone.AKS:
-                    return TimeZoneEnums.Pacific_Gambier;
-                case TimeZone.AST:
-                    return TimeZoneEnums.America_Halifax;
-                case TimeZone.BST_Atlantic:
-                    return TimeZoneEnums.Atlantic_Azores;
-                case TimeZone.BST_Europe:
-                    return TimeZoneEnums.Europe_Isle_of_Man;
-                case TimeZone.CAT:
-                    return TimeZoneEnums.Iran;
-                case TimeZone.CATAtlantic_Cape_Verde:
-                    return TimeZoneEnums.Pacific_Samoa;
-                case TimeZone.CET:
-                    return TimeZoneEnums.Europe_Andorra;
-                case TimeZone.CHAST:
-                    return TimeZoneEnums.Pacific_Chatham;
-                case TimeZone.CVST:
-                    return TimeZoneEnums.America_Marigot;
-                case TimeZone.EAT:
-                    return TimeZoneEnums.Indian_Antananarivo;
-                case TimeZone.EDT:
-                    return TimeZoneEnums.America_New_York;
-                case TimeZone.EGTAfrica_Algiers:
-                    return TimeZoneEnums.America_Cayenne;
-                case TimeZone.EST:
-                    return TimeZoneEnums.America_Cancun;
-                case TimeZone.FET:
-                    return TimeZoneEnums.Europe_Moscow;
-                case TimeZone.Gulf_Standard:
-                    return TimeZoneEnums.Atlantic_South_Georgia;
-                case TimeZone.GMTEurope_London:
-                    return TimeZoneEnums.Etc_GMT;
-                case TimeZone.HAEC:
-                    return TimeZoneEnums.Europe_Simferopol;
-                case TimeZone.HDT:
-                    return TimeZoneEnums.America_Scoresbysund;
-                case TimeZone.HST:
-                    return TimeZoneEnums.Pacific_Rarotonga;
-                case TimeZone.SST:
-                    return TimeZoneEnums.Pacific_Nome;
-                case TimeZone.IDT:
-                    return TimeZoneEnums.Asia_Jerusalem;
-                case TimeZone.IOT:
-                    return TimeZoneEnums.America_Thule;
-                case TimeZone.IRDT:
-                    return TimeZoneEnums.America_Coral_Harbour;
-                case TimeZone.IRKT:
-                    return TimeZoneEnums.Pacific_Pohnpei;
-                case TimeZone.IRST:
-                    return TimeZoneEnums.America_Tehran;
-                case TimeZone.IST:
-                    return TimeZoneEnums.Pacific_Midway;
-                case TimeZone.KGT:
-                    return TimeZoneEnums.Asia_Urumqi;
-                case TimeZone.MDT:
-                    return TimeZoneEnums.America_Boise;
-                // Any parsed member not listed falls back to America_Cayenne, the same result as
-                // EGTAfrica_Algiers.
+                case TimeZone.America_Havana:
+                    return TimeZoneEnums.CUBA;
+                case TimeZone.America_New_York:
+                    return TimeZoneEnums.EASTERN;
+                case TimeZone.America_Anchorage:
+                    return TimeZoneEnums.ALASKA;
+                case TimeZone.Asia_Baghdad:
+                    return TimeZoneEnums.ARABIA;
+                case TimeZone.America_Argentina_BuenosAires:
+                    return TimeZoneEnums.ARGENTINA;
+                case TimeZone.Atlantic_Bermuda:
+                    return TimeZoneEnums.ATLANTIC;
+                case TimeZone.Atlantic_Azores:
+                    return TimeZoneEnums.AZORES;
+                case TimeZone.America_Sao_Paulo:
+                    return TimeZoneEnums.BRASILIA;
+                case TimeZone.Europe_London:
+                    return TimeZoneEnums.BRITISH;
+                case TimeZone.America_Chicago:
+                    return TimeZoneEnums.CENTRAL;
+                case TimeZone.America_Los_Angeles:
+                    return TimeZoneEnums.PACIFIC;
+                case TimeZone.Pacific_Honolulu:
+                    return TimeZoneEnums.HAWAII_ALEUTIAN;
+                case TimeZone.America_Denver:
+                    return TimeZoneEnums.MOUNTAIN;
+                case TimeZone.Etc_GMT:
+                    return TimeZoneEnums.GREENWICH;
+                case TimeZone.Europe_Dublin:
+                    return TimeZoneEnums.IRISH;
+                case TimeZone.Etc_UTC:
+                    return TimeZoneEnums.WESTERN_EUROPEAN;
+                case TimeZone.Europe_Brussels:
+                    return TimeZoneEnums.CENTRAL_EUROPEAN;
+                case TimeZone.Asia_Jerusalem:
+                    return TimeZoneEnums.ISRAEL;
+                case TimeZone.Europe_Athens:
+                    return TimeZoneEnums.EASTERN_EUROPEAN;
+                case TimeZone.Africa_Bangui:
+                    return TimeZoneEnums.CENTRAL_AFRICAN;
+                case TimeZone.Brazil_Acre:
+                    return TimeZoneEnums.ACRE;
+                case TimeZone.America_Manaus:
+                    return TimeZoneEnums.AMAZON;
+                case TimeZone.Pacific_Guam:
+                    return TimeZoneEnums.CHAMORRO;
+                case TimeZone.Pacific_Chatham:
+                    return TimeZoneEnums.CHATHAM_ISLAND;
+                case TimeZone.Indian_Cocos:
+                    return TimeZoneEnums.COCOS_ISLANDS;
+                case TimeZone.Brazil_DeNoronha:
+                    return TimeZoneEnums.FERNANDO_DE_NORONHA;
+                case TimeZone.Canada_Newfoundland:
+                    return TimeZoneEnums.NEWFOUNDLAND;
+                case TimeZone.Asia_Manila:
+                    return TimeZoneEnums.PHILIPPINE;
+                case TimeZone.Pacific_Samoa:
+                    return TimeZoneEnums.SAMOA;
+                case TimeZone.America_Phoenix:
+                    return TimeZoneEnums.ARIZONA;
+                // Every TimeZone member is listed; an undefined number gives the first zone.
                 default:
-                    return TimeZoneEnums.America_Cayenne;
+                    return TimeZoneEnums.CUBA;
             }
         }
         /// <summary>
-        /// Turns each region prefix's slash into an underscore, e.g. "Europe/London" becomes
-        /// "Europe_London". This is the inverse of TimeZoneMapper.DecoupleVVSTimeZone.
+        /// Turns the service's IANA name into the name of the TimeZone member that declares it with
+        /// EnumMember, e.g. "America/Argentina/Buenos_Aires" becomes "America_Argentina_BuenosAires".
+        /// A name no member declares comes back unchanged.
         /// </summary>
         private static string DecoupleVVSTimeZone(string val)
         {
-            val = val.Replace("Pacific/", "Pacific_");
-            val = val.Replace("Atlantic/", "Atlantic_");
-            val = val.Replace("Africa/", "Africa_");
-            val = val.Replace("Etc/", "Etc_");
-            val = val.Replace("Europe/", "Europe_");
-            val = val.Replace("Asia/", "Asia_");
-            val = val.Replace("Indian/", "Indian_");
-            val = val.Replace("Australia/", "Australia_");
-            val = val.Replace("America/", "America_");
-            val = val.Replace("America/Argentina/", "America_Argentina_");
-            val = val.Replace("Brazil/", "Brazil_");
-            val = val.Replace("Canada/", "Canada_");
+            foreach (var field in typeof(TimeZone).GetFields(BindingFlags.Public | BindingFlags.Static))
+                if (field.GetCustomAttribute<EnumMemberAttribute>()?.Value == val)
+                    return field.Name;
 
             return val;
         }

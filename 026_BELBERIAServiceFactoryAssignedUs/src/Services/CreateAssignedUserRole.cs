@@ -22,7 +22,7 @@ namespace BELBERIA.ServiceFactory.AssignedUserRoleServices.Services
         protected override IServiceResponse execute(IServiceRequest request)
         {
             var requestData = (CreateAssignedUserRoleRequestData)request.RequestObject;
-            AssignedUserRole assignedUserRole = _gateway.CreateAssignedUserRole(requestData.Username, requestData.UserRoleId);
+            AssignedUserRole assignedUserRole = _gateway.CreateAssignedUserRole(requestData.Username, requestData.UserRoleId.Value);
             return new ServiceSuccessResponse(GetType().Name, assignedUserRole);
         }
     }

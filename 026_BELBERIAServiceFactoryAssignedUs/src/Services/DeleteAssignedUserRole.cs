@@ -23,7 +23,7 @@ namespace BELBERIA.ServiceFactory.AssignedUserRoleServices.Services
         protected override IServiceResponse execute(IServiceRequest request)
         {
             var requestData = (DeleteAssignedUserRoleRequestData)request.RequestObject;
-            _gateway.DeleteAssignedUserRole(requestData.Username, requestData.UserRoleId);
+            _gateway.DeleteAssignedUserRole(requestData.Username, requestData.UserRoleId.Value);
 
             return new ServiceSuccessResponse(GetType().Name);
         }

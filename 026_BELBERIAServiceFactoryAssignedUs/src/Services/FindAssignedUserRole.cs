@@ -22,7 +22,7 @@ namespace BELBERIA.ServiceFactory.AssignedUserRoleServices.Services
         protected override IServiceResponse execute(IServiceRequest request)
         {
             var requestData = (FindAssignedUserRoleRequestData)request.RequestObject;
-            AssignedUserRole assignedUserRole = _gateway.FindAssignedUserRole(requestData.Username, requestData.UserRoleId);
+            AssignedUserRole assignedUserRole = _gateway.FindAssignedUserRole(requestData.Username, requestData.UserRoleId.Value);
             return new ServiceSuccessResponse(GetType().Name, assignedUserRole);
         }
     }

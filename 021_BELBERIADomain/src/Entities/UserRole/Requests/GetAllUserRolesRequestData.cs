@@ -1,0 +1,6 @@
+namespace BELBERIA.Domain.Entities.UserRole.Requests
+{
+    public class GetAllUserRolesRequestData
+    {
+    }
+}
