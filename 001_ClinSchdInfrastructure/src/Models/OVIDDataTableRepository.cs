@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
-using ClinSchd.Infrastructure.Mvvm;
 using System.Windows;
 using System.Windows.Controls;
 using ClinSchd.Infrastructure.TraceLogLibrary;
@@ -275,6 +274,7 @@ namespace ClinSchd.Infrastructure.Models
             lock (_adtLock)
             {
                 DataTable ret = null;
+                _dataRepo.IsSingleValueReturn = false;
 
                 try
                 {
@@ -312,6 +312,7 @@ namespace ClinSchd.Infrastructure.Models
             lock (_adtLock)
             {
                 DataTable ret = null;
+                _dataRepo.IsSingleValueReturn = false;
 
                 try
                 {
