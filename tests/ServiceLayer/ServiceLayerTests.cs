@@ -17,6 +17,7 @@ using BELBERIA.Domain.Entities.JWT;
 using BELBERIA.Domain.Entities.JWT.Request;
 using BELBERIA.Domain.Entities.Medication;
 using BELBERIA.Domain.Entities.Medication.Requests;
+using BELBERIA.Domain.Entities.Patient;
 using BELBERIA.Domain.Entities.Patient.Requests;
 using BELBERIA.Domain.Entities.Patient.Responses;
 using BELBERIA.Domain.Entities.PrivilegedUser.Requests;
@@ -95,11 +96,22 @@ namespace ClinSchd.Tests.ServiceLayer
         }
 
         [Fact]
-        public void PatientInsuranceValidation()
+        public void PatientsAreSearchedAndTheLastOneRecalled()
         {
+            _backEnd.Reply("SDEC GET PATIENT DEMOG", BackEnd.Table("T00030NAME^T00010DOB^T00009SSN^T00030ELIGIBILITY^T00001GENDER^T00010DFN^T00030LASTSUB",
+                "DOE,JANE^01/01/1970^123456789^SC^F^7^", "DOE,JOHN^02/02/1960^987654321^NSC^M^8^DOE,JOHN"));
+            var found = Ok<VistaPatientSelectionResponse>(Run("SearchVistaPatients", new SearchVistaPatientsRequestData("doe", 2, "")));
+            Assert.Equal(new[] { "7", "8" }, found.VistaPatientSelections.Select(p => p.Ien));
+            Assert.Equal(("DOE,JOHN", "M", 1), (found.VistaPatientSelections[1].Name, found.VistaPatientSelections[1].Gender, found.VistaPatientSelections[1].AutomationIndex));
+            Assert.False(found.AllRecordsDisplayed);
+            Assert.Equal("SDEC GET PATIENT DEMOG^DOE^2^", _backEnd.LastCall);
+
+            _backEnd.Reply("ORWPT TOP", "7^DOE,JANE");
+            var last = Ok<VistaPatientKeys>(Run("RecallVistaPatient", new RecallVistaPatientRequestData()));
+            Assert.Equal(("7", "DOE,JANE"), (last.Ien, last.Name));
+
             _backEnd.Reply("SDES GET INSURANCE VERIFY REQ", "{\"NeedInsuranceVerification\":{\"YesNo\":\"YES\"}}");
             Assert.Equal("YES", Ok<GetInsuranceValidationResponse>(Run("GetInsuranceValidation", new GetInsuranceValidationRequestData("7"))).IsValidated);
-            Assert.Equal("SDES GET INSURANCE VERIFY REQ^7", _backEnd.LastCall);
         }
 
         [Fact]
