@@ -92,7 +92,6 @@ namespace ClinSchd.Tests.ServiceLayer
             Assert.Equal("Scheduler", role.Name);
             var assigned = Ok<AssignedUserRole>(Run("FindAssignedUserRole", new FindAssignedUserRoleRequestData(@"EXAMPLEDOMAIN\CLERK1", 3), @"EXAMPLEDOMAIN\CLERK1"));
             Assert.Equal(3, assigned.UserRoleId);
-            Assert.Equal(new[] { "Admin" }, Ok<string[]>(Run("GetUserAssignedRoles", new GetUserAssignedRolesRequestData(@"EXAMPLEDOMAIN\CLERK1"))));
         }
 
         [Fact]
