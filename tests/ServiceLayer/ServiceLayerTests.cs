@@ -148,12 +148,7 @@ namespace ClinSchd.Tests.ServiceLayer
             Assert.Equal("VIDEO CLINIC", print.ParsedObjects.Single().Clinic);
         }
 
-        /// <summary>
-        /// These gateways log through TraceLog, whose trace-log view model needs WindowsBase.
-        /// </summary>
-        private const string NeedsTraceLog = "TraceLog loads the WPF trace-log view model, which needs WindowsBase (not on Linux)";
-
-        [Fact(Skip = NeedsTraceLog)]
+        [Fact]
         public void RemoteVisitsAreFetchedAndDemographicsOnlyFromListedHosts()
         {
             _backEnd.Reply("SDES GET USER PROFILE BY DUZ", "{\"User\":{\"Division\":[{\"IEN\":\"600\",\"Name\":\"MAIN\"}]}}");
@@ -224,7 +219,7 @@ namespace ClinSchd.Tests.ServiceLayer
             "\"patients\":{\"patient\":[{\"id\":{\"uniqueId\":\"" + Icn + "\"},\"name\":{\"firstName\":\"JANE\",\"lastName\":\"DOE\"},\"contactInformation\":{\"mobile\":\"555-0100\",\"preferredEmail\":\"jane@example.com\",\"timeZone\":\"America/Phoenix\"}}]}," +
             "\"providers\":{\"provider\":[{\"id\":{\"uniqueId\":\"901\",\"assigningAuthority\":\"DFN-500\"},\"name\":{\"firstName\":\"ANNA\",\"lastName\":\"SMITH\"},\"contactInformation\":{\"mobile\":\"555-0101\",\"timeZone\":\"America/Argentina/Buenos_Aires\"}}]}}";
 
-        [Fact(Skip = NeedsTraceLog)]
+        [Fact]
         public void VideoVisitsAreCreatedEditedCancelledAndNotified()
         {
             _web.Reply("POST", "vvs/patients/ICN/" + Icn + "/appointments", 200, Appointment);
