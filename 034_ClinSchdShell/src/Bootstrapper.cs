@@ -16,7 +16,8 @@ namespace ClinSchd.Shell
 {
     /// <summary>
     /// Starts the program: the container with the shared services, the sign-on, the shell window
-    /// with its regions, then the modules.
+    /// with its regions. A module that comes into the build is resolved and initialised at the
+    /// end of Run.
     /// </summary>
     public class Bootstrapper
     {
@@ -45,13 +46,6 @@ namespace ClinSchd.Shell
             Application.Current.ShutdownMode = ShutdownMode.OnMainWindowClose;
             shell.Show();
             TraceLogBase.AttachToSystemMenu(new WindowInteropHelper(shell).Handle);
-
-            InitializeModules();
-        }
-
-        /// <summary>The modules in the build, each resolved and initialised.</summary>
-        private void InitializeModules()
-        {
         }
 
         /// <summary>
