@@ -8,7 +8,6 @@ namespace ClinSchd.Infrastructure.Factories
     {
         /// <summary>
         /// The first parameter is the request type code; the second is the IEN matching that type.
-        /// An unlisted type yields a one-item list.
         /// </summary>
         public static List<string> CreateReadRequestParams(AppointmentRequest appointmentRequest)
         {
@@ -25,6 +24,8 @@ namespace ClinSchd.Infrastructure.Factories
                 case "APPT":
                 case "RTC":
                 case "VETERAN":
+                case "W2VA":
+                case "MOBILE":
                     parameters.Add(appointmentRequest.ApptRequestIen);
                     break;
                 case "CONSULT":
