@@ -17,5 +17,7 @@ namespace ClinSchd.Infrastructure.Models
             Name = "United States";
             Abbreviation = "USA";
         }
+
+        public override string ToString() { return Name; }
     }
 }

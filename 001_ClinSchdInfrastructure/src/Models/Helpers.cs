@@ -53,6 +53,8 @@ namespace ClinSchd.Infrastructure.Models
         public string name { get; set; }
         public string abbreviation { get; set; }
         public string code { get; set; }
+
+        public override string ToString() { return name; }
     }
     /// <summary>
     /// Tracks string values by name, so changes since the first set can be reported and cleared
