@@ -63,6 +63,8 @@ namespace ClinSchd.Infrastructure.Models
         /// </summary>
         public string HospitalLocationId { get { return ClinicIen; } set { ClinicIen = value; } }
         public string HospitalLocation { get { return Name; } set { Name = value; } }
+        public string HOSPITAL_LOCATION_ID { get; set; }
+        public bool IsTelehealthClinic { get; set; }
         public string CreateVisit { get; set; }
         public string VisitServiceCategory { get; set; }
         public bool MultipleClinicCodes { get; set; }
