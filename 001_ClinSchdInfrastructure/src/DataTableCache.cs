@@ -13,6 +13,18 @@ namespace ClinSchd.Infrastructure
             IEN = ien;
             Name = name;
         }
+
+        /// <summary>Keys with the same IEN and name are equal, so a new key finds its cache entry.</summary>
+        public override bool Equals(object obj)
+        {
+            var other = obj as DataTableKey;
+            return other != null && other.IEN == IEN && other.Name == Name;
+        }
+
+        public override int GetHashCode()
+        {
+            return (IEN ?? string.Empty).GetHashCode() ^ (Name ?? string.Empty).GetHashCode();
+        }
     }
 
     /// <summary>

@@ -64,7 +64,7 @@ namespace ClinSchd.Modules.DataAccess.Services
         /// </summary>
         public IList<Clinic> GetPtCSchClinics(string clinicIen, string clinicName)
         {
-            return Cached(Keys.Tables.SdecClinSet, clinicIen, clinicName, () => new DataTableCache(Table(Keys.RpcCalls.ClinSet, clinicIen, clinicName)))
+            return Cached(Keys.Tables.SdecClinSet, new DataTableKey(clinicIen, clinicName), () => new DataTableCache(Table(Keys.RpcCalls.ClinSet, clinicIen, clinicName)))
                 .Table.Rows.Cast<DataRow>().Select(ToClinic).ToList();
         }
 
@@ -176,7 +176,7 @@ namespace ClinSchd.Modules.DataAccess.Services
         /// </summary>
         public bool IsProhibitedClinic(string clinicName, string hospitalLocationId, bool showMessage)
         {
-            var table = Cached(Keys.Tables.ProhibitedClinicCache, hospitalLocationId, clinicName,
+            var table = Cached(Keys.Tables.ProhibitedClinicCache, new DataTableKey(hospitalLocationId, clinicName),
                 () => new DataTableCache(Table(Keys.RpcCalls.ProhibitedUsers, hospitalLocationId, clinicName))).Table;
             var prohibited = table.Rows.Count > 0 && Keys.Methods.StrToBool(Col(table.Rows[0], "PROHIBITED"));
             if (prohibited && showMessage)
@@ -235,7 +235,7 @@ namespace ClinSchd.Modules.DataAccess.Services
 
         private SchdResource Resource(string resourceId, string resourceName)
         {
-            var table = Cached(Keys.Tables.SdecResources, resourceId, resourceName,
+            var table = Cached(Keys.Tables.SdecResources, new DataTableKey(resourceId, resourceName),
                 () => new DataTableCache(Table(Keys.RpcCalls.SdecResource, resourceId, resourceName))).Table;
             if (table.Rows.Count == 0)
                 return null;
@@ -274,19 +274,6 @@ namespace ClinSchd.Modules.DataAccess.Services
             };
             worker.RunWorkerCompleted += (s, e) => workCompleted(s, e);
             worker.RunWorkerAsync();
-        }
-
-        /// <summary>The entry for the IEN and name (DataTableKey has no equality of its own), loaded again when missing or stale.</summary>
-        private static DataTableCache Cached(Dictionary<DataTableKey, DataTableCache> cache, string ien, string name, Func<DataTableCache> load)
-        {
-            lock (cache)
-            {
-                Keys.Tables.RemoveStaleDataTableCacheRecords(cache);
-                var entry = cache.FirstOrDefault(e => e.Key.IEN == ien && e.Key.Name == name).Value;
-                if (entry == null)
-                    cache.Add(new DataTableKey(ien, name), entry = load());
-                return entry;
-            }
         }
 
         /// <summary>

@@ -264,26 +264,6 @@ namespace ClinSchd.Modules.DataAccess.Services
         }
 
         /// <summary>A table reply; the data layer's table for a "-1^text" reply becomes an RPCException.</summary>
-        private static DataTable Table(string rpc, params string[] parameters)
-        {
-            var table = Repository.callOVIDRPC(rpc, parameters.ToList());
-            if (table.Columns.Contains("RPCERRORTEXT"))
-                throw new RPCException(rpc + ": " + table.Rows[0]["RPCERRORTEXT"]);
-            return table;
-        }
-
-        /// <summary>The entry under the key, loaded again when missing or stale.</summary>
-        private static DataTableCache Cached(Dictionary<string, DataTableCache> cache, string key, Func<DataTableCache> load)
-        {
-            lock (cache)
-            {
-                DataTableCache entry;
-                if (!cache.TryGetValue(key, out entry) || entry.IsStale)
-                    cache[key] = entry = load();
-                return entry;
-            }
-        }
-
         private static DataTable PatientTable(string patientIen)
         {
             return Cached(Keys.Tables.PatientTableCache, patientIen, () => new DataTableCache(Table(Keys.RpcCalls.GetPatientRegA, patientIen))).Table;

@@ -384,14 +384,6 @@ namespace ClinSchd.Modules.DataAccess.Services
         /// <summary>
         /// A table reply; an error reply ("-1^message") is thrown as an RPCException.
         /// </summary>
-        private static DataTable Table(string rpcName, List<string> parameters)
-        {
-            var table = Repository.callOVIDRPC(rpcName, parameters);
-            if (table.Columns.Contains("RPCERRORTEXT"))
-                throw new RPCException(rpcName + ": " + table.Rows[0]["RPCERRORTEXT"]);
-            return table;
-        }
-
         /// <summary>
         /// The reply of a save or close: "" when ERRORTEXT is empty, else the message (also that of
         /// an error reply).
