@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System;
 using System.ComponentModel;
 using System.Linq;
@@ -70,6 +71,10 @@ namespace ClinSchd.Tests.DataAccess
             Assert.Equal("SDEC PCSTGET^7^301", _backEnd.LastCall);
             _backEnd.Reply("SDEC PCSTGET", BackEnd.Table("T00001NEW"));
             Assert.Null(_service.GetClinicStopInfo("7", "301"));
+
+            _backEnd.Reply("SDEC STOPCODES", "323^674");
+            Assert.Equal("323^674", _service.GetClinicStopCodes(new List<string> { "301" }));
+            Assert.Equal("SDEC STOPCODES^301", _backEnd.LastCall);
         }
 
         [Fact]
