@@ -3,7 +3,7 @@ using ClinSchd.Modules.Prerequisites.Prerequisites;
 using ClinSchd.Modules.Prerequisites.Services;
 using Microsoft.Practices.Composite.Events;
 using Microsoft.Practices.Composite.Modularity;
-using Microsoft.Practices.Unity;
+using Unity;
 
 
 namespace ClinSchd.Modules.Prerequisites

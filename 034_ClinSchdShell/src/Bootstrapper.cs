@@ -6,6 +6,7 @@ using ClinSchd.Infrastructure.Interfaces;
 using ClinSchd.Infrastructure.Models;
 using ClinSchd.Infrastructure.TraceLogLibrary.Classes;
 using ClinSchd.Modules.DataAccess.Services;
+using ClinSchd.Modules.Prerequisites;
 using Microsoft.Practices.Composite.Events;
 using Microsoft.Practices.Composite.Presentation.Regions;
 using Microsoft.Practices.Composite.Regions;
@@ -16,8 +17,7 @@ namespace ClinSchd.Shell
 {
     /// <summary>
     /// Starts the program: the container with the shared services, the sign-on, the shell window
-    /// with its regions. A module that comes into the build is resolved and initialised at the
-    /// end of Run.
+    /// with its regions, then the modules.
     /// </summary>
     public class Bootstrapper
     {
@@ -46,6 +46,14 @@ namespace ClinSchd.Shell
             Application.Current.ShutdownMode = ShutdownMode.OnMainWindowClose;
             shell.Show();
             TraceLogBase.AttachToSystemMenu(new WindowInteropHelper(shell).Handle);
+
+            InitializeModules();
+        }
+
+        /// <summary>Each module in the build, resolved and initialised.</summary>
+        public void InitializeModules()
+        {
+            Container.Resolve<PrerequisitesModule>().Initialize();
         }
 
         /// <summary>

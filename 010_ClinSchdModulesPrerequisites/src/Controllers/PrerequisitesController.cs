@@ -4,7 +4,7 @@ using ClinSchd.Infrastructure.Models;
 using ClinSchd.Modules.Prerequisites.Prerequisites;
 using ClinSchd.Modules.Prerequisites.Services;
 using Microsoft.Practices.Composite.Events;
-using Microsoft.Practices.Unity;
+using Unity;
 using ClinSchd.Infrastructure;
 
 using System.Windows;
@@ -63,7 +63,7 @@ namespace ClinSchd.Modules.Prerequisites.Controllers
                     //different, so close the window
                     Keys.closePrerequisitesWindows();
                     // Set before Show so a repeat event for the same request opens nothing; the
-                    // window's Closing handler resets it to 0.
+                    // window's Closing handler clears it.
                     Keys.PrerequisiteWindowRequestIen = appointmentRequest.ApptRequestIen;
                     var view = new PrerequisitesView();
                     view.DataContext = model;

@@ -59,7 +59,7 @@ namespace ClinSchd.Modules.Prerequisites.Prerequisites
             // Clears the open-window marker only if it still names this window's request, so
             // closing an older window cannot clear the marker for a newer one.
             if (Keys.PrerequisiteWindowRequestIen == Model.AppointmentRequest.ApptRequestIen)
-                Keys.PrerequisiteWindowRequestIen = 0;
+                Keys.PrerequisiteWindowRequestIen = null;
         }
     }
 }
