@@ -91,7 +91,7 @@ namespace BELBERIA.Presentation.PatientSelection.Views
                 // The dialog is queued on the dispatcher so it opens after the paste handler has
                 // returned.
                 Application.Current.Dispatcher.BeginInvoke(new Action(() =>
-                    TELDANOMessageWindow.DisplayDialog(TELDANOMessageWindowSeverityEnum.ErrorSeverity,
+                    TELDANOMessageWindow.DisplayDialog(TELDANOMessageWindowSeverityEnum.ErrorSeverity.Error,
                         "Error Parsing Pasted Text",
                         "There was a problem parsing the pasted text in the patient search field. Try typing in the patients name if the problem persists\n" +
                         "Error Text: " + ex.Message, Owner)));

@@ -6,7 +6,6 @@ namespace BELBERIA.Presentation.VideoVisit.ViewModels
     using System.Linq;
     using System.Threading.Tasks;
     using System.Windows.Input;
-    using BELBERIA.Domain.Entities.Common;
     using BELBERIA.Domain.Entities.JWT;
     using BELBERIA.Domain.Entities.JWT.Request;
     using BELBERIA.Domain.Entities.ServiceRequest;
@@ -25,7 +24,6 @@ namespace BELBERIA.Presentation.VideoVisit.ViewModels
     using System.Windows;
     using System.Text.RegularExpressions;
     using System.Collections.ObjectModel;
-    using BELBERIA.Domain.Entities.VideoVisit.Communication;
     using System.Configuration;
     using DelegateCommand = Prism.Commands.DelegateCommand;
     using MvvmDelegateCommand = BELBERIA.Presentation.Infrastructure.MVVM.DelegateCommand;
@@ -276,7 +274,7 @@ namespace BELBERIA.Presentation.VideoVisit.ViewModels
         /// <summary>
         /// Gets the visibility indicator for the Provider's alternate email
         /// </summary>
-        public Visibility ProviderAlternateEmailVisibility => (ProviderPreferredContactMethod == ProviderPreferredContactMethodEnum.AlternateEmail || ProviderPreferredContactMethod == ProviderPreferredContactMethodEnum.Both) ? Visibility.Visible : Visibility.Hidden;
+        public Visibility ProviderAlternateEmailVisibility => (ProviderPreferredContactMethod == ProviderPreferredContactMethodEnum.SecondaryEmail || ProviderPreferredContactMethod == ProviderPreferredContactMethodEnum.Both) ? Visibility.Visible : Visibility.Hidden;
 
         /// <summary>
         /// Gets the visibility indicator for the Provider's phone
@@ -861,7 +859,7 @@ namespace BELBERIA.Presentation.VideoVisit.ViewModels
 
         private void LaunchVVCBrowser(string url)
         {
-            System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(url));
+            System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(url) { UseShellExecute = true });
         }
 
         /// <summary>
@@ -1138,7 +1136,7 @@ namespace BELBERIA.Presentation.VideoVisit.ViewModels
             pleaseWaitWindow.Show();
             var serviceResponse = await Task.Run(() =>
             {
-                var getJsonWebTokenServiceResponse = getJsonWebTokenResponse(ssoiSecureToken.SSOiSecureTokenSoapMessage);
+                var getJsonWebTokenServiceResponse = getJsonWebTokenResponse(ssoiSecureToken?.SSOiSecureTokenSoapMessage);
                 // A failed token exchange is returned as the overall response, so the user sees
                 // the token error in the same dialog as a failed resend.
                 if (getJsonWebTokenServiceResponse.Status == ServiceRequestStatus.Error)
@@ -1406,6 +1404,7 @@ namespace BELBERIA.Presentation.VideoVisit.ViewModels
                                                     urlString, PIV_LINK_VISTA_URL_TEXT);
 
                     makeVideoVisitWindow.Close();
+                    return;
                 }
             }
 

@@ -8,7 +8,6 @@ using BELBERIA.Domain.Entities.VideoVisit;
 using BELBERIA.Domain.Entities.VideoVisit.Requests;
 using BELBERIA.Domain.Interfaces;
 using BELBERIA.Infrastructure;
-using BELBERIA.Presentation.Infrastructure.Helpers;
 using BELBERIA.Presentation.Infrastructure.MVVM;
 
 namespace BELBERIA.Presentation.VideoVisit.ViewModels
