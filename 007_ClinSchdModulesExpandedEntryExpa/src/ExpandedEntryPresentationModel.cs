@@ -1,7 +1,7 @@
 namespace ClinSchd.Modules.ExpandedEntry.ExpandedEntry
 {
     /// <summary>
-    /// The expanded entry window's data context; the part ships no model, so it holds nothing yet.
+    /// The expanded entry window's data context; no caller reads a member of it.
     /// </summary>
     public class ExpandedEntryPresentationModel
     {
