@@ -95,28 +95,16 @@ namespace Prism.Commands
 namespace Microsoft.Practices.Composite.Presentation.Commands
 {
     /// <summary>The Prism v2 delegate command with a parameter of type T.</summary>
-    public class DelegateCommand<T> : Prism.Commands.DelegateCommandBase
+    public class DelegateCommand<T> : Prism.Commands.DelegateCommand<T>
     {
-        private readonly Action<T> _execute;
-        private readonly Func<T, bool> _canExecute;
-
         public DelegateCommand(Action<T> executeMethod)
-            : this(executeMethod, null)
+            : base(executeMethod)
         {
         }
 
         public DelegateCommand(Action<T> executeMethod, Func<T, bool> canExecuteMethod)
+            : base(executeMethod, canExecuteMethod)
         {
-            _execute = executeMethod ?? throw new ArgumentNullException(nameof(executeMethod));
-            _canExecute = canExecuteMethod;
         }
-
-        public bool CanExecute(T parameter) => _canExecute == null || _canExecute(parameter);
-
-        public void Execute(T parameter) => _execute(parameter);
-
-        protected override bool CanExecuteCore(object parameter) => CanExecute(ConvertParameter<T>(parameter));
-
-        protected override void ExecuteCore(object parameter) => Execute(ConvertParameter<T>(parameter));
     }
 }
