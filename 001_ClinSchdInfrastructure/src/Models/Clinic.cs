@@ -63,7 +63,8 @@ namespace ClinSchd.Infrastructure.Models
         /// </summary>
         public string HospitalLocationId { get { return ClinicIen; } set { ClinicIen = value; } }
         public string HospitalLocation { get { return Name; } set { Name = value; } }
-        public string HOSPITAL_LOCATION_ID { get; set; }
+        /// <summary>The clinic's IEN read without the default-provider lookup ClinicIen makes.</summary>
+        public string HOSPITAL_LOCATION_ID { get { return _clinicIen; } set { _clinicIen = value; } }
         public bool IsTelehealthClinic { get; set; }
         public string CreateVisit { get; set; }
         public string VisitServiceCategory { get; set; }

@@ -305,7 +305,6 @@ namespace ClinSchd.Modules.DataAccess.Services
             return new Clinic(this)
             {
                 HospitalLocationId = Col(row, "HOSPITAL_LOCATION_ID"),
-                HOSPITAL_LOCATION_ID = Col(row, "HOSPITAL_LOCATION_ID"),
                 HospitalLocation = Col(row, "HOSPITAL_LOCATION"),
                 ClinicName = Col(row, "CLINNAME"),
                 ABBR = Col(row, "ABBR"),
