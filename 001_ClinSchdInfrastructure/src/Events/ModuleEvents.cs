@@ -75,6 +75,29 @@ namespace ClinSchd.Infrastructure.Events
     {
     }
 
+    public class VAR_RequestLookupEvent : CompositePresentationEvent<VAR_RequestLookupEventPayload>
+    {
+    }
+
+    public class VAR_PatientLookupEvent : CompositePresentationEvent<VAR_PatientLookupEventPayload>
+    {
+    }
+
+    /// <summary>A veteran request looked up by the VAR module; Sender names the lookup.</summary>
+    public class VAR_RequestLookupEventPayload
+    {
+        public string Sender { get; set; }
+        public AppointmentRequest AppointmentRequest { get; set; }
+    }
+
+    /// <summary>The patient of a veteran request, for the ribbon to select.</summary>
+    public class VAR_PatientLookupEventPayload
+    {
+        public string Sender { get; set; }
+        public Patient Patient { get; set; }
+        public AppointmentRequest AppointmentRequest { get; set; }
+    }
+
     /// <summary>Shows a patient's disabilities over the given window.</summary>
     public class PatientDisabilitiesArgs
     {

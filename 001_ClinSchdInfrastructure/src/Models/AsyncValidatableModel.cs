@@ -1,5 +1,8 @@
 using System;
 using System.ComponentModel;
+using System.Windows;
+using System.Windows.Input;
+using System.Windows.Threading;
 
 namespace ClinSchd.Infrastructure.Models
 {
@@ -35,6 +38,43 @@ namespace ClinSchd.Infrastructure.Models
             worker.DoWork += (s, e) => work(s, e);
             worker.RunWorkerCompleted += (s, e) => workCompleted(s, e);
             worker.RunWorkerAsync();
+        }
+
+        /// <summary>
+        /// As above; while the work runs the wait cursor shows (showWaitCursor) and the main window
+        /// takes no input (lockMainWindow); the title and message go to the trace log.
+        /// </summary>
+        public void DoWorkAsync(Action<object, DoWorkEventArgs> work, WorkCompletedMethod workCompleted,
+            bool showWaitCursor, bool lockMainWindow = false, string busyTitle = null, string busyMessage = null)
+        {
+            if (!string.IsNullOrEmpty(busyTitle))
+                TraceLog.LogInfo(GetType().Name, busyTitle, busyMessage ?? string.Empty);
+            if (!showWaitCursor && !lockMainWindow)
+            {
+                DoWorkAsync(work, workCompleted);
+                return;
+            }
+
+            SetBusy(showWaitCursor, lockMainWindow, true);
+            DoWorkAsync(work, (s, e) =>
+            {
+                SetBusy(showWaitCursor, lockMainWindow, false);
+                workCompleted(s, e);
+            });
+        }
+
+        private static void SetBusy(bool showWaitCursor, bool lockMainWindow, bool busy)
+        {
+            if (showWaitCursor)
+                Mouse.OverrideCursor = busy ? Cursors.Wait : null;
+            if (lockMainWindow && Keys.MainWindow != null)
+                Keys.MainWindow.IsEnabled = !busy;
+        }
+
+        /// <summary>The program's UI thread, for work that must run there.</summary>
+        public Dispatcher Dispatcher
+        {
+            get { return Application.Current != null ? Application.Current.Dispatcher : Dispatcher.CurrentDispatcher; }
         }
     }
 }

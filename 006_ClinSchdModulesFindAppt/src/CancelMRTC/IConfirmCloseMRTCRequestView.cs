@@ -1,7 +1,6 @@
 namespace ClinSchd.Modules.FindAppt.CancelMRTC
 {
     using System.Windows;
-    using ClinSchd.Modules.PatientAppt.Events;
 
     /// <summary>
     /// Members mirror those of a WPF Window, so a Window subclass can implement this directly.
