@@ -72,7 +72,7 @@ namespace ClinSchd.Infrastructure.Models
         }
 
         /// <summary>The program's UI thread, for work that must run there.</summary>
-        public Dispatcher Dispatcher
+        protected Dispatcher Dispatcher
         {
             get { return Application.Current != null ? Application.Current.Dispatcher : Dispatcher.CurrentDispatcher; }
         }
