@@ -392,6 +392,35 @@ namespace BELBERIA.Presentation.VideoVisit.ViewModels
         /// Initializes a new instance of the MakeVideoVisitAppointmentViewModel class
         /// </summary>
         public MakeVideoVisitAppointmentViewModel(string patientIen, string clinicIen, DateTime appointmentDateTime, string duration, MakeVideoVisitAppointment makeVideoVisitAppointmentWindow, bool isEdit, string visdeoVisitId, VideoVisit oldVideoVisit = null, string clinicName = "")
+            : this(patientIen, clinicIen, appointmentDateTime, duration, isEdit, visdeoVisitId, oldVideoVisit, clinicName)
+        {
+            _makeVideoVisitAppointmentWindow = makeVideoVisitAppointmentWindow;
+            AddNewGuestCommand = new DelegateCommand(ExecuteAddNewGuestCommand, CanExecuteAddNewGuestCommand);
+            AddNewStaffMemberCommand = new Prism.Commands.DelegateCommand<Window>(ExecuteAddNewStaffMemberCommand, CanExecuteAddNewStaffMemberCommand);
+            AlertUserOfMissingICNCommand = new Prism.Commands.DelegateCommand<Window>(ExecuteAlertUserOfMissingICNCommand);
+            AlertUserOfMissingClinicTimeZoneCommand = new Prism.Commands.DelegateCommand<Window>(ExecuteAlertUserOfMissingClinicTimeZoneCommand);
+            AlertUserOfPopulatedFieldsCommand = new Prism.Commands.DelegateCommand<Window>(ExecuteAlertUserOfPrePopulatedFieldsCommand);
+            AlertIncorrectCertSelectedCommand = new Prism.Commands.DelegateCommand<Window>(ExecuteAlertIncorrectCertSelectedCommand);
+            PreferredContactChanged = new Prism.Commands.DelegateCommand<Window>(setContactPreferences);
+
+            // Edit is a special case
+            if (PageMode == PageModeEnum.Edit && this.VideoVisit == null)
+            {
+                var errorMsgProblemLoadingVideoVisitDetail = "Unable to load Video Visit details. There was a problem with the selected authentication method. Please ensure you have selected the correct certificate.";
+                TELDANOMessageWindow.DisplayDialog(TELDANOMessageWindowSeverityEnum.ErrorSeverity.Error, "Video Visit Service Error", errorMsgProblemLoadingVideoVisitDetail, null, TELDANOMessageWindowDisplayEnum.TELDANOMessageType.Ok,
+                    _pivLinkVistaUrl, PIV_LINK_VISTA_URL_TEXT);
+                // The window closes as soon as it has loaded, before its alerts, so a visit that
+                // could not be read is never edited.
+                makeVideoVisitAppointmentWindow.Loaded += (sender, e) => makeVideoVisitAppointmentWindow.Close();
+            }
+        }
+
+        /// <summary>
+        /// Reads the appointment's video visit information and, for View and Edit, the stored
+        /// visit; builds no command and names no window, so the form's values and requests can be
+        /// had without one.
+        /// </summary>
+        public MakeVideoVisitAppointmentViewModel(string patientIen, string clinicIen, DateTime appointmentDateTime, string duration, bool isEdit, string visdeoVisitId, VideoVisit oldVideoVisit = null, string clinicName = "")
         {
             // The help URL comes from application settings and may be null when the key is absent.
             // It is passed unchanged to every dialog that offers the help link.
@@ -417,14 +446,6 @@ namespace BELBERIA.Presentation.VideoVisit.ViewModels
             GetTimeZonesDescriptions();
             SetInitialTimeZones();
 
-            _makeVideoVisitAppointmentWindow = makeVideoVisitAppointmentWindow;
-            AddNewGuestCommand = new DelegateCommand(ExecuteAddNewGuestCommand, CanExecuteAddNewGuestCommand);
-            AddNewStaffMemberCommand = new Prism.Commands.DelegateCommand<Window>(ExecuteAddNewStaffMemberCommand, CanExecuteAddNewStaffMemberCommand);
-            AlertUserOfMissingICNCommand = new Prism.Commands.DelegateCommand<Window>(ExecuteAlertUserOfMissingICNCommand);
-            AlertUserOfMissingClinicTimeZoneCommand = new Prism.Commands.DelegateCommand<Window>(ExecuteAlertUserOfMissingClinicTimeZoneCommand);
-            AlertUserOfPopulatedFieldsCommand = new Prism.Commands.DelegateCommand<Window>(ExecuteAlertUserOfPrePopulatedFieldsCommand);
-            PreferredContactChanged = new Prism.Commands.DelegateCommand<Window>(setContactPreferences);
-
             // The appointment time is kept as the original DateTime here. Only the lookup above
             // uses the external text form.
             saveVideoVisitAppointmentId = new SaveVideoVisitAppointmentIdRequestData(patientIen, clinicIen, appointmentDateTime);
@@ -442,12 +463,16 @@ namespace BELBERIA.Presentation.VideoVisit.ViewModels
             VideoVisitId = visdeoVisitId;
 
             string patientIcn = getPatientIcn(patientIen);
+            // One token serves both the stored visit and the HasMobileGfe look-up below, so the
+            // certificate is asked for once.
+            var jsonWebToken = getJsonWebToken();
+            var jsonWebTokenString = jsonWebToken?.JsonWebTokenString;
             // PageMode is read here and must come after IsEdit and VideoVisitId are set above.
             // Both View and Edit load the stored visit, and time zones are set up again afterwards
             // so that any zone the stored visit left empty falls back to the clinic zone.
             if (PageMode == PageModeEnum.View || PageMode == PageModeEnum.Edit)
             {
-                LoadExistingVideoVisit(patientIcn);
+                LoadExistingVideoVisit(patientIcn, jsonWebTokenString);
                 // SetInitialTimeZones also re-applies the zone exception mapping to the loaded
                 // values.
                 SetInitialTimeZones();
@@ -460,18 +485,11 @@ namespace BELBERIA.Presentation.VideoVisit.ViewModels
                 MapVideoVisitToExistingInfo();
             }
 
-            // Edit is a special case
+            // Edit is a special case: the window's constructor reports it and closes the view
             if (PageMode == PageModeEnum.Edit && this.VideoVisit == null)
-            {
-                var errorMsgProblemLoadingVideoVisitDetail = "Unable to load Video Visit details. There was a problem with the selected authentication method. Please ensure you have selected the correct certificate.";
-                TELDANOMessageWindow.DisplayDialog(TELDANOMessageWindowSeverityEnum.ErrorSeverity.Error, "Video Visit Service Error", errorMsgProblemLoadingVideoVisitDetail, null, TELDANOMessageWindowDisplayEnum.TELDANOMessageType.Ok,
-                    _pivLinkVistaUrl, PIV_LINK_VISTA_URL_TEXT);
-                return; //MakeVideoVisitAppointment view will close
-            }
+                return;
 
             // Get the HasMobileGfe indicator
-            var jsonWebToken = getJsonWebToken();
-            var jsonWebTokenString = jsonWebToken?.JsonWebTokenString;
             if (!string.IsNullOrEmpty(jsonWebTokenString))
             {
                 // When the patient has a GFE, a new visit defaults to checked, while View and Edit
@@ -610,12 +628,12 @@ namespace BELBERIA.Presentation.VideoVisit.ViewModels
             {
                 VistaVideoVisitInfo.Patient.TimeZone = VistaVideoVisitInfo.SystemInfo.Timezone;
             }
-            // The dropdown selections are taken before the exception mapping below.
-            // SetArizonaTimeZone changes only the model values, not these selections.
+            // The exception mapping comes first, so the dropdown selections, which are written
+            // back to the model on save, keep the mapped zone.
+            SetArizonaTimeZone();
+
             SelectedPatientTimeZone = VistaVideoVisitInfo.Patient.TimeZone;
             SelectedProviderTimeZone = VistaVideoVisitInfo.Provider.TimeZone;
-
-            SetArizonaTimeZone();
         }
 
         /// <summary>
@@ -668,11 +686,9 @@ namespace BELBERIA.Presentation.VideoVisit.ViewModels
         /// null. In Edit mode, the constructor then reports the failure as an authentication
         /// problem.
         /// </summary>
-        private void LoadExistingVideoVisit(string patientIcn)
+        private void LoadExistingVideoVisit(string patientIcn, string jsonWebTokenString)
         {
             if (string.IsNullOrEmpty(patientIcn)) return;
-            var jsonWebToken = getJsonWebToken();
-            var jsonWebTokenString = jsonWebToken?.JsonWebTokenString;
             if (string.IsNullOrEmpty(jsonWebTokenString)) return;
             VideoVisit videoVisit = getVideoVisitById(patientIcn, jsonWebTokenString);
             if (videoVisit == null)
@@ -919,33 +935,7 @@ namespace BELBERIA.Presentation.VideoVisit.ViewModels
         /// </summary>
         private void _HandlePersonContactSaved(PersonContactViewModel dataContext, PersonContactView personContactView, Action validPersonContactCallback)
         {
-            // Focus goes to the first missing or invalid field only. On any error, the contact
-            // dialog stays open so the user can correct it. It closes, and the entry is added,
-            // only when every check passes.
-            var missingFields = string.Empty;
-            if (string.IsNullOrEmpty(dataContext.FirstName))
-            {
-                if (missingFields == String.Empty) Keyboard.Focus(personContactView.FirstName);
-                missingFields += "• First Name\n";
-            }
-            if (string.IsNullOrEmpty(dataContext.LastName))
-            {
-                if (missingFields == String.Empty) Keyboard.Focus(personContactView.LastName);
-                missingFields += "• Last Name\n";
-            }
-            if (string.IsNullOrEmpty(dataContext.EmailAddress))
-            {
-                if (missingFields == String.Empty) Keyboard.Focus(personContactView.EmailAddress);
-                missingFields += "• Email Address\n";
-            }
-            // The format check runs only on a non-empty address, so an empty address is reported
-            // once, as missing, and not also as invalid.
-            if (!string.IsNullOrEmpty(dataContext.EmailAddress) &&
-                !Regex.IsMatch(dataContext.EmailAddress, emailpattern))
-            {
-                if (missingFields == String.Empty) Keyboard.Focus(personContactView.EmailAddress);
-                missingFields += "• Invalid Email Address\n";
-            }
+            var missingFields = GetPersonContactErrors(dataContext, field => Keyboard.Focus((IInputElement)personContactView.FindName(field)));
 
             if (missingFields != string.Empty)
             {
@@ -956,6 +946,42 @@ namespace BELBERIA.Presentation.VideoVisit.ViewModels
                 validPersonContactCallback();
                 personContactView.Close();
             }
+        }
+
+        /// <summary>
+        /// The contact's missing or invalid fields, one "• " line each (empty when the contact is
+        /// valid); focus is handed the name of the first field at fault.
+        /// </summary>
+        public static string GetPersonContactErrors(PersonContactViewModel dataContext, Action<string> focus)
+        {
+            // Focus goes to the first missing or invalid field only. On any error, the contact
+            // dialog stays open so the user can correct it. It closes, and the entry is added,
+            // only when every check passes.
+            var missingFields = string.Empty;
+            if (string.IsNullOrEmpty(dataContext.FirstName))
+            {
+                if (missingFields == String.Empty) focus(nameof(PersonContactView.FirstName));
+                missingFields += "• First Name\n";
+            }
+            if (string.IsNullOrEmpty(dataContext.LastName))
+            {
+                if (missingFields == String.Empty) focus(nameof(PersonContactView.LastName));
+                missingFields += "• Last Name\n";
+            }
+            if (string.IsNullOrEmpty(dataContext.EmailAddress))
+            {
+                if (missingFields == String.Empty) focus(nameof(PersonContactView.EmailAddress));
+                missingFields += "• Email Address\n";
+            }
+            // The format check runs only on a non-empty address, so an empty address is reported
+            // once, as missing, and not also as invalid.
+            if (!string.IsNullOrEmpty(dataContext.EmailAddress) &&
+                !Regex.IsMatch(dataContext.EmailAddress, emailpattern))
+            {
+                if (missingFields == String.Empty) focus(nameof(PersonContactView.EmailAddress));
+                missingFields += "• Invalid Email Address\n";
+            }
+            return missingFields;
         }
 
         /// <summary>
@@ -1333,55 +1359,12 @@ namespace BELBERIA.Presentation.VideoVisit.ViewModels
             // selected time zones into VistaVideoVisitInfo. The clinic time zone in SystemInfo is
             // overwritten with the provider's selection, so the request carries the provider zone
             // as the system zone.
-            var serviceResponse = await Task.Run<IServiceResponse>(() =>
-            {
-                // Get JSON Web Token
-                var getJsonWebTokenServiceResponse = getJsonWebTokenResponse(ssoiSecureToken.SSOiSecureTokenSoapMessage);
-                if (getJsonWebTokenServiceResponse.Status == ServiceRequestStatus.Error)
-                    return getJsonWebTokenServiceResponse;
-
-                var jsonWebTokenInfo = (JsonWebToken)getJsonWebTokenServiceResponse.ResponseObject;
-
-                VistaVideoVisitInfo.Provider.TimeZone = SelectedProviderTimeZone;
-                VistaVideoVisitInfo.Patient.TimeZone = SelectedPatientTimeZone;
-                VistaVideoVisitInfo.SystemInfo.Timezone = SelectedProviderTimeZone;
-
-                // Edit or Create...
-                if (IsEdit)
-                {
-                    // IsEdit, not PageMode, selects the request. The guest and staff lists are
-                    // copied with ToList at the moment the request is built.
-                    var requestData = new EditVideoVisitRequestData(
-                        VideoVisitId,
-                        VistaVideoVisitInfo,
-                        AssignedGuests.ToList(),
-                        AssignedStaffMembers.ToList(),
-                        jsonWebTokenInfo.JsonWebTokenString);
-
-                    return new ServiceRequestHandler().ProcessRequest(new ServiceRequest("EditVideoVisit", requestData));
-                }
-                else
-                {
-                    var requestData = new CreateVideoVisitRequestData(
-                        VistaVideoVisitInfo,
-                        AssignedGuests.ToList(),
-                        AssignedStaffMembers.ToList(),
-                        jsonWebTokenInfo.JsonWebTokenString);
-
-                    return new ServiceRequestHandler().ProcessRequest(new ServiceRequest("CreateVideoVisit", requestData));
-                }
-            });
+            var serviceResponse = await Task.Run<IServiceResponse>(() => SendVideoVisit(ssoiSecureToken.SSOiSecureTokenSoapMessage));
 
             // Save the appointment ID
             if (serviceResponse.Status == ServiceRequestStatus.Success && !IsEdit)
             {
-                var saveResponse = await Task.Run(() =>
-                {
-                    var videoVisit = (VideoVisit)serviceResponse.ResponseObject;
-                    saveVideoVisitAppointmentId.VideoVisitAppointmentId = videoVisit.Id;
-
-                    return new ServiceRequestHandler().ProcessRequest(new ServiceRequest("SaveVideoVisitAppointmentId", saveVideoVisitAppointmentId));
-                });
+                var saveResponse = await Task.Run(() => SaveVideoVisitAppointmentId((VideoVisit)serviceResponse.ResponseObject));
 
                 if (saveResponse.Status == ServiceRequestStatus.Error)
                 {
@@ -1436,6 +1419,60 @@ namespace BELBERIA.Presentation.VideoVisit.ViewModels
 
                 makeVideoVisitWindow.Close();
             }
+        }
+
+        /// <summary>
+        /// Exchanges the secure token for a JSON web token, writes the chosen time zones into the
+        /// visit information and sends the create (or, for IsEdit, the edit) request built from the
+        /// form's values.
+        /// </summary>
+        public IServiceResponse SendVideoVisit(string ssoiSecureTokenSoapMessage)
+        {
+            // Get JSON Web Token
+            var getJsonWebTokenServiceResponse = getJsonWebTokenResponse(ssoiSecureTokenSoapMessage);
+            if (getJsonWebTokenServiceResponse.Status == ServiceRequestStatus.Error)
+                return getJsonWebTokenServiceResponse;
+
+            var jsonWebTokenInfo = (JsonWebToken)getJsonWebTokenServiceResponse.ResponseObject;
+
+            VistaVideoVisitInfo.Provider.TimeZone = SelectedProviderTimeZone;
+            VistaVideoVisitInfo.Patient.TimeZone = SelectedPatientTimeZone;
+            VistaVideoVisitInfo.SystemInfo.Timezone = SelectedProviderTimeZone;
+
+            // Edit or Create...
+            if (IsEdit)
+            {
+                // IsEdit, not PageMode, selects the request. The guest and staff lists are
+                // copied with ToList at the moment the request is built.
+                var requestData = new EditVideoVisitRequestData(
+                    VideoVisitId,
+                    VistaVideoVisitInfo,
+                    AssignedGuests.ToList(),
+                    AssignedStaffMembers.ToList(),
+                    jsonWebTokenInfo.JsonWebTokenString);
+
+                return new ServiceRequestHandler().ProcessRequest(new ServiceRequest("EditVideoVisit", requestData));
+            }
+            else
+            {
+                var requestData = new CreateVideoVisitRequestData(
+                    VistaVideoVisitInfo,
+                    AssignedGuests.ToList(),
+                    AssignedStaffMembers.ToList(),
+                    jsonWebTokenInfo.JsonWebTokenString);
+
+                return new ServiceRequestHandler().ProcessRequest(new ServiceRequest("CreateVideoVisit", requestData));
+            }
+        }
+
+        /// <summary>
+        /// Attaches the created video visit's id to the appointment.
+        /// </summary>
+        public IServiceResponse SaveVideoVisitAppointmentId(VideoVisit videoVisit)
+        {
+            saveVideoVisitAppointmentId.VideoVisitAppointmentId = videoVisit.Id;
+
+            return new ServiceRequestHandler().ProcessRequest(new ServiceRequest("SaveVideoVisitAppointmentId", saveVideoVisitAppointmentId));
         }
 
         private IServiceResponse getSSOiSecureTokenResponse()

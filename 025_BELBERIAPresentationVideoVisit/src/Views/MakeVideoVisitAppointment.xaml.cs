@@ -72,5 +72,14 @@ namespace BELBERIA.Presentation.VideoVisit.Views
             Model.AlertUserOfPopulatedFieldsCommand.Execute(this);
             Model.AlertUserOfMissingClinicTimeZoneCommand.Execute(this);
         }
+
+        /// <summary>
+        /// The chosen preference is already in the model (the combo box's binding), so the view
+        /// model re-reads it and shows or hides the contact fields that go with it.
+        /// </summary>
+        private void PreferredContact_SelectionChanged(object sender, System.Windows.Controls.SelectionChangedEventArgs e)
+        {
+            Model?.PreferredContactChanged.Execute(this);
+        }
     }
 }
