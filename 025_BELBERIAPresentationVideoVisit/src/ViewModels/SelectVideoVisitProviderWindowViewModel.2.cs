@@ -59,7 +59,14 @@ namespace BELBERIA.Presentation.VideoVisit.ViewModels
 
         protected override async void FilterItems()
         {
-            IServiceResponse serviceResponse = await Task.Run(() => SearchProviders(SearchString));
+            IServiceResponse serviceResponse = await Task.Run(() =>
+            {
+                //Create Service request parameters
+                SearchVistaVideoVisitProvidersRequestData request = new SearchVistaVideoVisitProvidersRequestData(SearchString);
+
+                //Execute method
+                return new ServiceRequestHandler().ProcessRequest(new ServiceRequest("SearchVistaVideoVisitProviders", request));
+            });
 
             // Checked after the await: if the text dropped below two characters during the search,
             // FilteredItems keeps its previous list.
@@ -67,18 +74,6 @@ namespace BELBERIA.Presentation.VideoVisit.ViewModels
             {
                 FilteredItems = (List<VideoVisitProvider>)serviceResponse.ResponseObject;
             }
-        }
-
-        /// <summary>
-        /// The provider search for the text; the response's object is the list of providers found.
-        /// </summary>
-        public static IServiceResponse SearchProviders(string searchString)
-        {
-            //Create Service request parameters
-            SearchVistaVideoVisitProvidersRequestData request = new SearchVistaVideoVisitProvidersRequestData(searchString);
-
-            //Execute method
-            return new ServiceRequestHandler().ProcessRequest(new ServiceRequest("SearchVistaVideoVisitProviders", request));
         }
 
         /// <summary>
