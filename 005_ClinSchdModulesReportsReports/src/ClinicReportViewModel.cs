@@ -5,6 +5,7 @@ using System.Windows;
 using System.Windows.Input;
 using ClinSchd.Infrastructure;
 using ClinSchd.Infrastructure.Interfaces;
+using ClinSchd.Infrastructure.Models;
 
 
 namespace ClinSchd.Modules.Reports.Reports

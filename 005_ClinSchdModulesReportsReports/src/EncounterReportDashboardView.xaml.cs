@@ -1,11 +1,9 @@
 using ClinSchd.Infrastructure;
 using ClinSchd.Infrastructure.Interfaces;
-using ClinSchd.Modules.Reports.CReporting;
-using ClinSchd.Modules.Reports.Properties;
 using Microsoft.Practices.Composite.Logging;
 using Microsoft.Practices.Composite.Presentation.Commands;
 using Microsoft.Practices.Composite.Presentation.Regions;
-using Microsoft.Practices.Unity;
+using Unity;
 using System;
 using System.Windows;
 using System.Windows.Controls;
@@ -23,6 +21,12 @@ namespace ClinSchd.Modules.Reports.Reports
         {
             // Null when the DataContext is not an EncounterReportDashboardViewModel.
             get { return DataContext as EncounterReportDashboardViewModel; }
+        }
+
+        public EncounterReportDashboardView(IDataAccessService dataAccessService)
+        {
+            InitializeComponent();
+            DataContext = new EncounterReportDashboardViewModel(dataAccessService, this);
         }
 
         public void CloseWindow()

@@ -1,5 +1,4 @@
 using ClinSchd.Infrastructure;
-using ClinSchd.Infrastructure.AsyncValidatableModel;
 using ClinSchd.Infrastructure.Interfaces;
 using ClinSchd.Infrastructure.Models;
 using Microsoft.Practices.Composite.Logging;
@@ -640,9 +639,8 @@ namespace ClinSchd.Modules.Reports.Reports
                 // Quoted so a folder path with spaces reaches the console as one argument.
                 string parm = "\"" + folder + "\"";
 
-                // Process.Start(string, string) uses shell execute, so starting the .jar depends
-                // on the file association for .jar.
-                Process.Start(javaFileName, parm);
+                // Shell execute starts the .jar through the file association for .jar.
+                Process.Start(new ProcessStartInfo(javaFileName, parm) { UseShellExecute = true });
             }
             catch (Exception e)
             {

@@ -1,9 +1,8 @@
 using ClinSchd.Infrastructure;
-using ClinSchd.Modules.Reports.Commands;
 using ClinSchd.Modules.Reports.Controllers;
 using ClinSchd.Modules.Reports.Reports;
 using Microsoft.Practices.Composite.Modularity;
-using Microsoft.Practices.Unity;
+using Unity;
 
 namespace ClinSchd.Modules.Reports
 {
