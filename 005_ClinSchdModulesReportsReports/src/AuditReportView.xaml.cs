@@ -141,38 +141,7 @@ namespace ClinSchd.Modules.Reports.Reports
         private void ExportAuditReport_Click(object sender, RoutedEventArgs e)
         {
             RadGridView grid = this.AuditReportGrid;
-            ObservableCollection<AuditRecord> queryResults = new ObservableCollection<AuditRecord>();
-
-            // TotalActions on this row needs no summing of its own, because it is derived from the
-            // summed fields.
-            AuditRecord totalsRecord = new AuditRecord { Scheduler = "Totals" };
-
-            foreach (var item in grid.Items)
-            {
-                // Items that are not AuditRecord are skipped and add nothing to the totals.
-                AuditRecord ar = item as AuditRecord;
-
-                if(ar!=null)
-                {
-                    queryResults.Add(ar);
-                    totalsRecord.PatientContacts += ar.PatientContacts;
-                    totalsRecord.APPTEntries += ar.APPTEntries;
-                    totalsRecord.APPTAppointmentsMade += ar.APPTAppointmentsMade;
-                    totalsRecord.APPTClosed += ar.APPTClosed;
-                    totalsRecord.MRTCOpened += ar.MRTCOpened;
-                    totalsRecord.MRTCClosed += ar.MRTCClosed;
-                    totalsRecord.EWLEntries += ar.EWLEntries;
-                    totalsRecord.EWLAppointmentsMade += ar.EWLAppointmentsMade;
-                    totalsRecord.EWLClosed += ar.EWLClosed;
-                    totalsRecord.PtCSchEntries += ar.PtCSchEntries;
-                    totalsRecord.PtCSchAppointmentsMade += ar.PtCSchAppointmentsMade;
-                    totalsRecord.ConsultAppointmentsMade += ar.ConsultAppointmentsMade;
-                    totalsRecord.AppointmentsCancelled += ar.AppointmentsCancelled;
-                }
-            }
-            // The totals row always goes last, even when the grid is empty, in which case every
-            // count is zero.
-            queryResults.Add(totalsRecord);
+            ObservableCollection<AuditRecord> queryResults = ViewModel.ExportRecords(grid.Items);
 
             System.Collections.Generic.IEnumerable<AuditRecord> itemsSource = queryResults;
 

@@ -173,13 +173,6 @@ namespace ClinSchd.Modules.Reports.Reports
                 pair.Value.Clear();
             }
 
-            // An empty filter asks for every scheduler. The synthetic ALL entry is matched by
-            // name, ignoring case.
-            string selectedFilter = string.Empty;
-            if (SelectedScheduleUser != null)
-                if (SelectedScheduleUser.Name.ToUpper() != "ALL")
-                    selectedFilter = SelectedScheduleUser.Ien;
-
             IsAsync = true;
 
             // The first delegate does the data call and the second handles its result. Both lock
@@ -188,7 +181,7 @@ namespace ClinSchd.Modules.Reports.Reports
             {
                 lock (args)
                 {
-                    args.Result = _dataAccessService.GetAuditReportData(StartDate, EndDate, selectedFilter, "");
+                    args.Result = ReadAuditData();
                 }
             },
             (s, args) =>
@@ -197,45 +190,7 @@ namespace ClinSchd.Modules.Reports.Reports
                 {
                     try
                     {
-                        if (args.Result != null)
-                        {
-                            List<System.Data.DataTable> dataTable = (List<System.Data.DataTable>)args.Result;
-                            if (dataTable.Count >= 1)
-                            {
-                                System.Data.DataTable table = dataTable[0];
-                                // The timestamp and the changed flag reset only when at least one
-                                // table came back. A failed read therefore forces a reload next
-                                // time.
-                                _lastAllRead = DateTime.Now;
-                                _criteriaHasChanged = false;
-                                _auditRecords.Clear();
-
-                                // int.Parse throws on an empty or non-numeric cell. The finally
-                                // block still resets the loading flag and shows the alert.
-                                foreach (System.Data.DataRow myRow in table.Rows)
-                                {
-                                    AuditRecord auditRecord = new AuditRecord
-                                    {
-                                        SchedulerIEN = myRow["USERIEN"].ToString(),
-                                        Scheduler = myRow["USERNAME"].ToString(),
-                                        PatientContacts = int.Parse(myRow["CONTACTS"].ToString()),
-                                        APPTEntries = int.Parse(myRow["APPTOPEN"].ToString()),
-                                        APPTAppointmentsMade = int.Parse(myRow["APPTMADE"].ToString()),
-                                        APPTClosed = int.Parse(myRow["APPTCLSD"].ToString()),
-                                        MRTCOpened = int.Parse(myRow["MRTCOPEN"].ToString()),
-                                        MRTCClosed = int.Parse(myRow["MRTCCLSD"].ToString()),
-                                        EWLEntries = int.Parse(myRow["EWLOPEN"].ToString()),
-                                        EWLAppointmentsMade = int.Parse(myRow["EWLMADE"].ToString()),
-                                        EWLClosed = int.Parse(myRow["EWLCLSD"].ToString()),
-                                        PtCSchEntries = int.Parse(myRow["PTCSOPEN"].ToString()),
-                                        PtCSchAppointmentsMade = int.Parse(myRow["PTCSMADE"].ToString()),
-                                        ConsultAppointmentsMade = int.Parse(myRow["CNSLTMD"].ToString()),
-                                        AppointmentsCancelled = int.Parse(myRow["APPTCXLD"].ToString())
-                                    };
-                                    _auditRecords.Add(auditRecord);
-                                }
-                            }
-                        }
+                        ShowAuditData(args.Result);
                     }
                     finally
                     {
@@ -249,6 +204,64 @@ namespace ClinSchd.Modules.Reports.Reports
                 }
             },
             true, false, "Loading Audit Data", string.Empty);
+        }
+
+        /// <summary>
+        /// The report for the chosen dates and scheduler. An empty filter asks for every scheduler;
+        /// the synthetic ALL entry is matched by name, ignoring case.
+        /// </summary>
+        public List<System.Data.DataTable> ReadAuditData()
+        {
+            string selectedFilter = string.Empty;
+            if (SelectedScheduleUser != null)
+                if (SelectedScheduleUser.Name.ToUpper() != "ALL")
+                    selectedFilter = SelectedScheduleUser.Ien;
+
+            return _dataAccessService.GetAuditReportData(StartDate, EndDate, selectedFilter, "");
+        }
+
+        /// <summary>One audit record per row of the first table read.</summary>
+        public void ShowAuditData(object result)
+        {
+            if (result != null)
+            {
+                List<System.Data.DataTable> dataTable = (List<System.Data.DataTable>)result;
+                if (dataTable.Count >= 1)
+                {
+                    System.Data.DataTable table = dataTable[0];
+                    // The timestamp and the changed flag reset only when at least one
+                    // table came back. A failed read therefore forces a reload next
+                    // time.
+                    _lastAllRead = DateTime.Now;
+                    _criteriaHasChanged = false;
+                    _auditRecords.Clear();
+
+                    // int.Parse throws on an empty or non-numeric cell. The finally
+                    // block still resets the loading flag and shows the alert.
+                    foreach (System.Data.DataRow myRow in table.Rows)
+                    {
+                        AuditRecord auditRecord = new AuditRecord
+                        {
+                            SchedulerIEN = myRow["USERIEN"].ToString(),
+                            Scheduler = myRow["USERNAME"].ToString(),
+                            PatientContacts = int.Parse(myRow["CONTACTS"].ToString()),
+                            APPTEntries = int.Parse(myRow["APPTOPEN"].ToString()),
+                            APPTAppointmentsMade = int.Parse(myRow["APPTMADE"].ToString()),
+                            APPTClosed = int.Parse(myRow["APPTCLSD"].ToString()),
+                            MRTCOpened = int.Parse(myRow["MRTCOPEN"].ToString()),
+                            MRTCClosed = int.Parse(myRow["MRTCCLSD"].ToString()),
+                            EWLEntries = int.Parse(myRow["EWLOPEN"].ToString()),
+                            EWLAppointmentsMade = int.Parse(myRow["EWLMADE"].ToString()),
+                            EWLClosed = int.Parse(myRow["EWLCLSD"].ToString()),
+                            PtCSchEntries = int.Parse(myRow["PTCSOPEN"].ToString()),
+                            PtCSchAppointmentsMade = int.Parse(myRow["PTCSMADE"].ToString()),
+                            ConsultAppointmentsMade = int.Parse(myRow["CNSLTMD"].ToString()),
+                            AppointmentsCancelled = int.Parse(myRow["APPTCXLD"].ToString())
+                        };
+                        _auditRecords.Add(auditRecord);
+                    }
+                }
+            }
         }
 
         private AuditRecord FindAuditRecord(string userIen, string userName)
@@ -301,28 +314,7 @@ namespace ClinSchd.Modules.Reports.Reports
             {
                 lock (args)
                 {
-                    if (args.Result != null)
-                    {
-                        List<ScheduleUser> users = (List<ScheduleUser>)args.Result;
-                        foreach (ScheduleUser user in users)
-                        {
-                            AuditRecord record = FindAuditRecord(user.Ien, user.Name);
-                        }
-                        // The synthetic ALL entry with Ien "0" is always placed first, followed by
-                        // the schedulers sorted by name.
-                        ScheduleUser all = new ScheduleUser() { Name = "ALL", Ien = "0" };
-                        List<ScheduleUser> declaredLists = new List<ScheduleUser>
-                        {
-                            all
-                        };
-                        declaredLists.AddRange((users.OrderBy(c => c.Name)).ToList());
-
-                        _scheduleUsers = declaredLists;
-                        // The field is set directly, not through the property, so the setter's Ien
-                        // comparison and its immediate reload are skipped.
-                        _selectedScheduleUser = all;
-                        NotifyPropertyChanged("ScheduleUsers");
-                    }
+                    ShowScheduleUsers(args.Result);
                     // The form is re-enabled and the indicator hidden even when no result came
                     // back.
                     IsFormEnabled = true;
@@ -330,6 +322,77 @@ namespace ClinSchd.Modules.Reports.Reports
                 }
             }, false);
         }
+
+        /// <summary>
+        /// The scheduler list read: each scheduler gets its audit record, and the list shown starts
+        /// with ALL.
+        /// </summary>
+        public void ShowScheduleUsers(object result)
+        {
+            if (result != null)
+            {
+                List<ScheduleUser> users = (List<ScheduleUser>)result;
+                foreach (ScheduleUser user in users)
+                {
+                    AuditRecord record = FindAuditRecord(user.Ien, user.Name);
+                }
+                // The synthetic ALL entry with Ien "0" is always placed first, followed by
+                // the schedulers sorted by name.
+                ScheduleUser all = new ScheduleUser() { Name = "ALL", Ien = "0" };
+                List<ScheduleUser> declaredLists = new List<ScheduleUser>
+                {
+                    all
+                };
+                declaredLists.AddRange((users.OrderBy(c => c.Name)).ToList());
+
+                _scheduleUsers = declaredLists;
+                // The field is set directly, not through the property, so the setter's Ien
+                // comparison and its immediate reload are skipped.
+                _selectedScheduleUser = all;
+                NotifyPropertyChanged("ScheduleUsers");
+            }
+        }
+
+        /// <summary>
+        /// The rows to export: the audit records among items, in their order, then one totals row.
+        /// TotalActions on that row needs no summing of its own, because it is derived from the
+        /// summed fields.
+        /// </summary>
+        public ObservableCollection<AuditRecord> ExportRecords(System.Collections.IEnumerable items)
+        {
+            ObservableCollection<AuditRecord> queryResults = new ObservableCollection<AuditRecord>();
+
+            AuditRecord totalsRecord = new AuditRecord { Scheduler = "Totals" };
+
+            foreach (var item in items)
+            {
+                // Items that are not AuditRecord are skipped and add nothing to the totals.
+                AuditRecord ar = item as AuditRecord;
+
+                if(ar!=null)
+                {
+                    queryResults.Add(ar);
+                    totalsRecord.PatientContacts += ar.PatientContacts;
+                    totalsRecord.APPTEntries += ar.APPTEntries;
+                    totalsRecord.APPTAppointmentsMade += ar.APPTAppointmentsMade;
+                    totalsRecord.APPTClosed += ar.APPTClosed;
+                    totalsRecord.MRTCOpened += ar.MRTCOpened;
+                    totalsRecord.MRTCClosed += ar.MRTCClosed;
+                    totalsRecord.EWLEntries += ar.EWLEntries;
+                    totalsRecord.EWLAppointmentsMade += ar.EWLAppointmentsMade;
+                    totalsRecord.EWLClosed += ar.EWLClosed;
+                    totalsRecord.PtCSchEntries += ar.PtCSchEntries;
+                    totalsRecord.PtCSchAppointmentsMade += ar.PtCSchAppointmentsMade;
+                    totalsRecord.ConsultAppointmentsMade += ar.ConsultAppointmentsMade;
+                    totalsRecord.AppointmentsCancelled += ar.AppointmentsCancelled;
+                }
+            }
+            // The totals row always goes last, even when the grid is empty, in which case every
+            // count is zero.
+            queryResults.Add(totalsRecord);
+            return queryResults;
+        }
+
         public bool IsFormEnabled
         {
             get => _isFormEnabled;

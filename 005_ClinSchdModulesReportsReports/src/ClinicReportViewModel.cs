@@ -66,10 +66,7 @@ namespace ClinSchd.Modules.Reports.Reports
                 {
                     lock (args)
                     {
-                        // A search uses Keys.ClinicResourceSearchMaxRecords as its page size;
-                        // browsing uses 100. The view's scroll logic compares against this value.
-                        PageSize = string.IsNullOrEmpty(searchStr) ? INITIAL_PAGE_SIZE : Keys.ClinicResourceSearchMaxRecords;
-                        args.Result = _dataAccessService.GetClinicData(PageSize, ref lastSub, ref searchStr);
+                        args.Result = ReadClinicPage(ref lastSub, ref searchStr);
                     }
                 },
                 (s, args) =>
@@ -92,72 +89,7 @@ namespace ClinSchd.Modules.Reports.Reports
                             try
                             {
 
-                                foreach (DataRow row in dataTable.Rows)
-                                {
-                                    ClinicRecord record = new ClinicRecord()
-                                    {
-                                        Clinic = row["CLINNAME"].ToString(),
-                                        Division = row["DIVNAME"].ToString(),
-                                        StopCode = row["STOP_CODE_ID"].ToString(),
-                                        Service = row["SERVICE"].ToString()
-                                    };
-                                    if (!string.IsNullOrEmpty(row["DATE"].ToString()))
-                                    {
-                                        // Only the text before the first '@' is parsed as the
-                                        // creation date. For example, "3/1/2020@0900" gives
-                                        // 3/1/2020.
-                                        char[] delim = new char[] { '@' };
-                                        string[] ay = row["DATE"].ToString().Split(delim);
-                                        record.CreateDT = DateTime.Parse(ay[0]);
-                                    }
-                                    // A blank or unparsable date leaves the value null.
-                                    if (DateTime.TryParse(row["INACTIVATE_DT"].ToString(), out var invalidDt))
-                                    {
-                                        record.InactiveDT = invalidDt;
-                                    }
-                                    if (DateTime.TryParse(row["REACTIVATE_DT"].ToString(), out invalidDt))
-                                    {
-                                        record.ReactiveDT = invalidDt;
-                                    }
-                                    record.AppType = row["DEF-APPT-TYPE_NAME"].ToString();
-                                    record.DefaultProv = "";
-                                    record.AdditionalProvs = "";
-                                    string provider_data = row["PROVIDERS"].ToString();
-                                    if (!string.IsNullOrEmpty(provider_data))
-                                    {
-                                        char[] delim = new char[] { '|' };
-                                        // Providers are separated by '|', and fields within a
-                                        // provider by ";;". Field 1 is the name and field 2 the
-                                        // default flag. For example, "1;;SMITH;;YES|2;;JONES;;NO"
-                                        // gives DefaultProv "SMITH" and AdditionalProvs "JONES". A
-                                        // segment with fewer than three fields throws.
-                                        string[] segments = provider_data.Split(delim);
-                                        string[] fields_delim = new string[]{";;"};
-                                        string non_def = "";
-                                        string def = "";
-                                        foreach (string item in segments)
-                                        {
-                                            string[] item_fields = item.Split(fields_delim,StringSplitOptions.None);
-                                            if (item_fields[2] == "YES")
-                                                def += (string.IsNullOrEmpty(def) ? "" : ";") + item_fields[1];
-                                            else
-                                                non_def += (string.IsNullOrEmpty(non_def) ? "" : ";") + item_fields[1];
-                                        }
-                                        record.DefaultProv = def;
-                                        record.AdditionalProvs = non_def;
-                                    }
-                                    string appt_length = row["APPTLEN"].ToString();
-                                    // A blank length becomes 0, while non-numeric text throws.
-                                    if (string.IsNullOrEmpty(appt_length)) appt_length = "0";
-                                    record.ApptLength = int.Parse(appt_length);
-                                    // "V" in VAPPTLEN shows as YES; any other value shows blank.
-                                    record.Variable = (row["VAPPTLEN"].ToString() == "V")? "YES" : "";
-                                    if (int.TryParse(row["MAXDAYS"].ToString(), out int invalidInt))
-                                    {
-                                        record.MaxDays = invalidInt;
-                                    }
-                                    _clinicRecords.Add(record);
-                                }
+                                AddClinicRecords(dataTable);
                                 // This warns when a search fills exactly one page and the server
                                 // reports more rows.
                                 if (PageSize != INITIAL_PAGE_SIZE && _clinicRecords.Count == PageSize &&
@@ -182,6 +114,88 @@ namespace ClinSchd.Modules.Reports.Reports
                         }
                     }
                 });
+        }
+
+        /// <summary>
+        /// One page of clinics from lastSub on; lastSub becomes the key of the next page. A search
+        /// uses Keys.ClinicResourceSearchMaxRecords as its page size; browsing uses 100. The view's
+        /// scroll logic compares against this value.
+        /// </summary>
+        public DataTable ReadClinicPage(ref string lastSub, ref string searchStr)
+        {
+            PageSize = string.IsNullOrEmpty(searchStr) ? INITIAL_PAGE_SIZE : Keys.ClinicResourceSearchMaxRecords;
+            return _dataAccessService.GetClinicData(PageSize, ref lastSub, ref searchStr);
+        }
+
+        /// <summary>Adds one clinic record per row after the records already shown.</summary>
+        public void AddClinicRecords(DataTable dataTable)
+        {
+            foreach (DataRow row in dataTable.Rows)
+            {
+                ClinicRecord record = new ClinicRecord()
+                {
+                    Clinic = row["CLINNAME"].ToString(),
+                    Division = row["DIVNAME"].ToString(),
+                    StopCode = row["STOP_CODE_ID"].ToString(),
+                    Service = row["SERVICE"].ToString()
+                };
+                if (!string.IsNullOrEmpty(row["DATE"].ToString()))
+                {
+                    // Only the text before the first '@' is parsed as the
+                    // creation date. For example, "3/1/2020@0900" gives
+                    // 3/1/2020.
+                    char[] delim = new char[] { '@' };
+                    string[] ay = row["DATE"].ToString().Split(delim);
+                    record.CreateDT = DateTime.Parse(ay[0]);
+                }
+                // A blank or unparsable date leaves the value null.
+                if (DateTime.TryParse(row["INACTIVATE_DT"].ToString(), out var invalidDt))
+                {
+                    record.InactiveDT = invalidDt;
+                }
+                if (DateTime.TryParse(row["REACTIVATE_DT"].ToString(), out invalidDt))
+                {
+                    record.ReactiveDT = invalidDt;
+                }
+                record.AppType = row["DEF-APPT-TYPE_NAME"].ToString();
+                record.DefaultProv = "";
+                record.AdditionalProvs = "";
+                string provider_data = row["PROVIDERS"].ToString();
+                if (!string.IsNullOrEmpty(provider_data))
+                {
+                    char[] delim = new char[] { '|' };
+                    // Providers are separated by '|', and fields within a
+                    // provider by ";;". Field 1 is the name and field 2 the
+                    // default flag. For example, "1;;SMITH;;YES|2;;JONES;;NO"
+                    // gives DefaultProv "SMITH" and AdditionalProvs "JONES". A
+                    // segment with fewer than three fields throws.
+                    string[] segments = provider_data.Split(delim);
+                    string[] fields_delim = new string[]{";;"};
+                    string non_def = "";
+                    string def = "";
+                    foreach (string item in segments)
+                    {
+                        string[] item_fields = item.Split(fields_delim,StringSplitOptions.None);
+                        if (item_fields[2] == "YES")
+                            def += (string.IsNullOrEmpty(def) ? "" : ";") + item_fields[1];
+                        else
+                            non_def += (string.IsNullOrEmpty(non_def) ? "" : ";") + item_fields[1];
+                    }
+                    record.DefaultProv = def;
+                    record.AdditionalProvs = non_def;
+                }
+                string appt_length = row["APPTLEN"].ToString();
+                // A blank length becomes 0, while non-numeric text throws.
+                if (string.IsNullOrEmpty(appt_length)) appt_length = "0";
+                record.ApptLength = int.Parse(appt_length);
+                // "V" in VAPPTLEN shows as YES; any other value shows blank.
+                record.Variable = (row["VAPPTLEN"].ToString() == "V")? "YES" : "";
+                if (int.TryParse(row["MAXDAYS"].ToString(), out int invalidInt))
+                {
+                    record.MaxDays = invalidInt;
+                }
+                _clinicRecords.Add(record);
+            }
         }
     }
     public class ClinicRecord

@@ -112,8 +112,7 @@ namespace ClinSchd.Modules.Reports.Reports
                     patientValue = PatientSearchResults.SelectedValue.ToString();
                 if (CmbClinicComboBox.SelectedValue != null)
                     cliniccValue = CmbClinicComboBox.SelectedValue.ToString();
-                // Replacing the whole list raises the change notification that refreshes the grid.
-                ViewModel.NonDisplayPatientRequests = ViewModel.DataAccessService.GetNonDisplayPatientRequests(patientValue, cliniccValue);
+                ViewModel.LoadNonDisplayPatientRequests(patientValue, cliniccValue);
                 Mouse.OverrideCursor = null;
             }
 

@@ -34,6 +34,15 @@ namespace ClinSchd.Modules.Reports.Reports
 
         public IList<string> PatientListStr { get; set; }
 
+        /// <summary>
+        /// The requests of the patient, of the clinic, or of both; an empty IEN leaves that filter
+        /// out. Replacing the whole list raises the change notification that refreshes the grid.
+        /// </summary>
+        public void LoadNonDisplayPatientRequests(string patientIen, string clinicIen)
+        {
+            NonDisplayPatientRequests = DataAccessService.GetNonDisplayPatientRequests(patientIen, clinicIen);
+        }
+
         public IList<Patient> PatientList
         {
             get => _patientList;

@@ -48,35 +48,11 @@ namespace ClinSchd.Modules.Reports.Reports
             CloseWindow();
         }
 
-        /// <summary>
-        /// The export is built from the view model's full VeteranRecords collection, not from the
-        /// grid's view, so grid filters and sorting do not change what is exported.
-        /// </summary>
         private void ExportVeteranReport_Click(object sender, RoutedEventArgs e)
         {
             RadGridView gridView = this.VeteranReportGrid;
 
-            var exportData = ViewModel.VeteranRecords.Select(veteranRecord => new VeteranRequestExport
-            {
-                AppointmentRequestType = veteranRecord.AppointmentRequestType,
-                ClinicService = veteranRecord.ClinicServiceSpecialtyMerge,
-                Comment = veteranRecord.RequestManagementCommentTrunc,
-                EmailContactAttempts = veteranRecord.EmailContactAttempts,
-                EnteredDate = veteranRecord.OriginatingDateDisplay,
-                Institution = veteranRecord.InstitutionE,
-                LetterContactDate = veteranRecord.LetterContactDate,
-                PatientComment = veteranRecord.PatientComment,
-                PatientName = veteranRecord.Patient.Name,
-                PhoneContactAttempts = veteranRecord.PhoneContactAttempts,
-                PidDate = veteranRecord.DesiredPidDate,
-                Priority = veteranRecord.Patient.PriorityGroup,
-                RequestedBy = veteranRecord.RequestedByProviderMerge,
-                Requestor = veteranRecord.RequestedByText,
-                SSNFormatted = veteranRecord.Patient.SSNFormatted,
-                SecureMessageContactAttempts = veteranRecord.SecureMessageContactAttempts,
-                TextContactAttempts = veteranRecord.TextContactAttempts,
-                WaitTime = veteranRecord.WaitTime
-            }).ToList();
+            var exportData = ViewModel.ExportRecords();
 
             ExportReportToExcel.ExportReport("Veteran Report", exportData, false);
         }

@@ -6,6 +6,7 @@ using ClinSchd.Infrastructure;
 using ClinSchd.Infrastructure.Interfaces;
 using ClinSchd.Infrastructure.Models;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace ClinSchd.Modules.Reports.Reports
 {
@@ -79,10 +80,7 @@ namespace ClinSchd.Modules.Reports.Reports
                     {
                         try
                         {
-                            // Replacing the collection raises VeteranRecords so bindings pick up
-                            // the new instance. A result that is not a List<AppointmentRequest>
-                            // gives an empty list.
-                            VeteranRecords = new ObservableCollection<AppointmentRequest>(args.Result as List<AppointmentRequest>??new List<AppointmentRequest>());
+                            ShowVeteranData(args.Result);
                         }
                         finally
                         {
@@ -110,6 +108,44 @@ namespace ClinSchd.Modules.Reports.Reports
                         }
                     }
                 });
+        }
+
+        /// <summary>
+        /// Replacing the collection raises VeteranRecords so bindings pick up the new instance. A
+        /// result that is not a List<AppointmentRequest> gives an empty list.
+        /// </summary>
+        public void ShowVeteranData(object result)
+        {
+            VeteranRecords = new ObservableCollection<AppointmentRequest>(result as List<AppointmentRequest>??new List<AppointmentRequest>());
+        }
+
+        /// <summary>
+        /// The export rows, built from the full VeteranRecords collection, not from the grid's view,
+        /// so grid filters and sorting do not change what is exported.
+        /// </summary>
+        public List<VeteranRequestExport> ExportRecords()
+        {
+            return VeteranRecords.Select(veteranRecord => new VeteranRequestExport
+            {
+                AppointmentRequestType = veteranRecord.AppointmentRequestType,
+                ClinicService = veteranRecord.ClinicServiceSpecialtyMerge,
+                Comment = veteranRecord.RequestManagementCommentTrunc,
+                EmailContactAttempts = veteranRecord.EmailContactAttempts,
+                EnteredDate = veteranRecord.OriginatingDateDisplay,
+                Institution = veteranRecord.InstitutionE,
+                LetterContactDate = veteranRecord.LetterContactDate,
+                PatientComment = veteranRecord.PatientComment,
+                PatientName = veteranRecord.Patient.Name,
+                PhoneContactAttempts = veteranRecord.PhoneContactAttempts,
+                PidDate = veteranRecord.DesiredPidDate,
+                Priority = veteranRecord.Patient.PriorityGroup,
+                RequestedBy = veteranRecord.RequestedByProviderMerge,
+                Requestor = veteranRecord.RequestedByText,
+                SSNFormatted = veteranRecord.Patient.SSNFormatted,
+                SecureMessageContactAttempts = veteranRecord.SecureMessageContactAttempts,
+                TextContactAttempts = veteranRecord.TextContactAttempts,
+                WaitTime = veteranRecord.WaitTime
+            }).ToList();
         }
     }
 }
