@@ -37,9 +37,15 @@ namespace ClinSchd.Modules.Reports.Reports
         private ScheduleUser _selectedScheduleUser = null;
 
         public AuditReportViewModel(IDataAccessService dataAccessService, AuditReportView view)
+            : this(dataAccessService)
+        {
+            _view = view;
+        }
+
+        /// <summary>The model without its view: the data calls and the rows they give.</summary>
+        public AuditReportViewModel(IDataAccessService dataAccessService)
         {
             _dataAccessService = dataAccessService;
-            _view = view;
         }
 
         public ObservableCollection<AuditRecord> AuditRecords { get => _auditRecords; set => _auditRecords = value; }

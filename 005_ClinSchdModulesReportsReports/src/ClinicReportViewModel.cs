@@ -23,9 +23,15 @@ namespace ClinSchd.Modules.Reports.Reports
         private ObservableCollection<ClinicRecord> _clinicRecords = new ObservableCollection<ClinicRecord>();
 
         public ClinicReportViewModel(IDataAccessService dataAccessService, ClinicReportView view)
+            : this(dataAccessService)
+        {
+            View = view;
+        }
+
+        /// <summary>The model without its view: the data calls and the rows they give.</summary>
+        public ClinicReportViewModel(IDataAccessService dataAccessService)
         {
             _dataAccessService = dataAccessService;
-            View = view;
         }
 
         public ClinicReportViewModel ViewModel { get; set; }

@@ -23,9 +23,15 @@ namespace ClinSchd.Modules.Reports.Reports
         private ObservableCollection<AppointmentRequest> _veteranRecords = new ObservableCollection<AppointmentRequest>();
 
         public VeteranReportViewModel(IDataAccessService dataAccessService, VeteranReportView view)
+            : this(dataAccessService)
+        {
+            View = view;
+        }
+
+        /// <summary>The model without its view: the data call and the rows it gives.</summary>
+        public VeteranReportViewModel(IDataAccessService dataAccessService)
         {
             _dataAccessService = dataAccessService;
-            View = view;
         }
 
         public VeteranReportViewModel ViewModel { get; set; }
