@@ -353,9 +353,10 @@ namespace ClinSchd.Modules.Reports.Reports
 
                 _scheduleUsers = declaredLists;
                 // The field is set directly, not through the property, so the setter's Ien
-                // comparison and its immediate reload are skipped.
+                // comparison and its immediate reload are skipped; the list then shows ALL.
                 _selectedScheduleUser = all;
                 NotifyPropertyChanged("ScheduleUsers");
+                NotifyPropertyChanged("SelectedScheduleUser");
             }
         }
 
