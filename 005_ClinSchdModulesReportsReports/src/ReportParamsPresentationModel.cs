@@ -1,10 +1,12 @@
 using System;
+using System.ComponentModel;
 
 namespace ClinSchd.Modules.Reports.Reports
 {
-    public class ReportParamsPresentationModel : IReportParamsPresentationModel
+    public class ReportParamsPresentationModel : IReportParamsPresentationModel, INotifyPropertyChanged
     {
         private object _report;
+        private string _title;
 
         public ReportParamsPresentationModel(IReportParamsView view)
         {
@@ -12,9 +14,19 @@ namespace ClinSchd.Modules.Reports.Reports
             View.DataContext = this;
         }
 
+        public event PropertyChangedEventHandler PropertyChanged;
+
         public IReportParamsView View { get; }
 
-        public string Title { get; set; }
+        public string Title
+        {
+            get { return _title; }
+            set
+            {
+                _title = value;
+                PropertyChanged?.Invoke(this, new PropertyChangedEventArgs("Title"));
+            }
+        }
 
         public Func<object> CreateReport { get; set; }
 
