@@ -6,6 +6,10 @@
 // status, the rest is the body. A request with no such file gets 404 and an empty body. Each request is
 // appended to requests.log in the data folder as one JSON line (Method, Url = path and query,
 // Headers, Body). It computes nothing of the program's.
+// It also answers the veteran appointment request services: a SOAP request (one carrying a
+// SOAPAction header) is answered from "<request path>/<operation>.txt", the operation being the
+// action's last segment; and a file "<name>.headers.txt" beside a reply file "<name>.txt" gives
+// the reply's headers, one "Name: value" a line (e.g. Location, Set-Cookie, Content-Type).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -94,6 +98,13 @@ namespace WebServicesStandIn
 
             string path = Uri.UnescapeDataString(request.Url.AbsolutePath).Trim('/');
             string file = Path.Combine(new[] { _dataFolder }.Concat(path.Split('/')).Concat(new[] { request.HttpMethod + ".txt" }).ToArray());
+            string soapAction = request.Headers["SOAPAction"];
+            if (!string.IsNullOrEmpty(soapAction))
+                file = Path.Combine(Path.GetDirectoryName(file), soapAction.Trim('"').Split('/').Last() + ".txt");
+            string headersFile = Path.ChangeExtension(file, ".headers.txt");
+            if (File.Exists(headersFile))
+                foreach (string line in File.ReadAllLines(headersFile).Where(line => line.Contains(':')))
+                    context.Response.Headers.Add(line.Substring(0, line.IndexOf(':')).Trim(), line.Substring(line.IndexOf(':') + 1).Trim());
             int status = 404;
             string reply = "";
             if (File.Exists(file))

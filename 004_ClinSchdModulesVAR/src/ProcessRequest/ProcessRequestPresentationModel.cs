@@ -61,6 +61,7 @@ namespace ClinSchd.Modules.VAR.ProcessRequest
 
             // Setup commands for buttons
             CloseCommand = new DelegateCommand<string>(ExecuteCloseCommand, CanExecuteCloseCommand);
+            SaveCommand = new DelegateCommand<string>(ExecuteSaveCommand, CanExecuteSaveCommand);
         }
         #endregion
 
@@ -97,6 +98,39 @@ namespace ClinSchd.Modules.VAR.ProcessRequest
                     canSave = AppointmentDateTime.HasValue && string.IsNullOrEmpty(ResourceName) == false;
 
             return canSave;
+        }
+
+        /// <summary>
+        /// Records the request at the request service: booked with its appointment and detail
+        /// code, or not booked with its detail code; then sends the message, if any, to the
+        /// veteran. A failure keeps the dialog open with the service's messages.
+        /// </summary>
+        public async void ExecuteSaveCommand(string command)
+        {
+            var request = _processRequestModel.Request;
+            const string messageKey = "ProcessRequest";
+            bool saved;
+            if (_processRequestModel.ProcessType == ProcessTypes.Booked)
+            {
+                var vaosRequest = await _webServiceAPI.GetNonMappedAppointmentRequestAsync(messageKey, request.APPOINTMENT_REQUEST_ID);
+                saved = vaosRequest != null && await _webServiceAPI.BookAppointmentAsync(vaosRequest,
+                    request.BOOKED_APPT_DATETIME?.ToString("MM/dd/yyyy HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture),
+                    new NameValue(request.PROVIDER_NAME, request.DetailCode?.DETAIL_CODE_ID));
+            }
+            else
+                saved = await _webServiceAPI.DispositionRequest(messageKey, request.APPOINTMENT_REQUEST_ID, request.DetailCode?.DETAIL_CODE_ID);
+
+            if (saved && string.IsNullOrEmpty(request.NewMessage) == false)
+                await _webServiceAPI.SendAppointmentRequestMessage(request, new APPOINTMENT_REQUEST_MESSAGE { MESSAGE_TEXT = request.NewMessage });
+
+            if (saved)
+            {
+                View.DialogResult = true;
+                return;
+            }
+            var messages = _webServiceAPI.MessagesPop(messageKey);
+            messages.AddRange(_webServiceAPI.MessagesPop("BookAppointmentAsync"));
+            View.AlertUser(string.Join("\n", messages), ProcessTitle);
         }
 
         #endregion

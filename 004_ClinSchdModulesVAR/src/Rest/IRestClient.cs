@@ -1,7 +1,7 @@
 using System.Net.Http;
 using System.Threading.Tasks;
 using ClinSchd.Modules.VAR.Rest.Models;
-using Microsoft.Practices.Unity;
+using Unity;
 
 namespace ClinSchd.Modules.VAR.Rest
 {

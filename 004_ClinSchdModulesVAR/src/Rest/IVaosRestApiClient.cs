@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using ClinSchd.Modules.VAR.Rest.Models;
-using Microsoft.Practices.Unity;
+using Unity;
 using ClinSchd.Infrastructure.Models;
 using AppointmentRequest = ClinSchd.Modules.VAR.Rest.Models.AppointmentRequest;
 

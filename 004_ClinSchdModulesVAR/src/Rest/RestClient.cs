@@ -49,13 +49,11 @@ namespace ClinSchd.Modules.VAR.Rest
         public RestClient()
         {
             // With no host configured, the shared client keeps whatever base address and headers
-            // it already had.
-            if (!String.IsNullOrEmpty(this.HostName))
+            // it already had. BaseAddress and the default headers belong to the shared static
+            // client and are set by the first instance only: setting BaseAddress after the client
+            // has sent a request throws, and clearing the headers would drop the session.
+            if (!String.IsNullOrEmpty(this.HostName) && _httpClient.BaseAddress == null)
             {
-                // BaseAddress and the default headers belong to the shared static client. Each new
-                // instance resets them, which also clears any Cookie or Authorization header an
-                // earlier login set. Setting BaseAddress after the client has sent a request
-                // throws.
                 _httpClient.BaseAddress = new Uri(this.HostName);
                 _httpClient.DefaultRequestHeaders.Clear();
                 _httpClient.DefaultRequestHeaders.ConnectionClose = false;
@@ -192,9 +190,15 @@ namespace ClinSchd.Modules.VAR.Rest
             }
         }
 
+        /// <summary>
+        /// Trades the authorization code for the access token at the scheduling path's
+        /// oauth/token, within the signed-in session.
+        /// </summary>
         public async Task<OAuthToken> GetTokenAsync(string code)
         {
-            return _token;
+            HttpResponseMessage response = await _httpClient.GetAsync(ClientResourcePath + AuthTokenPath + "?code=" + HttpUtility.UrlEncode(code));
+            dynamic token = await ParseJsonResponseAsync(response);
+            return token == null ? null : new OAuthToken { accessToken = (string)token.accessToken };
         }
 
         public async Task<bool> LoginAsync(string accessCode, string verifyCode, string facilityCode)
@@ -216,13 +220,15 @@ namespace ClinSchd.Modules.VAR.Rest
             });
             HttpResponseMessage pwSubmitAttempt = await doAuthServicePostAsync("provider/security_check", content);
             var headers = pwSubmitAttempt.Headers;
+            // A refused sign-on answers without the session cookie.
+            IEnumerable<string> setCookies;
+            if (!headers.TryGetValues("Set-Cookie", out setCookies) || !setCookies.Any(x => x.StartsWith(RestClient.SESSION_ID_COOKIE_NAME)))
+                return false;
             // The security check is expected to answer with a redirect. AllowAutoRedirect is off,
             // so the Location header stays readable here rather than being followed.
             var locationHeaderEnumerator = pwSubmitAttempt.Headers.GetValues("Location").GetEnumerator();
             locationHeaderEnumerator.MoveNext();
             var location = locationHeaderEnumerator.Current;
-            // First throws if no Set-Cookie value starts with JSESSIONID, and GetValues throws if
-            // the header is missing entirely. So the empty check below never sees a null.
             string cookieString = pwSubmitAttempt.Headers.GetValues("Set-Cookie").First(x => x.StartsWith(RestClient.SESSION_ID_COOKIE_NAME));
             if (!string.IsNullOrEmpty(cookieString))
             {
@@ -231,8 +237,8 @@ namespace ClinSchd.Modules.VAR.Rest
                 // "JSESSIONID=abc123; Path=/" this gives "abc123".
                 _sessionID = cookieString.Split(new char[] { ';' })[0].Split(new char[] { '=' })[1];
                 // The handler has UseCookies off, so the session only reaches later requests
-                // through this default Cookie header. It is added on every successful login and
-                // never removed.
+                // through this default Cookie header; a new login replaces the old one.
+                _httpClient.DefaultRequestHeaders.Remove("Cookie");
                 _httpClient.DefaultRequestHeaders.Add("Cookie", "JSESSIONID=" + _sessionID);
             }
             return true;
@@ -296,7 +302,7 @@ namespace ClinSchd.Modules.VAR.Rest
                 queryParams = "?" + queryParams;
             }
             var response = await _httpClient.GetAsync(ClientResourcePath + endpoint + queryParams);
-            return this.ParseJsonResponseAsync(response);
+            return await this.ParseJsonResponseAsync(response);
         }
 
         public Task<object> GetAsyncMocked(string endpoint, string queryParams = "", bool secured = false)
@@ -307,13 +313,13 @@ namespace ClinSchd.Modules.VAR.Rest
             if (endpoint.EndsWith("/messages"))
             {
                 // The endpoint is split on '/' by index: index 2 is taken as the assigning
-                // authority, 3 as the patient id, and 6 as the system and request id. A path with
-                // fewer than 7 segments throws IndexOutOfRangeException.
+                // authority, 3 as the patient id, 6 as the system id and 8 as the request id. A
+                // path with fewer than 9 segments throws IndexOutOfRangeException.
                 var sections = endpoint.Split('/');
                 var assigningAuthority = sections[2];
                 var patientId = sections[3];
                 var systemId = sections[6];
-                var requestId = sections[6];
+                var requestId = sections[8];
 
                 //content
                 var data = @"{
@@ -357,6 +363,7 @@ namespace ClinSchd.Modules.VAR.Rest
                 data = data.Replace("#patientId#", patientId);
                 data = data.Replace("#systemId#", systemId);
                 data = data.Replace("#assiningAuthority#", assigningAuthority);
+                data = data.Replace("#assigningAuthority#", assigningAuthority);
                 // The placeholders are replaced by plain text substitution. Values containing
                 // quotes would change the JSON.
                 data = data.Replace("#now#", DateTime.Now.ToString("MM/dd/yyyy HH:mm:ss"));

@@ -1,5 +1,4 @@
 using ClinSchd.Infrastructure;
-using ClinSchd.Infrastructure.Messaging;
 using ClinSchd.Modules.VAR.ProcessRequest;
 using ClinSchd.Modules.VAR.Rest;
 using ClinSchd.Modules.VAR.VAR;
@@ -7,7 +6,7 @@ using Microsoft.Practices.Composite.Events;
 using Microsoft.Practices.Composite.Logging;
 using Microsoft.Practices.Composite.Modularity;
 using Microsoft.Practices.Composite.Presentation.Regions;
-using Microsoft.Practices.Unity;
+using Unity;
 using System;
 using System.Threading.Tasks;
 using System.Windows;

@@ -3,14 +3,12 @@ using System.Threading.Tasks;
 using System.Timers;
 using System.Collections.Generic;
 using TELDANO_VAR_Service;
-using Microsoft.Practices.Unity;
+using Unity;
 using System.Windows;
 using System.Windows.Controls;
 
 using ClinSchd.Infrastructure;
 using ClinSchd.Modules.VAR.VAR;
-using ClinSchd.Infrastructure.Messaging;
-using ClinSchd.Modules.VAR.Helpers;
 using ClinSchd.Infrastructure.Models;
 using ClinSchd.Modules.VAR.Rest.Models;
 using ClinSchd.Modules.VAR.Rest;
