@@ -1,5 +1,6 @@
 using System.Collections.ObjectModel;
 using System.Linq;
+using System.Windows;
 using ClinSchd.Infrastructure;
 using ClinSchd.Infrastructure.Events;
 using ClinSchd.Infrastructure.Interfaces;
@@ -112,6 +113,8 @@ namespace ClinSchd.Modules.VAR.Controllers
         {
             var model = _container.Resolve<IProcessRequestPresentationModel>();
             model.ProcessRequestModel = processRequestModel;
+            if (model.View is Window view)
+                view.Owner = processRequestModel.Owner as Window;
             _varService.ShowDialog(model.View, model, null);
         }
     }

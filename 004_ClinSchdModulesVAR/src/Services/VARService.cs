@@ -51,7 +51,7 @@ namespace ClinSchd.Modules.VAR.Services
         public void ShowDialog<ProcessRequestPresentationModel>(IProcessRequestView view, ProcessRequestPresentationModel viewModel, Action onDialogClose)
         {
             view.DataContext = viewModel;
-            if (view is Window window)
+            if (view is Window window && window.Owner == null)
                 window.Owner = Keys.MainWindow;
             view.ShowDialog();
             onDialogClose?.Invoke();

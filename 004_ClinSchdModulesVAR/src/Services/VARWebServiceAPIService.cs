@@ -178,23 +178,33 @@ namespace ClinSchd.Modules.VAR.Services
         /// </summary>
         public async Task<APPOINTMENT_REQUEST> GetAppointmentRequestAsync(string messageKey, string appointment_request_id)
         {
-            var known = KnownRequest(appointment_request_id);
-            if (known != null)
-            {
-                try
-                {
-                    var locked = await _restApi.LockAppointmentRequestAsync(known.PatientIdentifier.AssigningAuthority,
-                        known.PatientIdentifier.UniqueId, known.DataIdentifier.SystemId, appointment_request_id);
-                    if (locked == null)
-                        AddMessage(messageKey, "Veteran request " + appointment_request_id + " could not be locked.");
-                }
-                catch (Exception e) when (IsServiceException(e))
-                {
-                    AddMessage(messageKey, e.Message);
-                }
-            }
+            await LockAppointmentRequest(messageKey, appointment_request_id);
+            return await ReadAppointmentRequest(messageKey, appointment_request_id);
+        }
+
+        private async Task<APPOINTMENT_REQUEST> ReadAppointmentRequest(string messageKey, string appointment_request_id)
+        {
             var request = await GetNonMappedAppointmentRequestAsync(messageKey, appointment_request_id);
             return request == null ? null : (APPOINTMENT_REQUEST)MapListItem(request, new APPOINTMENT_REQUEST());
+        }
+
+        /// <summary>Whether the service locked the request for this user.</summary>
+        private async Task<bool> LockAppointmentRequest(string messageKey, string appointment_request_id)
+        {
+            var known = KnownRequest(appointment_request_id);
+            if (known == null) return false;
+            try
+            {
+                var locked = await _restApi.LockAppointmentRequestAsync(known.PatientIdentifier.AssigningAuthority,
+                    known.PatientIdentifier.UniqueId, known.DataIdentifier.SystemId, appointment_request_id);
+                if (locked != null) return true;
+                AddMessage(messageKey, "Veteran request " + appointment_request_id + " could not be locked.");
+            }
+            catch (Exception e) when (IsServiceException(e))
+            {
+                AddMessage(messageKey, e.Message);
+            }
+            return false;
         }
 
         public async Task<bool> UnlockAppointmentRequest(string messageKey, string appointment_request_id)
@@ -237,10 +247,12 @@ namespace ClinSchd.Modules.VAR.Services
         public async Task<AppointmentRequestItemPresentationModel> GetAppointmentRequestItemPresentationModel(
             string messageKey, string appointment_request_id, IUnityContainer container)
         {
-            var request = await GetAppointmentRequestAsync(messageKey, appointment_request_id);
+            bool locked = await LockAppointmentRequest(messageKey, appointment_request_id);
+            var request = await ReadAppointmentRequest(messageKey, appointment_request_id);
             if (request == null) return null;
             var model = container.Resolve<AppointmentRequestItemPresentationModel>();
             model.Request = request;
+            model.IsLocked = locked;
             return model;
         }
 

@@ -72,7 +72,6 @@ namespace ClinSchd.Modules.VAR.VAR
             {
                 _request = value;
                 Model = value;
-                IsLocked = value != null;
             }
         }
 

@@ -70,7 +70,6 @@ namespace ClinSchd.Modules.VAR.VAR
                 Request = Model.Request,
                 ProcessTitle = title + ": " + Model.PatientName,
                 Owner = this,
-                ResourceID = Model.Request.PROVIDER_ID,
                 ResourceName = Model.Request.PROVIDER_NAME
             });
         }
