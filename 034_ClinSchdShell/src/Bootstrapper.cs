@@ -8,6 +8,7 @@ using ClinSchd.Infrastructure.TraceLogLibrary.Classes;
 using ClinSchd.Modules.DataAccess.Services;
 using ClinSchd.Modules.Prerequisites;
 using ClinSchd.Modules.Reports;
+using ClinSchd.Modules.VAR;
 using Microsoft.Practices.Composite.Events;
 using Microsoft.Practices.Composite.Presentation.Regions;
 using Microsoft.Practices.Composite.Regions;
@@ -56,6 +57,7 @@ namespace ClinSchd.Shell
         {
             Container.Resolve<PrerequisitesModule>().Initialize();
             Container.Resolve<ReportsModule>().Initialize();
+            Container.Resolve<VARModule>().Initialize();
         }
 
         /// <summary>
