@@ -1,5 +1,6 @@
 using Microsoft.Practices.Composite.Modularity;
-using Microsoft.Practices.Unity;
+using Unity;
+using Unity.Lifetime;
 using System.Windows;
 using Microsoft.Practices.Composite.Regions;
 using ClinSchd.Modules.Navigation.Controllers;

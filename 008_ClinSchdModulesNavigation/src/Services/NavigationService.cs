@@ -1,4 +1,4 @@
-using Microsoft.Practices.Unity;
+using Unity;
 using ClinSchd.Infrastructure;
 using System.Windows.Controls;
 using ClinSchd.Infrastructure.Models;

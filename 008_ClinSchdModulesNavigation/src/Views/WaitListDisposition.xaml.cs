@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using ClinSchd.Infrastructure;
@@ -23,8 +22,6 @@ namespace ClinSchd.Modules.Navigation.Views
         public Patient PatientToRemove;
         public AppointmentRequest RequestToRemove;
 
-        private OVIDDataTableRepository _adt;
-
         public WaitListDisposition()
         {
             InitializeComponent();
@@ -34,8 +31,6 @@ namespace ClinSchd.Modules.Navigation.Views
 
         private void OK_Click(object sender, RoutedEventArgs e)
         {
-            _adt = OVIDDataTableRepository.Instance;
-
             // With no disposition chosen the dialog stays open and nothing is sent.
             if (DispositionList.SelectedItem == null)
             {
@@ -45,9 +40,9 @@ namespace ClinSchd.Modules.Navigation.Views
             {
                 var dispostionSelctedItem = DispositionList.SelectedItem.ToString();
 
-                // Sent in this order: request IEN, then disposition text.
-                var parameters = new List<string> {RequestToRemove.RequestManagmentIen, dispostionSelctedItem};
-                _adt.callOVIDRPC("SDEC WLCLOSE", parameters);
+                WaitListDispositionViewModel.WaitListIen = RequestToRemove.RequestManagmentIen;
+                WaitListDispositionViewModel.WaitListDisposition = dispostionSelctedItem;
+                WaitListDispositionViewModel.CloseWaitListRequest();
 
                 // Set only after the call returns; if callOVIDRPC throws, the window stays open.
                 DialogResult = true;
