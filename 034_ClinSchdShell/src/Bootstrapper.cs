@@ -6,6 +6,7 @@ using ClinSchd.Infrastructure.Interfaces;
 using ClinSchd.Infrastructure.Models;
 using ClinSchd.Infrastructure.TraceLogLibrary.Classes;
 using ClinSchd.Modules.DataAccess.Services;
+using ClinSchd.Modules.Navigation;
 using ClinSchd.Modules.Prerequisites;
 using Microsoft.Practices.Composite.Events;
 using Microsoft.Practices.Composite.Presentation.Regions;
@@ -54,6 +55,7 @@ namespace ClinSchd.Shell
         public void InitializeModules()
         {
             Container.Resolve<PrerequisitesModule>().Initialize();
+            Container.Resolve<NavigationModule>().Initialize();
         }
 
         /// <summary>
