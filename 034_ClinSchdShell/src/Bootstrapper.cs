@@ -6,6 +6,7 @@ using ClinSchd.Infrastructure.Interfaces;
 using ClinSchd.Infrastructure.Models;
 using ClinSchd.Infrastructure.TraceLogLibrary.Classes;
 using ClinSchd.Modules.DataAccess.Services;
+using ClinSchd.Modules.Navigation;
 using ClinSchd.Modules.Prerequisites;
 using ClinSchd.Modules.Reports;
 using ClinSchd.Modules.VAR;
@@ -58,6 +59,7 @@ namespace ClinSchd.Shell
             Container.Resolve<PrerequisitesModule>().Initialize();
             Container.Resolve<ReportsModule>().Initialize();
             Container.Resolve<VARModule>().Initialize();
+            Container.Resolve<NavigationModule>().Initialize();
         }
 
         /// <summary>
