@@ -11,7 +11,6 @@ using System.Windows.Threading;
 using ClinSchd.Infrastructure;
 using ClinSchd.Infrastructure.Events;
 using ClinSchd.Infrastructure.Controls;
-using ClinSchd.Infrastructure.Keys;
 using ClinSchd.Infrastructure.Models;
 using ClinSchd.Modules.PatientAppt.Group.BenefitEligibility;
 using ClinSchd.Modules.PatientAppt.Group.Factories;
@@ -164,10 +163,10 @@ namespace ClinSchd.Modules.PatientAppt.Group
         {
             // A holiday blocks the booking only when the clinic is not allowed to book on
             // holidays. A non-empty result from IsHoliday means the date is a holiday.
-            if (!string.IsNullOrEmpty(Model.DataAccessService.IsHoliday(Model.AppointmentData.StartTimeValue)))
+            if (!string.IsNullOrEmpty(Model.DataAccessService.IsHoliday(Model.AppointmentData.StartDateValue)))
                 if (!Model.DataAccessService.ClinicCanBookOnHoliday(Model.Resource.HOSPITAL_LOCATION_ID))
                 {
-                    var message = Model.AppointmentData.StartTimeValue.ToShortDateString() + " is a holiday and is not allowed to be scheduled.";
+                    var message = Model.AppointmentData.StartDateValue.ToShortDateString() + " is a holiday and is not allowed to be scheduled.";
                     Keys.WarnUser(this, message, "Holiday Booking");
                     return;
                 }
@@ -194,18 +193,16 @@ namespace ClinSchd.Modules.PatientAppt.Group
                 var veteranDate2 = string.Empty;
                 var veteranDate3 = string.Empty;
 
-                // Each name is read only when the list holds more entries than that position, so
-                // with exactly one entry none of the three dates is filled. With three entries,
-                // the first two are filled and the third date stays empty.
-                if (Model.VeteranDetCodesList.Count > 1)
+                // Each name is read only when the list holds an entry at that position.
+                if (Model.VeteranDetCodesList.Count > 0)
                 {
                     veteranDate1 = Model.VeteranDetCodesList[0].Name;
 
-                    if (Model.VeteranDetCodesList.Count > 2)
+                    if (Model.VeteranDetCodesList.Count > 1)
                     {
                         veteranDate2 = Model.VeteranDetCodesList[1].Name;
 
-                        if (Model.VeteranDetCodesList.Count > 3)
+                        if (Model.VeteranDetCodesList.Count > 2)
                         {
                             veteranDate3 = Model.VeteranDetCodesList[2].Name;
                         }
@@ -231,8 +228,7 @@ namespace ClinSchd.Modules.PatientAppt.Group
                     if (Model.VeteranDetCodesList.Count > 0)
                     {
                         // Falls back to the last entry of the list whenever the appointment date
-                        // matches none of the first three names, including when the list has only
-                        // one entry.
+                        // matches none of the first three names.
                         Model.SelectedVeteranDetCode = Model.VeteranDetCodesList[Model.VeteranDetCodesList.Count - 1]; // gets last one, which should be tooo far in the future
                     }
                 }
@@ -274,15 +270,15 @@ namespace ClinSchd.Modules.PatientAppt.Group
             if ((Model.AppointmentData.ValueHasChanged("StartTime") ||
                  Model.AppointmentData.ValueHasChanged("Duration")) && Model.Command != "WalkIn Appointment")
             {
-                // CancelSave leaves the dialog open with nothing saved. IsOverbook lets the save
+                // Cannot leaves the dialog open with nothing saved. Required lets the save
                 // continue but marks the appointment so it is saved as an overbook.
                 switch (Model.CheckOverbook())
                 {
-                    case Keys.OverbookingStatus.CancelSave:
+                    case Keys.OverbookingStatus.Cannot:
                         return;
-                    case Keys.OverbookingStatus.Proceed:
+                    case Keys.OverbookingStatus.NotRequired:
                         break;
-                    case Keys.OverbookingStatus.IsOverbook:
+                    case Keys.OverbookingStatus.Required:
                         Model.AppointmentData.IsOverbook = true;
                         break;
                 }
@@ -349,7 +345,7 @@ namespace ClinSchd.Modules.PatientAppt.Group
                                 // separate values.
                                 var appDate = new DateTime(Model.AppointmentData.StartDateValue.Year,
                                     Model.AppointmentData.StartDateValue.Month, Model.AppointmentData.StartDateValue.Day, Model.AppointmentData.StartTimeValue.Hour, Model.AppointmentData.StartTimeValue.Minute, Model.AppointmentData.StartTimeValue.Second);
-                                makeAppointment = new MakeVideoVisitAppointment(Model.PatientInformation.IEN, Model.Resource.Clinic.ClinicIen, appDate, Model.AppointmentData.Duration, Keys.MainWindow, clinicName: Model.Resource.Clinic.ClinicName, vvsoldData: oldVVS);
+                                makeAppointment = new MakeVideoVisitAppointment(Model.PatientInformation.IEN, Model.Resource.Clinic.ClinicIen, appDate, Model.AppointmentData.Duration, Keys.MainWindow, clinicName: Model.Resource.Clinic.ClinicName, oldVideoVisit: oldVVS);
                                 makeAppointment.ShowDialog();
                             }
                             catch (Exception exception)
@@ -398,7 +394,7 @@ namespace ClinSchd.Modules.PatientAppt.Group
                      Model.AppointmentData.AppointmentCommand != "View Appointment"))
                 {
                     Model.AppointmentData.Appointment = Model.SchdAppointment;
-                    Model.EventAggregator.GetEvent<CloseAllSchedulesEvent>().Publish(@"PatientApptView");
+                    Model.EventAggregator.GetEvent<CloseSchedulesEvent>().Publish(@"PatientApptView");
                     Model.EventAggregator.GetEvent<RefreshRMGridEvent>().Publish(Keys.SelectedPatient);
 
                     if (Model?.AppointmentRequest?.AppointmentRequestType == "PtCSch")
@@ -425,7 +421,7 @@ namespace ClinSchd.Modules.PatientAppt.Group
                                 Model.PromptToRemoveRequest(Model.AppointmentRequest == null ? "" : Model.AppointmentRequest.AppointmentRequestType + "|" + Model.AppointmentRequest.ApptRequestIen);
                         }
 
-                        Model.EventAggregator.GetEvent<CloseAllSchedulesEvent>().Publish(@"PatientApptView");
+                        Model.EventAggregator.GetEvent<CloseSchedulesEvent>().Publish(@"PatientApptView");
                     }
 
                     DialogResult = true;

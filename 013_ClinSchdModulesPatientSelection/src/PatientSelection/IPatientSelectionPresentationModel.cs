@@ -3,7 +3,6 @@ using Microsoft.Practices.Composite.Events;
 using ClinSchd.Infrastructure.Models;
 using ClinSchd.Infrastructure;
 using ClinSchd.Infrastructure.Events;
-using ClinSchd.Infrastructure.Services;
 using BELBERIA.Presentation.Infrastructure.Views;
 using BELBERIA.Domain.Entities.ClinicAppointment.Requests;
 using BELBERIA.Domain.Entities.ServiceRequest;

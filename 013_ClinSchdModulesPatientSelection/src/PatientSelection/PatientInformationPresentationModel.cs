@@ -346,8 +346,8 @@ namespace ClinSchd.Modules.PatientSelection.PatientSelection
             get
             {
                 if (SelectedPatient == null) return null;
-                else if (string.IsNullOrEmpty(SelectedPatient.MaritalStatus)) return _maritalStatusList.FirstOrDefault(ms => ms.code == "U");
-                else return _maritalStatusList.FirstOrDefault(ms => ms.name == SelectedPatient.MaritalStatus);
+                else if (string.IsNullOrEmpty(SelectedPatient.MaritalStatus)) return MaritalStatusList.FirstOrDefault(ms => ms.code == "U");
+                else return MaritalStatusList.FirstOrDefault(ms => ms.name == SelectedPatient.MaritalStatus);
             }
             set
             {
@@ -505,8 +505,8 @@ namespace ClinSchd.Modules.PatientSelection.PatientSelection
             get
             {
                 if (SelectedPatient is null) return null;
-                else if (string.IsNullOrEmpty(SelectedPatient.ReligiousPreference)) return _religionList.FirstOrDefault(r => r.Ien == "29");
-                else return _religionList.FirstOrDefault(r => r.Ien == SelectedPatient.ReligiousPreference || r.Name == SelectedPatient.ReligiousPreference || r.Code == SelectedPatient.ReligiousPreference);
+                else if (string.IsNullOrEmpty(SelectedPatient.ReligiousPreference)) return ReligionList.FirstOrDefault(r => r.Ien == "29");
+                else return ReligionList.FirstOrDefault(r => r.Ien == SelectedPatient.ReligiousPreference || r.Name == SelectedPatient.ReligiousPreference || r.Code == SelectedPatient.ReligiousPreference);
             }
             set
             {
@@ -688,6 +688,20 @@ namespace ClinSchd.Modules.PatientSelection.PatientSelection
             Mouse.OverrideCursor = Cursors.Wait;
             try
             {
+                return SaveChanges();
+            }
+            finally
+            {
+                Mouse.OverrideCursor = currentCursor;
+            }
+        }
+
+        /// <summary>
+        /// The save itself, under SavePatientData's wait cursor.
+        /// </summary>
+        public bool SaveChanges()
+        {
+            {
                 // Checks run in order and the first failure stops the save, so only one kind of
                 // alert is shown at a time.
                 if (TemporaryIsActive && !TemporaryStartDate.HasValue)
@@ -734,10 +748,6 @@ namespace ClinSchd.Modules.PatientSelection.PatientSelection
                 // Only the demographics result decides success. A failed special-needs save does
                 // not change it.
                 return result1;
-            }
-            finally
-            {
-                Mouse.OverrideCursor = currentCursor;
             }
         }
         private void PreparePhoneNumbersForSave()

@@ -3,10 +3,7 @@ using ClinSchd.Infrastructure;
 using ClinSchd.Infrastructure.Behaviors;
 using ClinSchd.Infrastructure.Events;
 using ClinSchd.Infrastructure.Models;
-using ClinSchd.Infrastructure.Services;
-using ClinSchd.Modules.PatientSelection.PatientSelection.ConfirmHospitalization;
 using Telerik.Windows.Controls.GridView;
-using BELBERIA.Domain.Entities.Reference;
 
 namespace ClinSchd.Modules.PatientSelection.PatientSelection.ChildModules.PatientDemographics
 {
