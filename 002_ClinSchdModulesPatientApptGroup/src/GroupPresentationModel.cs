@@ -290,11 +290,17 @@ namespace ClinSchd.Modules.PatientAppt.Group
                 return Keys.OverbookingStatus.NotRequired;
             if (Keys.LoggedInUserMasterOverbook)
                 return Keys.OverbookingStatus.Required;
-            if (!Keys.LoggedInUserRegularOverbook || inRange.Count == 0 || inRange.Any(slot => slot.IsOverbookOutOfHours))
+            if (!Keys.LoggedInUserRegularOverbook || inRange.Count == 0 || inRange.Any(OutOfHours))
                 return Keys.OverbookingStatus.Cannot;
             return inRange.Max(slot => Math.Max(slot.OverbookedCount, 0)) < maxOverBooks
                 ? Keys.OverbookingStatus.Required
                 : Keys.OverbookingStatus.Cannot;
+        }
+
+        /// <summary>A code that is neither an availability nor an overbook code marks time outside the clinic's hours.</summary>
+        private static bool OutOfHours(CSlot slot)
+        {
+            return CSlot.AvailabilityCodes.IndexOf(slot.SlotCount) < 0 && slot.OverbookedCount < 0;
         }
 
         /// <summary>

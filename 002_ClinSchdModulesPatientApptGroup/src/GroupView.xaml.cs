@@ -179,7 +179,7 @@ namespace ClinSchd.Modules.PatientAppt.Group
                 return;
             }
 
-            if (Model.AppointmentData.AppointmentCommand == "Block and Move" && CmbServiceClinic.Text == null)
+            if (Model.AppointmentData.AppointmentCommand == "Block and Move" && string.IsNullOrEmpty(CmbServiceClinic.Text))
             {
                 System.Windows.MessageBox.Show("Please provide a clinic, service or specialty clinic for the appointment request.");
                 CmbServiceClinic.Focus();
@@ -591,8 +591,8 @@ namespace ClinSchd.Modules.PatientAppt.Group
                     Close();
                 }
 
-                // With an empty list, First throws. The null-conditional only guards a null list.
-                Model.SelectedPatientEligibility = Model.PatientEligibilitiesList?.First();
+                // An empty or missing list leaves no eligibility selected.
+                Model.SelectedPatientEligibility = Model.PatientEligibilitiesList?.FirstOrDefault();
                 Model.EligibilitySelectionEnabled = false;
             }
             else

@@ -321,7 +321,7 @@ namespace ClinSchd.Modules.PatientSelection.PatientSelection
                 // it. The stored IsActive changes only on save, so turning it back on and off
                 // again before saving asks again.
                 if (SelectedPatient.TemporaryContactInfo.IsActive && !value)
-                    if (Keys.ConfirmUser(null, "Do you want to delete all temporary address data ? ", "Temporary Address"))
+                    if (ConfirmDeleteTemporaryAddress())
                     {
                         SelectedPatient.TemporaryContactInfo.Street1 = string.Empty;
                         SelectedPatient.TemporaryContactInfo.Street2 = string.Empty;
@@ -337,6 +337,11 @@ namespace ClinSchd.Modules.PatientSelection.PatientSelection
                         FormattedTemporaryContactInfoPhone = string.Empty;
                     }
             }
+        }
+
+        private static bool ConfirmDeleteTemporaryAddress()
+        {
+            return Keys.ConfirmUser(null, "Do you want to delete all temporary address data ? ", "Temporary Address");
         }
 
         public bool DialogResult => View.DialogResult;
