@@ -106,6 +106,36 @@ namespace ClinSchd.Tests.PatientAppt
         }
 
         [Fact]
+        public void MoveGoesToThePickedClinicAndTakesTheNewAppointment()
+        {
+            _backEnd.Reply("SDES CREATE APPT BLK AND MOVE", "{\"BlockAndMove\":{\"NewAppointmentIEN\":\"346\"}}");
+            var model = NewAppointment();
+            model.AppointmentData.AppointmentID = "345";
+            model.SelectedResourceItem = new NameValue("CARDIOLOGY", "45");
+
+            model.ExecuteNewAppointmentCommand("Block and Move");
+
+            Assert.Equal("SDES CREATE APPT BLK AND MOVE^345^45^" + Start.ConvertToExternalDateTimeFormat(true, false), _backEnd.LastCall);
+            Assert.True(model.ValidationMessage.IsValid);
+            Assert.Equal("346", model.SchdAppointment.APPOINTMENTID);
+        }
+
+        [Fact]
+        public void ScheduledRequestIsClosedOnlyWhenTheUserSaysSo()
+        {
+            _backEnd.Reply("SDEC WLCLOSE", BackEnd.Table("T00030ERRORTEXT", ""));
+            var model = NewAppointment();
+
+            model.PromptToRemoveRequest("EWL|61");
+            Assert.DoesNotContain("SDEC WLCLOSE^61", _backEnd.LastCall);
+
+            _view.Answer = true;
+            model.PromptToRemoveRequest("EWL|61");
+            Assert.Equal("SDEC WLCLOSE^61^" + Keys.WaitListDispositions.RemovedScheduledAssigned, _backEnd.LastCall);
+            Assert.Empty(_view.Alerts);
+        }
+
+        [Fact]
         public void OverbookIsNeededOnlyWhereNoSlotIsOpenAndWithinTheClinicsLimit()
         {
             var slot = string.Join("^", Start.ConvertToFilemanDateTime(), Start.AddMinutes(30).ConvertToFilemanDateTime());
