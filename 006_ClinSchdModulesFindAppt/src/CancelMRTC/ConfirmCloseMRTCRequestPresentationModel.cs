@@ -166,18 +166,8 @@ namespace ClinSchd.Modules.FindAppt.CancelMRTC
             // This must follow any parent reload, because it loads the children of ParentRequest.
             LoadRequestData();
 
-            if (_bookingStatusView == null)
-            {
-                _bookingStatusView = new BookingStatusView
-                {
-                    Owner = Keys.MainWindow,
-                    DataContext = this,
-                    WindowStartupLocation = WindowStartupLocation.CenterOwner
-                };
-            }
-
             // show the view
-            _bookingStatusView.Show();
+            ShowBookingStatusView();
 
 
             // Only the flags are set here. Cancelling and closing happen later, driven by
@@ -347,7 +337,7 @@ namespace ClinSchd.Modules.FindAppt.CancelMRTC
 
                         // This lets the status window repaint between server calls, since the loop
                         // runs on the UI thread.
-                        System.Windows.Forms.Application.DoEvents();
+                        DoEvents();
                     }
 
                     _firstCancelAppt = null;
@@ -379,17 +369,17 @@ namespace ClinSchd.Modules.FindAppt.CancelMRTC
                         {
                             // Processing stops at the first server error. The parent counts and
                             // links are then left unchanged, and DialogResult is not set to true.
-                            TELDANOMessageWindow.DisplayDialog(TELDANOMessageWindowSeverityEnum.ErrorSeverity.Error, "RPC Message", result, Keys.MainWindow);
+                            DisplayDialog(TELDANOMessageWindowSeverityEnum.ErrorSeverity.Error, "RPC Message", result);
                             CloseBookingStatusView();
                             return;
                         }
                     }
 
-                    System.Windows.Forms.Application.DoEvents();
+                    DoEvents();
                     _parentRequest.MRTCAppointmentRequestIENs.Remove(bookedAppointment.Request.ApptRequestIen);
                     bookedAppointment.Request = null;
                     bookedAppointment.CancelStatus = bookedAppointment.Appointment == null ? "Request Closed" : "Appointment Kept";
-                    System.Windows.Forms.Application.DoEvents();
+                    DoEvents();
                 }
 
                 // Detached children drop out of the link list.
@@ -430,10 +420,10 @@ namespace ClinSchd.Modules.FindAppt.CancelMRTC
             // parent is always closed.
             if ((IsRemoveParentChecked || bookedMRTCChildAppointmentsCount >= actualAppointmentsRequired))
             {
-                TELDANOMessageWindow.DisplayDialog(TELDANOMessageWindowSeverityEnum.ErrorSeverity.Information, "Closing Request", "The parent MRTC request will be closed.", Keys.MainWindow);
+                DisplayDialog(TELDANOMessageWindowSeverityEnum.ErrorSeverity.Information, "Closing Request", "The parent MRTC request will be closed.");
                 Keys.MrtcCloseRequestIen = _parentRequest.ApptRequestIen;
                 _dataAccessService.ARClose(_parentRequest.ApptRequestIen, SelectedClause);
-                System.Windows.Forms.Application.DoEvents();
+                DoEvents();
             }
             else
             {
@@ -551,7 +541,7 @@ namespace ClinSchd.Modules.FindAppt.CancelMRTC
 
         #region Implementation of IConfirmCloseMRTCRequestPresentationModel
 
-        public void CloseBookingStatusView()
+        public virtual void CloseBookingStatusView()
         {
             if (_bookingStatusView != null)
             {
@@ -560,5 +550,31 @@ namespace ClinSchd.Modules.FindAppt.CancelMRTC
             }
         }
         #endregion
+
+        // The windows and message pumping of the flow, kept apart from its work.
+        protected virtual void ShowBookingStatusView()
+        {
+            if (_bookingStatusView == null)
+            {
+                _bookingStatusView = new BookingStatusView
+                {
+                    Owner = Keys.MainWindow,
+                    DataContext = this,
+                    WindowStartupLocation = WindowStartupLocation.CenterOwner
+                };
+            }
+
+            _bookingStatusView.Show();
+        }
+
+        protected virtual void DisplayDialog(TELDANOMessageWindowSeverityEnum.ErrorSeverity severity, string title, string message)
+        {
+            TELDANOMessageWindow.DisplayDialog(severity, title, message, Keys.MainWindow);
+        }
+
+        protected virtual void DoEvents()
+        {
+            System.Windows.Forms.Application.DoEvents();
+        }
     }
 }

@@ -137,7 +137,7 @@ namespace ClinSchd.Modules.FindAppt.FindAppt
                     // Owned by Keys.MainWindow instead of this control. The result of the
                     // Retry/Cancel dialog is not read, so either choice just closes it.
                     BELBERIA.Presentation.Infrastructure.Views.TELDANOMessageWindow.DisplayDialog( 
-                        BELBERIA.Presentation.Infrastructure.Resources.TELDANOMessageWindowSeverityEnum.ErrorSeverity,
+                        BELBERIA.Presentation.Infrastructure.Resources.TELDANOMessageWindowSeverityEnum.ErrorSeverity.Warning,
                         "Not Eligible For Care",
                         errorMessage,
                         Keys.MainWindow,
