@@ -54,6 +54,7 @@ namespace ClinSchd.Shell
         public void InitializeModules()
         {
             Container.Resolve<PrerequisitesModule>().Initialize();
+            Container.Resolve<ClinSchd.Modules.FindAppt.FindApptModule>().Initialize();
         }
 
         /// <summary>

@@ -1,8 +1,8 @@
 // Stand-in for the back-end RPC server. It listens on 127.0.0.1, accepts a sign-on whose codes
 // (or token) are listed in the data folder's users.txt, accepts any application context, and
 // answers each remote procedure with the contents of the data folder's file "<RPC NAME>.txt",
-// read anew for every call (one reply per RPC name; a final line break is not part of the
-// reply). It computes nothing of the program's. Each call is appended to calls.log in the data
+// read anew for every call (one reply per RPC name, or per RPC name and first parameter in
+// "<RPC NAME>^<value>.txt"; a final line break is not part of the reply). It computes nothing of the program's. Each call is appended to calls.log in the data
 // folder as "NAME^param1^param2...".
 //
 // users.txt: one line per user, "ACCESS^VERIFY^DUZ" for a code sign-on or "TOKEN^^DUZ" for a
@@ -130,6 +130,9 @@ namespace RpcBrokerServer
                 return;
             }
             string file = Path.Combine(_dataFolder, name + ".txt");
+            // A reply given for the first parameter's value ("<RPC NAME>^<value>.txt") comes first.
+            if (request.Length > 2 && File.Exists(Path.Combine(_dataFolder, name + "^" + request[2] + ".txt")))
+                file = Path.Combine(_dataFolder, name + "^" + request[2] + ".txt");
             if (!File.Exists(file))
             {
                 BrokerWire.Write(stream, "ERR", "Remote Procedure '" + name + "' doesn't exist on the server.");

@@ -108,6 +108,10 @@ namespace ClinSchd.Modules.FindAppt.FindAppt
         private void FindApptView_Loaded(object sender, RoutedEventArgs e)
         {
             Keys.SetRenderingMode(this);
+            // The dialog's window raises this view's Closed, so the service's close action runs.
+            var window = Window.GetWindow(this);
+            if (window != null)
+                window.Closed += (s, args) => Closed?.Invoke(this, args);
             // The booking status view is shown before the eligibility check, so it is already up
             // when the eligibility dialog appears.
             Model.BookingStatusView_Show();
@@ -146,6 +150,11 @@ namespace ClinSchd.Modules.FindAppt.FindAppt
                 default:
                     break;
             }
+        }
+
+        private void BtnClose_Click(object sender, RoutedEventArgs e)
+        {
+            Window.GetWindow(this)?.Close();
         }
 
         private void Providers_SelectionChanged(object sender, SelectionChangedEventArgs e)
