@@ -2,8 +2,9 @@
 // (or token) are listed in the data folder's users.txt, accepts any application context, and
 // answers each remote procedure with the contents of the data folder's file "<RPC NAME>.txt",
 // read anew for every call (one reply per RPC name, or per RPC name and first parameter in
-// "<RPC NAME>^<value>.txt"; a final line break is not part of the reply). It computes nothing of the program's. Each call is appended to calls.log in the data
-// folder as "NAME^param1^param2...".
+// "<RPC NAME>^<value>.txt"; a final line break is not part of the reply). It computes nothing
+// of the program's. Each call is appended to calls.log in the data folder as
+// "NAME^param1^param2...".
 //
 // users.txt: one line per user, "ACCESS^VERIFY^DUZ" for a code sign-on or "TOKEN^^DUZ" for a
 // token sign-on.
