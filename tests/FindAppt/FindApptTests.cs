@@ -153,6 +153,33 @@ namespace ClinSchd.Tests.FindAppt
         }
 
         [Fact]
+        public void PickedSlotIsBookedIntoTheBookingGrid()
+        {
+            _backEnd.Reply("SDEC APPADD", BackEnd.Table("T00010APPOINTMENTID^T00250ERRORTEXT", "9601^"));
+            _backEnd.Reply("SDEC APPSDGET^9601", BackEnd.Table("T00010APPOINTMENTID^T00010APPTREQTYPE_REQIEN", "9601^9103"));
+            var model = new FindApptPresentationModel(DataAccess, EventAggregator) { View = new FindView() };
+            model.AppointmentRequest = new AppointmentRequest(DataAccess)
+            {
+                AppointmentRequestType = "APPT", ApptRequestIen = "9103", DesiredApptDate = new DateTime(2025, 3, 4),
+                Patient = new Patient(DataAccess) { IEN = "7" }
+            };
+            var start = new DateTime(2025, 3, 4, 9, 0, 0);
+            var slot = new CSlot { StartTime = start, EndTime = start.AddMinutes(30), SlotCount = "2" };
+            model.FindAppointmentResult.Add(new FindAppointmentResult(new SchdResource { RESOURCEID = "9801" }, slot) { Book = true });
+            model.FindAppointmentResult.Add(new FindAppointmentResult(new SchdResource { RESOURCEID = "9802" }, slot));
+
+            model.Book();
+
+            var calls = CallsSince(0);
+            Assert.Contains("SDEC APPADD^" + start.ToString("M/d/yyyy@H:mm") + "^" + start.AddMinutes(30).ToString("M/d/yyyy@H:mm")
+                + "^7^9801^30^APPT^9103^" + new DateTime(2025, 3, 4).ToShortDateString(), calls);
+            var booking = model.BookedAppointments.Single();
+            Assert.Equal("9601", booking.Appointment.APPOINTMENTID);
+            Assert.Same(model.AppointmentRequest, booking.Request);
+            Assert.Equal("9802", model.FindAppointmentResult.Single().Resource.RESOURCEID);
+        }
+
+        [Fact]
         public void ProhibitedClinicIsRefused()
         {
             _backEnd.Reply("SDECLOC PRIVLOC", BackEnd.Table("T00001PROHIBITED", "1"));

@@ -82,7 +82,7 @@ namespace ClinSchd.Modules.FindAppt.Controllers
 
             var result = model.Cancel();
             if (!string.IsNullOrEmpty(result))
-                Keys.AlertUser(view, result, "Cancel Appointment");
+                Keys.AlertUser(null, result, "Cancel Appointment");
         }
     }
 }
