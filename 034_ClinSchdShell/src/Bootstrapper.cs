@@ -60,6 +60,7 @@ namespace ClinSchd.Shell
             Container.Resolve<ReportsModule>().Initialize();
             Container.Resolve<VARModule>().Initialize();
             Container.Resolve<NavigationModule>().Initialize();
+            Container.Resolve<ClinSchd.Modules.FindAppt.FindApptModule>().Initialize();
         }
 
         /// <summary>
