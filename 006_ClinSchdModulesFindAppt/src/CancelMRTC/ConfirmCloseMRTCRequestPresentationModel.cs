@@ -225,8 +225,9 @@ namespace ClinSchd.Modules.FindAppt.CancelMRTC
             {
                 _firstCancelAppt.CancelStatus = "Canceling the Appointment";
                 // The subscription is made before the launch is published, so the result is not
-                // missed, and it is handled on the UI thread.
-                _eventAggregator.GetEvent<AppointmentCancelledEvent>().Subscribe(CancelAppointmentEventHandler, ThreadOption.UIThread);
+                // missed, and it is handled as it is published, so the close has finished when the
+                // dialog's result is read.
+                _eventAggregator.GetEvent<AppointmentCancelledEvent>().Subscribe(CancelAppointmentEventHandler, ThreadOption.PublisherThread);
                 _eventAggregator.GetEvent<LaunchCancelApptDialogEvent>().Publish(new CancelApptDialogEventPayload(_firstCancelAppt.Appointment, null, false));
             }
             else

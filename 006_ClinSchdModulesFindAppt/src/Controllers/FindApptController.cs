@@ -41,7 +41,8 @@ namespace ClinSchd.Modules.FindAppt.Controllers
         {
             _eventAggregator.GetEvent<LaunchFindApptDialogEvent>().Subscribe(LaunchFindApptDialog, ThreadOption.UIThread, true);
             _eventAggregator.GetEvent<LaunchMRTCCancelDialog>().Subscribe(LaunchMRTCCancelDialog, ThreadOption.UIThread, true);
-            _eventAggregator.GetEvent<LaunchCancelApptDialogEvent>().Subscribe(LaunchCancelApptDialog, ThreadOption.UIThread, true);
+            // The cancel dialog runs inside the MRTC close that publishes it.
+            _eventAggregator.GetEvent<LaunchCancelApptDialogEvent>().Subscribe(LaunchCancelApptDialog, ThreadOption.PublisherThread, true);
         }
 
         /// <summary>The dialog works on Keys.SelectedAppointmentRequest; the resources are its first clinics.</summary>
