@@ -3,7 +3,8 @@ using ClinSchd.Modules.DataAccess.Services;
 using ClinSchd.Modules.Ribbon.Controllers;
 using ClinSchd.Modules.Ribbon.Services;
 using Microsoft.Practices.Composite.Modularity;
-using Microsoft.Practices.Unity;
+using Unity;
+using Unity.Lifetime;
 using ClinSchd.Modules.Ribbon.Schedule;
 using ClinSchd.Modules.Ribbon.Views;
 using ClinSchd.Modules.Ribbon.ViewModels;
@@ -30,12 +31,13 @@ namespace ClinSchd.Modules.Ribbon
 
         protected void RegisterViewsAndServices()
         {
-            // The controller and ribbon service are registered with a container-controlled
-            // lifetime, so every resolve returns the same single instance.
+            // The controller, the schedule model (shared by the ribbon and the queue) and the
+            // ribbon service are registered with a container-controlled lifetime, so every
+            // resolve returns the same single instance.
             container.RegisterType<IRibbonController, RibbonController>(new ContainerControlledLifetimeManager());
             container.RegisterType<IScheduleView, ScheduleView>();
             container.RegisterType<IPatientQueueView, PatientQueueView>();
-            container.RegisterType<ISchedulePresentationModel, SchedulePresentationModel>();
+            container.RegisterType<ISchedulePresentationModel, SchedulePresentationModel>(new ContainerControlledLifetimeManager());
             container.RegisterType<IRibbonService, RibbonService>(new ContainerControlledLifetimeManager());
 
             // RequestManagement gets a transient registration, so each resolve creates a new

@@ -807,7 +807,7 @@ namespace ClinSchd.Modules.Ribbon.Schedule
 
                 var requestManagement = new RequestManagement(Model.DataAccessService, Model.EventAggregator,
                                                               selectedAppointmentRequest,
-                                                              isEdit ? RequestManagement.Mode.Edit : RequestManagement.Mode.View);
+                                                              isEdit ? RequestManagement.Mode.EditRequest : RequestManagement.Mode.ViewRequest);
                 LoadSpecialNeeds(_selectedAppointmentRequest);
                 var width = requestManagement.AppointmentRequest.AppointmentRequestType == "PtCSch" ? 575 : 625;
                 // The window is expected to be modal; DialogResult is read straight after it

@@ -9,7 +9,6 @@ using ClinSchd.Infrastructure.Models;
 using Keys = ClinSchd.Infrastructure.Keys;
 using System.Collections.ObjectModel;
 using Microsoft.Practices.Composite.Presentation.Commands;
-using BELBERIA.Domain.Printing;
 using BELBERIA.Presentation.Infrastructure.Resources;
 using BELBERIA.Presentation.Infrastructure.Views;
 using ClinSchd.Modules.DataAccess.Services.LocalSettings;

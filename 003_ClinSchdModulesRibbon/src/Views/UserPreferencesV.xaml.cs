@@ -23,7 +23,6 @@ namespace ClinSchd.Modules.Ribbon.Views
     public UserPreferencesV()
     {
             InitializeComponent();
-      DataContext = this;
     }
         
         private void BaseDialogView_Loaded(object sender, RoutedEventArgs e)

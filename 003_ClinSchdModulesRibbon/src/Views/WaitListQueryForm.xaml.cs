@@ -2,6 +2,7 @@ using ClinSchd.Infrastructure;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Collections.Specialized;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
@@ -58,11 +59,11 @@ namespace ClinSchd.Modules.Ribbon.Views
             // A 250 ms delay is used for clearing the search-result selection.
             _dispatcherTimer.Interval = new TimeSpan(0, 0, 0, 0, 250);
 
-            PatientSearchResults.Items.CollectionChanged += PatientSearchResults_CollectionChanged;
-            LstSelectedPatients.Items.CollectionChanged += LstSelectedPatients_CollectionChanged;
-            LstRequestTypes.Items.CollectionChanged += LstRequestTypes_CollectionChanged;
-            LstClinics.Items.CollectionChanged += LstClinics_CollectionChanged;
-            LstPriorityGroups.Items.CollectionChanged += LstPriorityGroups_CollectionChanged;
+            ((INotifyCollectionChanged)PatientSearchResults.Items).CollectionChanged += PatientSearchResults_CollectionChanged;
+            ((INotifyCollectionChanged)LstSelectedPatients.Items).CollectionChanged += LstSelectedPatients_CollectionChanged;
+            ((INotifyCollectionChanged)LstRequestTypes.Items).CollectionChanged += LstRequestTypes_CollectionChanged;
+            ((INotifyCollectionChanged)LstClinics.Items).CollectionChanged += LstClinics_CollectionChanged;
+            ((INotifyCollectionChanged)LstPriorityGroups.Items).CollectionChanged += LstPriorityGroups_CollectionChanged;
 
             Keyboard.Focus(PatientSearchText);
         }

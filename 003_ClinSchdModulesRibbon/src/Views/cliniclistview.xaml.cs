@@ -11,7 +11,6 @@ using ClinSchd.Infrastructure.Interfaces;
 using ClinSchd.Modules.DataAccess;
 using ClinSchd.Infrastructure;
 using ClinSchd.Infrastructure.Controls;
-using ClinSchd.Modules.Ribbon.Facades;
 
 namespace ClinSchd.Modules.Ribbon.Views
 {
