@@ -7,6 +7,7 @@ using ClinSchd.Infrastructure.Models;
 using ClinSchd.Infrastructure.TraceLogLibrary.Classes;
 using ClinSchd.Modules.DataAccess.Services;
 using ClinSchd.Modules.Prerequisites;
+using ClinSchd.Modules.Ribbon;
 using Microsoft.Practices.Composite.Events;
 using Microsoft.Practices.Composite.Presentation.Regions;
 using Microsoft.Practices.Composite.Regions;
@@ -54,6 +55,7 @@ namespace ClinSchd.Shell
         public void InitializeModules()
         {
             Container.Resolve<PrerequisitesModule>().Initialize();
+            Container.Resolve<RibbonModule>().Initialize();
         }
 
         /// <summary>

@@ -151,7 +151,7 @@ namespace ClinSchd.Modules.Ribbon.Schedule
         {
             // Nothing is unlocked when no record is held, or when the held identifier contains the
             // LastRecordUnlocked text.
-            if (!string.IsNullOrEmpty(_lockedRecord) && !_lockedRecord.Contains(Keys.LastRecordUnlocked))
+            if (!string.IsNullOrEmpty(_lockedRecord) && !_lockedRecord.Contains(Keys.LastRecordUnlocked ?? " "))
             {
                 // The marker is reset before the server call, so a failed unlock still leaves it
                 // at the single-space value.

@@ -612,9 +612,9 @@ namespace ClinSchd.Modules.Ribbon.Schedule
                 }
                 catch (Exception ex)
                 {
-                    // Save errors are only reported. The dialog still closes with DialogResult
-                    // true below.
+                    // A failed save is reported and the dialog stays open.
                     MessageBox.Show(ex.Message, "Request Save Error");
+                    return;
                 }
 
                 DialogResult = true;
@@ -690,6 +690,7 @@ namespace ClinSchd.Modules.Ribbon.Schedule
                 }
 
 
+                var saved = false;
                 try
 				{
 					DataTable dt;
@@ -732,6 +733,7 @@ namespace ClinSchd.Modules.Ribbon.Schedule
                                 if (AppointmentRequest.AppointmentRequestType == "APPT" && ChkIsVeteran.IsChecked == true)
                                     AppointmentRequest.AppointmentRequestType = "VETERAN";
 
+                                saved = true;
                                 AppointmentRequest.RequestManagmentIen = dr["ERRORID"].ToString();
 
                                 if (AppointmentRequest.AppointmentRequestType == "APPT" || AppointmentRequest.AppointmentRequestType == "VETERAN")
@@ -810,6 +812,9 @@ namespace ClinSchd.Modules.Ribbon.Schedule
                 // reloads.
                 _eventAggregator.GetEvent<RefreshRMGridEvent>().Publish(AppointmentRequest.Patient);
 
+                // A failed save leaves the dialog open.
+                if (!saved)
+                    return;
                 DialogResult = true;
                 CloseThisWindow();
             }
@@ -935,7 +940,7 @@ namespace ClinSchd.Modules.Ribbon.Schedule
             var requestDate = (CalDesiredApptDate.SelectedDate == null) ? "" : CalDesiredApptDate.SelectedDate.ToString();
             var requestTimeParse = requestDate.Split(' ');
             var requestLocalDate = requestTimeParse[0];
-            AppointmentRequest.DesiredApptDate = Convert.ToDateTime(requestLocalDate);
+            AppointmentRequest.DesiredApptDate = string.IsNullOrEmpty(requestLocalDate) ? (DateTime?)null : Convert.ToDateTime(requestLocalDate);
             OriginalDesiredDate = AppointmentRequest.DesiredApptDate;
             rpcParams.Add(requestLocalDate);
 
@@ -1568,7 +1573,7 @@ namespace ClinSchd.Modules.Ribbon.Schedule
                     Keyboard.Focus(CmbServiceClinic);
                 }
 					
-				if (_mode != Mode.ViewRequest || _mode != Mode.NewRequest)
+				if (_mode != Mode.ViewRequest && _mode != Mode.NewRequest)
 				{
 	                _EnablePidForCancelledAndNoShow();
 				}

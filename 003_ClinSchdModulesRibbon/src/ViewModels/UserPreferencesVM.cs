@@ -310,8 +310,7 @@ namespace ClinSchd.Modules.Ribbon.ViewModels
 
         public bool IsServiceList(string line)
         {
-             // Only "1" counts as true, but SaveCommand writes bool.ToString() ("True"/"False")
-             // here, so a saved service-list flag reads back as false.
+             // Only "1" counts as true; SaveCommand writes "1" or "0" here.
              return line.Piece(":", 2).Piece(";", 4).Trim() == "1";
         }
 
@@ -508,7 +507,7 @@ namespace ClinSchd.Modules.Ribbon.ViewModels
                                 // Writes one line per column in display order, so the column
                                 // number is the new position; layout matches the parse methods
                                 // above.
-                                var p = "C;" + colNum.ToString() + ";" + col.Name + "; : F;" + (col.IsFiltered ? "1" : "0") + ";" + col.FilterInfo + ";" + col.IsServiceList.ToString() + "; : S;" + col.SortOrder + ";";
+                                var p = "C;" + colNum.ToString() + ";" + col.Name + "; : F;" + (col.IsFiltered ? "1" : "0") + ";" + col.FilterInfo + ";" + (col.IsServiceList ? "1" : "0") + "; : S;" + col.SortOrder + ";";
                                 lines.Add(p);
                                 colNum += 1;
                             }

@@ -202,7 +202,7 @@ namespace ClinSchd.Modules.Ribbon.Views
 
             var reqType = e.AddedItems[0] as RequestType;
             ViewModel.FilteredRequestTypes.Remove(reqType);
-            ViewModel.NotifyPropertyChanged("RequestTypes");
+            ViewModel.NotifyPropertyChanged("FilteredRequestTypes");
 
             // Urgency only applies to consults. It is enabled with no types selected, or when the
             // single type is a consult, and it is cleared and disabled when several types are
@@ -249,133 +249,14 @@ namespace ClinSchd.Modules.Ribbon.Views
                 else if (CmbWaitTime.Text.Contains(">=90"))
                     waitTimeFilter = ">=90";
             }
-            // Builds the query as '|'-separated KEY^value segments, with '~' between values of one
-            // key. For example, wait time ">=90" and patients 101 and 205 give
-            // "WAITTIME^>=90|PATIENTNAME^101~205|SORT^Default". Segments are only added when their
-            // control holds a value. SORT is always added last.
-            string filters = "";
-            if (!string.IsNullOrEmpty(waitTimeFilter))
-                filters = "WAITTIME^" + waitTimeFilter + "|";
-            if (ViewModel.SelectedPatients.Count > 0)
-            {
-                filters += "PATIENTNAME^";
-                foreach (Patient pat in ViewModel.SelectedPatients)
-                    filters += pat.IEN + "~";
-                filters = filters.TrimEnd('~');
-                filters += "|";
-            }
-
-            // A type list is only sent when it holds 1 to 6 entries. Seven or more adds no
-            // REQUESTTYPE segment, so no type filter is applied.
-            if (ViewModel.FilteredRequestTypes.Count > 0 && ViewModel.FilteredRequestTypes.Count < 7)
-            {
-                filters += "REQUESTTYPE^";
-                foreach (RequestType request in ViewModel.FilteredRequestTypes)
-                {
-                    // Each type is sent as its first letter, for example "CONSULT" becomes "C".
-                    // PtCSch is the exception and is sent as "R". RequestQueryForm_Loaded maps
-                    // these letters back to names, so both places must change together.
-                    if (request.RequestName.ToUpper() == "PTCSCH")
-                        filters += "R~";
-                    else
-                        filters += request.RequestName.Substring(0, 1) + "~";
-                }
-                filters = filters.TrimEnd('~');
-                filters += "|";
-            }
-
-            if (ViewModel.FilteredPriorityGroups.Count > 0)
-            {
-                filters += "PRIORITYGROUPS^";
-                foreach (PriorityGroup priorityGrp in ViewModel.FilteredPriorityGroups)
-                    filters += priorityGrp.PriorityGroupName + "~";
-                filters = filters.TrimEnd('~');
-                filters += "|";
-            }
-
-            if (LstClinics.Items.Count > 0)
-            {
-                // One list holds either clinics or services, and IsServiceList, set by the clinic
-                // window, chooses which key the IENs go under.
-                if (ViewModel.IsServiceList)
-                    filters += "SERVICES^";
-                else
-                    filters += "CLINICS^";
-
-                foreach (var clinic in LstClinics.Items)
-                    filters += ((ClinicServiceList)clinic).Ien + "~";
-                filters = filters.TrimEnd('~');
-                filters += "|";
-            }
-
-            if (dtpOriginationDateBegin.SelectedDate != null)
-            {
-                filters += "ORIGINATIONDATE^" + dtpOriginationDateBegin.SelectedDate.Value.ToString("MM/dd/yyyy");
-                filters += "|";
-            }
-            if (dtpOriginationDateEnd.SelectedDate != null)
-            {
-                filters += "ORIGINATIONDATEEND^" + dtpOriginationDateEnd.SelectedDate.Value.ToString("MM/dd/yyyy");
-                filters += "|";
-            }
-            if (dtpDesiredDateBegin.SelectedDate != null)
-            {
-                filters += "DESIREDDATE^" + dtpDesiredDateBegin.SelectedDate.Value.ToString("MM/dd/yyyy");
-                filters += "|";
-            }
-            if (dtpDesiredDateEnd.SelectedDate != null)
-            {
-                filters += "DESIREDDATEEND^" + dtpDesiredDateEnd.SelectedDate.Value.ToString("MM/dd/yyyy");
-                filters += "|";
-            }
-            if (!string.IsNullOrEmpty(ConsultUrgency.Text))
-            {
-                // SelectedValue is the urgency Ien, because the XAML sets SelectedValuePath.
-                // GetConsultUrgencyText turns it back into the display name on reload.
-                filters += "URGENCY^" + ConsultUrgency.SelectedValue;
-                filters += "|";
-            }
-
-            filters += "SORT^" + CmbQuerySort.Text;
-            // Trims a trailing '|'. With SORT always appended last, this only matters if the sort
-            // segment is ever removed.
-            filters = filters.TrimEnd('|');
-
-            // "Default" sends an empty sort. Any other display text is mapped to a server field
-            // name, and text with no case below is sent upper-cased as it is.
-            string Sort = "";
-            if (CmbQuerySort.Text.ToUpper() != "DEFAULT")
-                Sort = CmbQuerySort.Text.ToUpper();
-            if (!string.IsNullOrEmpty(Sort))
-            {
-                switch (Sort)
-                {
-                    case "PATIENT NAME":
-                        Sort = "PATIENTNAME";
-                        break;
-                    case "REQUEST":
-                        Sort = "REQUESTTYPE";
-                        break;
-                    case "ORIGINATION DATE":
-                        Sort = "ORIGINATIONDATE";
-                        break;
-                    case "SERVICE RELATED":
-                        Sort = "SCVISIT";
-                        break;
-                    case "PID DATE":
-                        Sort = "DESIREDDATE";
-                        break;
-                    case "PRIORITY GROUP":
-                        Sort = "PRIORITYGROUP";
-                        break;
-                    case "CLINIC":
-                        Sort = "CLINICS";
-                        break;
-                    case "WAIT TIME":
-                        Sort = "WAITTIME";
-                        break;
-                }
-            }
+            string filters = ViewModel.BuildFilters(waitTimeFilter,
+                LstClinics.Items.Cast<ClinicServiceList>().Select(c => c.Ien),
+                dtpOriginationDateBegin.SelectedDate, dtpOriginationDateEnd.SelectedDate,
+                dtpDesiredDateBegin.SelectedDate, dtpDesiredDateEnd.SelectedDate,
+                CmbServiceVisit.Text, CmbServiceRelated.Text,
+                string.IsNullOrEmpty(ConsultUrgency.Text) ? null : Convert.ToString(ConsultUrgency.SelectedValue),
+                CmbQuerySort.Text);
+            string Sort = ViewModel.SortField(CmbQuerySort.Text);
 
             ViewModel.IsAsync = true;
             ViewModel.DoWorkAsync((s, args) =>
@@ -648,15 +529,15 @@ namespace ClinSchd.Modules.Ribbon.Views
                         ViewModel.SelectedPatients.Add(searchPat);
                     }
                 }
-                if (singleFilter.ToUpper().Contains("SERVICERELATED"))
-                {
-                    var val = singleFilter.Split('^')[1];
-                    CmbServiceVisit.Text = val;
-                }
-                if (singleFilter.ToUpper().Contains("SCVISIT"))
+                if (singleFilter.ToUpper().StartsWith("SERVICERELATED^"))
                 {
                     var val = singleFilter.Split('^')[1];
                     CmbServiceRelated.Text = val;
+                }
+                if (singleFilter.ToUpper().StartsWith("SCVISIT^"))
+                {
+                    var val = singleFilter.Split('^')[1];
+                    CmbServiceVisit.Text = val;
                 }
                 // Rebuilds the display text from the stored token. For example, ">=90" becomes
                 // "WAIT TIME >=90 Days" and "ALL DAYS" becomes "WAIT TIME All Days".
@@ -1068,7 +949,7 @@ namespace ClinSchd.Modules.Ribbon.Views
             // when types are picked.
             var reqType = LstRequestTypes.SelectedItem as RequestType;
             ViewModel.FilteredRequestTypes.Remove(reqType);
-            ViewModel.NotifyPropertyChanged("RequestTypes");
+            ViewModel.NotifyPropertyChanged("FilteredRequestTypes");
 
             if (LstRequestTypes.Items.Count == 0)
                 ConsultUrgency.IsEnabled = true;
