@@ -147,7 +147,8 @@ namespace ClinSchd.Modules.Ribbon.ViewModels
                 // now transfer stuff to the empty list from earlier. yes the initial empty list
                 // returned from the BuildColumnSettings method must be thrown away becuase we use 
                 // the array we just built.
-                for (int j = 0; j < cs.Count(); j++) colSet.Add(cs[j]);
+                // The slots of columns left out (SCVISIT, PRIORITY) stay empty and are not added.
+                for (int j = 0; j < cs.Count(); j++) if (cs[j] != null) colSet.Add(cs[j]);
 
                 var clinicCol = colSet.FirstOrDefault(s => s.Name == "CLINIC/SERVICE");
                 var reqTypeCol = colSet.FirstOrDefault(s => s.Name == "REQUEST");
