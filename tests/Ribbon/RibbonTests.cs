@@ -102,6 +102,21 @@ namespace ClinSchd.Tests.Ribbon
         }
 
         [Fact]
+        public void ContactAttemptsOfAW2VARequestAreLoaded()
+        {
+            Keys.LoggedInUserIen = BackEnd.Duz;
+            var request = new AppointmentRequest(DataAccessService) { AppointmentRequestType = "W2VA", ApptRequestIen = "90" };
+            _backEnd.Reply("SDEC CONTACT DISPLAY SINGLE", "55^7^44^3240115^A^2");
+            _backEnd.Reply("SDEC CONTACT DISPLAY MULTIPLE", "1^C^Left message^^2^520^3250301.1000^CLERK,ONE^3250301.093");
+
+            Model().LoadContactAttempts(request);
+
+            Assert.Equal("55", request.PatientContact.PatientContactFileIen);
+            Assert.Equal("SDEC CONTACT DISPLAY MULTIPLE^55", _backEnd.LastCall);
+            Assert.Equal(new DateTime(2025, 3, 1, 9, 30, 0), request.PatientContact.ContactAttempts.Single().ContactAttemptDateTime);
+        }
+
+        [Fact]
         public void QueryFormSendsEveryFilterItHolds()
         {
             var viewModel = new WaitListQueryFormViewModel(DataAccessService)

@@ -5,6 +5,7 @@ using ClinSchd.Infrastructure.Factories;
 using ClinSchd.Infrastructure.Interfaces;
 using ClinSchd.Infrastructure.Models;
 using ClinSchd.Modules.DataAccess.Services;
+using ClinSchd.Modules.Ribbon.Styles;
 using ClinSchd.Modules.Ribbon.Views;
 using Microsoft.Practices.Composite.Events;
 using Microsoft.Practices.Composite.Presentation.Events;
@@ -58,8 +59,8 @@ namespace ClinSchd.Modules.Ribbon.Schedule
             Model = (SchedulePresentationModel)model;
             // This call is required by the designer.
             InitializeComponent();
-            // The three row styles are built here but never assigned in this constructor; only the
-            // alternation count below is applied to the grid.
+            // Row styles: the first (dark) for veteran requests while the VAR service is not up, the
+            // second for the other rows.
             Style gvRowColumnStyle1 = new Style();
             gvRowColumnStyle1.TargetType = typeof(GridViewRow);
                 gvRowColumnStyle1.Setters.Add(new Setter { Property = Control.BackgroundProperty, Value = new SolidColorBrush(Colors.DarkGray) });
@@ -71,6 +72,11 @@ namespace ClinSchd.Modules.Ribbon.Schedule
             gvRowColumnStyle3.TargetType = typeof(GridViewRow);
                 gvRowColumnStyle3.Setters.Add(new Setter { Property = Control.BackgroundProperty, Value = (SolidColorBrush)(new BrushConverter().ConvertFrom("#F0F0F0")) });
                 gvRowColumnStyle3.Setters.Add(new Setter { Property = DragDropManager.AllowDragProperty, Value = true });
+            GrAdmittedPatients.RowStyleSelector = new VeteranRequestTypeStyle(eventAggregator)
+            {
+                VaosServiceUpStyle = gvRowColumnStyle2,
+                VaosServiceDownStyle = gvRowColumnStyle1
+            };
             // Two alternating row states, so every second row can take the alternate row style.
             GrAdmittedPatients.AlternationCount = 2;
             // Drag-and-drop is wired through the older RadDragAndDropManager handlers instead of
@@ -549,21 +555,7 @@ namespace ClinSchd.Modules.Ribbon.Schedule
 
                     // Loads the patient's contact record and its attempts before the command runs.
                     // The Failure to Respond checks below depend on these counts.
-                    var patientContactRequestParams = PatientContactRequestFactory.CreateReadRequestParams(_selectedAppointmentRequest);
-                    var readReq = new GetPatientContactAttemptsRequest(patientContactRequestParams[0], patientContactRequestParams[1]);
-                    var rr = (new ServiceRequestHandler()).ProcessRequest(new ServiceRequest("GetPatientContactAttempts", readReq));
-
-                    if (rr.Status == ServiceRequestStatus.Success)
-                    {
-                        _selectedAppointmentRequest.PatientContact = ((PatientContactAttemptsResponse)rr.ResponseObject).PatientContact;
-                    }
-
-                    if (_selectedAppointmentRequest?.PatientContact != null)
-                        _selectedAppointmentRequest.PatientContact.ContactAttempts = ContactAttemptFactory.CreateContactAttempts(
-                        _selectedAppointmentRequest.PatientContact,
-                        Model.DataAccessService.GetContactAttempts(
-                            PatientContactRequestFactory.CreateReadMulipleRequestParams(
-                                _selectedAppointmentRequest.PatientContact)));
+                    Model.LoadContactAttempts(_selectedAppointmentRequest);
                 }
 
                 try

@@ -1,7 +1,12 @@
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
+using BELBERIA.Domain.Entities.Appointment.Requests;
+using BELBERIA.Domain.Entities.Appointment.Responses;
+using BELBERIA.Domain.Entities.ServiceRequest;
+using BELBERIA.Infrastructure;
 using ClinSchd.Infrastructure;
+using ClinSchd.Infrastructure.Factories;
 using ClinSchd.Infrastructure.Events;
 using ClinSchd.Infrastructure.Interfaces;
 using ClinSchd.Infrastructure.Models;
@@ -113,6 +118,28 @@ namespace ClinSchd.Modules.Ribbon.Schedule
         {
             Resource = resource;
             EventAggregator.GetEvent<SchedulerDisplayEvent>().Publish(resource);
+        }
+
+        /// <summary>
+        /// Loads the request's patient contact record and its contact attempts.
+        /// </summary>
+        public void LoadContactAttempts(AppointmentRequest appointmentRequest)
+        {
+            var patientContactRequestParams = PatientContactRequestFactory.CreateReadRequestParams(appointmentRequest);
+            var readReq = new GetPatientContactAttemptsRequest(patientContactRequestParams[0], patientContactRequestParams[1]);
+            var rr = (new ServiceRequestHandler()).ProcessRequest(new ServiceRequest("GetPatientContactAttempts", readReq));
+
+            if (rr.Status == ServiceRequestStatus.Success)
+            {
+                appointmentRequest.PatientContact = ((PatientContactAttemptsResponse)rr.ResponseObject).PatientContact;
+            }
+
+            if (appointmentRequest?.PatientContact != null)
+                appointmentRequest.PatientContact.ContactAttempts = ContactAttemptFactory.CreateContactAttempts(
+                appointmentRequest.PatientContact,
+                DataAccessService.GetContactAttempts(
+                    PatientContactRequestFactory.CreateReadMulipleRequestParams(
+                        appointmentRequest.PatientContact)));
         }
 
         /// <summary>

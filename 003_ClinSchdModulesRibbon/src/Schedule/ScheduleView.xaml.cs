@@ -160,13 +160,14 @@ namespace ClinSchd.Modules.Ribbon.Schedule
             {
                 var requestTypeView = new AppointmentRequestTypeView();
                 CLaunchWindow.LaunchWindow(requestTypeView, "Request Type", 200, 150, "AppointmentRequestType", false, true, true, true);
-                if (!requestTypeView.DialogResult)
-                    return;
+                // Read from the choice itself: the view's Unloaded handler resets DialogResult.
                 if (requestTypeView.NoneChecked)
                 {
                     Model.AppointmetRequestTypeViewNoneChecked = true;
                     return;
                 }
+                if (string.IsNullOrEmpty(requestTypeView.AppointmentRequestType))
+                    return;
                 requestType = requestTypeView.AppointmentRequestType;
             }
 

@@ -5,7 +5,7 @@
 // The grid is an ItemsControl (Items, ItemsSource, HasItems, AlternationCount) that shows its items
 // in a WPF DataGrid it hosts as its only visual child, one GridViewColumn per DataGrid column and
 // a GridViewRow per row. It keeps its own selection (SelectedItem, SelectedItems, SelectionChanged
-// with SelectionChangeEventArgs), sorts by SortDescriptors, filters by FilterDescriptors (the
+// with SelectionChangeEventArgs), styles rows by RowStyleSelector, sorts by SortDescriptors, filters by FilterDescriptors (the
 // header filter drop-downs add to them), can generate a column per property of the items
 // (AutoGenerateColumns), shows column footers (ShowColumnFooters), raises DataLoaded after its data
 // changed, and runs the commands its KeyboardCommandProvider gives for Up, Down, Enter, Home and
@@ -329,6 +329,13 @@ namespace Telerik.Windows.Controls.GridView
             base.OnItemsChanged(e);
             AutoGenerateIfNeeded();
             ScheduleDataRefresh(true);
+        }
+
+        /// <summary>Chooses each row's style (handed to the DataGrid that shows the rows).</summary>
+        public StyleSelector RowStyleSelector
+        {
+            get { return _grid.RowStyleSelector; }
+            set { _grid.RowStyleSelector = value; }
         }
 
         protected override void OnPropertyChanged(DependencyPropertyChangedEventArgs e)
