@@ -6,10 +6,14 @@ using ClinSchd.Infrastructure.Interfaces;
 using ClinSchd.Infrastructure.Models;
 using ClinSchd.Infrastructure.TraceLogLibrary.Classes;
 using ClinSchd.Modules.DataAccess.Services;
+using ClinSchd.Modules.FindAppt;
 using ClinSchd.Modules.Navigation;
 using ClinSchd.Modules.Prerequisites;
 using ClinSchd.Modules.Reports;
+using ClinSchd.Modules.Ribbon;
+using ClinSchd.Modules.Ribbon.Schedule;
 using ClinSchd.Modules.VAR;
+using ClinSchd.Modules.VAR.Controllers;
 using Microsoft.Practices.Composite.Events;
 using Microsoft.Practices.Composite.Presentation.Regions;
 using Microsoft.Practices.Composite.Regions;
@@ -53,14 +57,19 @@ namespace ClinSchd.Shell
             InitializeModules();
         }
 
-        /// <summary>Each module in the build, resolved and initialised.</summary>
+        /// <summary>
+        /// Each module in the build, resolved and initialised; then the VAR module's button goes
+        /// into the ribbon.
+        /// </summary>
         public void InitializeModules()
         {
             Container.Resolve<PrerequisitesModule>().Initialize();
             Container.Resolve<ReportsModule>().Initialize();
             Container.Resolve<VARModule>().Initialize();
             Container.Resolve<NavigationModule>().Initialize();
-            Container.Resolve<ClinSchd.Modules.FindAppt.FindApptModule>().Initialize();
+            Container.Resolve<FindApptModule>().Initialize();
+            Container.Resolve<RibbonModule>().Initialize();
+            Container.Resolve<ISchedulePresentationModel>().View.InjectVARButton(((VARController)Container.Resolve<IVARController>()).ButtonView);
         }
 
         /// <summary>

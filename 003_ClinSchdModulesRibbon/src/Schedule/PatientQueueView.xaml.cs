@@ -5,6 +5,7 @@ using ClinSchd.Infrastructure.Factories;
 using ClinSchd.Infrastructure.Interfaces;
 using ClinSchd.Infrastructure.Models;
 using ClinSchd.Modules.DataAccess.Services;
+using ClinSchd.Modules.Ribbon.Styles;
 using ClinSchd.Modules.Ribbon.Views;
 using Microsoft.Practices.Composite.Events;
 using Microsoft.Practices.Composite.Presentation.Events;
@@ -58,8 +59,8 @@ namespace ClinSchd.Modules.Ribbon.Schedule
             Model = (SchedulePresentationModel)model;
             // This call is required by the designer.
             InitializeComponent();
-            // The three row styles are built here but never assigned in this constructor; only the
-            // alternation count below is applied to the grid.
+            // Row styles: the first (dark) for veteran requests while the VAR service is not up, the
+            // second for the other rows.
             Style gvRowColumnStyle1 = new Style();
             gvRowColumnStyle1.TargetType = typeof(GridViewRow);
                 gvRowColumnStyle1.Setters.Add(new Setter { Property = Control.BackgroundProperty, Value = new SolidColorBrush(Colors.DarkGray) });
@@ -71,6 +72,11 @@ namespace ClinSchd.Modules.Ribbon.Schedule
             gvRowColumnStyle3.TargetType = typeof(GridViewRow);
                 gvRowColumnStyle3.Setters.Add(new Setter { Property = Control.BackgroundProperty, Value = (SolidColorBrush)(new BrushConverter().ConvertFrom("#F0F0F0")) });
                 gvRowColumnStyle3.Setters.Add(new Setter { Property = DragDropManager.AllowDragProperty, Value = true });
+            GrAdmittedPatients.RowStyleSelector = new VeteranRequestTypeStyle(eventAggregator)
+            {
+                VaosServiceUpStyle = gvRowColumnStyle2,
+                VaosServiceDownStyle = gvRowColumnStyle1
+            };
             // Two alternating row states, so every second row can take the alternate row style.
             GrAdmittedPatients.AlternationCount = 2;
             // Drag-and-drop is wired through the older RadDragAndDropManager handlers instead of
@@ -151,7 +157,7 @@ namespace ClinSchd.Modules.Ribbon.Schedule
         {
             // Nothing is unlocked when no record is held, or when the held identifier contains the
             // LastRecordUnlocked text.
-            if (!string.IsNullOrEmpty(_lockedRecord) && !_lockedRecord.Contains(Keys.LastRecordUnlocked))
+            if (!string.IsNullOrEmpty(_lockedRecord) && !_lockedRecord.Contains(Keys.LastRecordUnlocked ?? " "))
             {
                 // The marker is reset before the server call, so a failed unlock still leaves it
                 // at the single-space value.
@@ -188,7 +194,7 @@ namespace ClinSchd.Modules.Ribbon.Schedule
         {
             // Open schedules are closed and the clinic selection cleared before locking, so no
             // schedule from the previous request stays visible while the new one loads.
-            Model.EventAggregator.GetEvent<CloseAllSchedulesEvent>().Publish("SelectedRequestChanging");
+            Model.EventAggregator.GetEvent<CloseSchedulesEvent>().Publish("SelectedRequestChanging");
             Model.EventAggregator.GetEvent<UnselectClinicEvent>().Publish("CLEAR");
             Keys.SendPatientData = true;
             // The flag is reset here and again at the end. It stays true only when a step returns
@@ -549,21 +555,7 @@ namespace ClinSchd.Modules.Ribbon.Schedule
 
                     // Loads the patient's contact record and its attempts before the command runs.
                     // The Failure to Respond checks below depend on these counts.
-                    var patientContactRequestParams = PatientContactRequestFactory.CreateReadRequestParams(_selectedAppointmentRequest);
-                    var readReq = new GetPatientContactAttemptsRequest(patientContactRequestParams[0], patientContactRequestParams[1]);
-                    var rr = (new ServiceRequestHandler()).ProcessRequest(new ServiceRequest("GetPatientContactAttempts", readReq));
-
-                    if (rr.Status == ServiceRequestStatus.Success)
-                    {
-                        _selectedAppointmentRequest.PatientContact = ((PatientContactAttemptsResponse)rr.ResponseObject).PatientContact;
-                    }
-
-                    if (_selectedAppointmentRequest?.PatientContact != null)
-                        _selectedAppointmentRequest.PatientContact.ContactAttempts = ContactAttemptFactory.CreateContactAttempts(
-                        _selectedAppointmentRequest.PatientContact,
-                        Model.DataAccessService.GetContactAttempts(
-                            PatientContactRequestFactory.CreateReadMulipleRequestParams(
-                                _selectedAppointmentRequest.PatientContact)));
+                    Model.LoadContactAttempts(_selectedAppointmentRequest);
                 }
 
                 try
@@ -807,7 +799,7 @@ namespace ClinSchd.Modules.Ribbon.Schedule
 
                 var requestManagement = new RequestManagement(Model.DataAccessService, Model.EventAggregator,
                                                               selectedAppointmentRequest,
-                                                              isEdit ? RequestManagement.Mode.Edit : RequestManagement.Mode.View);
+                                                              isEdit ? RequestManagement.Mode.EditRequest : RequestManagement.Mode.ViewRequest);
                 LoadSpecialNeeds(_selectedAppointmentRequest);
                 var width = requestManagement.AppointmentRequest.AppointmentRequestType == "PtCSch" ? 575 : 625;
                 // The window is expected to be modal; DialogResult is read straight after it

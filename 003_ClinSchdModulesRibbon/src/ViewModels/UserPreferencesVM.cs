@@ -9,7 +9,6 @@ using ClinSchd.Infrastructure.Models;
 using Keys = ClinSchd.Infrastructure.Keys;
 using System.Collections.ObjectModel;
 using Microsoft.Practices.Composite.Presentation.Commands;
-using BELBERIA.Domain.Printing;
 using BELBERIA.Presentation.Infrastructure.Resources;
 using BELBERIA.Presentation.Infrastructure.Views;
 using ClinSchd.Modules.DataAccess.Services.LocalSettings;
@@ -148,7 +147,8 @@ namespace ClinSchd.Modules.Ribbon.ViewModels
                 // now transfer stuff to the empty list from earlier. yes the initial empty list
                 // returned from the BuildColumnSettings method must be thrown away becuase we use 
                 // the array we just built.
-                for (int j = 0; j < cs.Count(); j++) colSet.Add(cs[j]);
+                // The slots of columns left out (SCVISIT, PRIORITY) stay empty and are not added.
+                for (int j = 0; j < cs.Count(); j++) if (cs[j] != null) colSet.Add(cs[j]);
 
                 var clinicCol = colSet.FirstOrDefault(s => s.Name == "CLINIC/SERVICE");
                 var reqTypeCol = colSet.FirstOrDefault(s => s.Name == "REQUEST");
@@ -311,8 +311,7 @@ namespace ClinSchd.Modules.Ribbon.ViewModels
 
         public bool IsServiceList(string line)
         {
-             // Only "1" counts as true, but SaveCommand writes bool.ToString() ("True"/"False")
-             // here, so a saved service-list flag reads back as false.
+             // Only "1" counts as true; SaveCommand writes "1" or "0" here.
              return line.Piece(":", 2).Piece(";", 4).Trim() == "1";
         }
 
@@ -509,7 +508,7 @@ namespace ClinSchd.Modules.Ribbon.ViewModels
                                 // Writes one line per column in display order, so the column
                                 // number is the new position; layout matches the parse methods
                                 // above.
-                                var p = "C;" + colNum.ToString() + ";" + col.Name + "; : F;" + (col.IsFiltered ? "1" : "0") + ";" + col.FilterInfo + ";" + col.IsServiceList.ToString() + "; : S;" + col.SortOrder + ";";
+                                var p = "C;" + colNum.ToString() + ";" + col.Name + "; : F;" + (col.IsFiltered ? "1" : "0") + ";" + col.FilterInfo + ";" + (col.IsServiceList ? "1" : "0") + "; : S;" + col.SortOrder + ";";
                                 lines.Add(p);
                                 colNum += 1;
                             }
