@@ -15,7 +15,7 @@ namespace ClinSchd.Tests.DataAccess
     [Collection("Back end")]
     public class PatientsTests
     {
-        private static readonly string[] RecordColumns =
+        internal static readonly string[] RecordColumns =
         {
             "IEN", "NAME", "DOB", "SSN", "GENDER", "HRN", "INSTITUTION", "WARD", "MARITAL_STATUS", "RELIGION",
             "ETHNICITY_IEN", "ETHNICITY", "RACE_IEN", "RACE", "PRIORITY_GROUP", "ENROLLMENT_SUBGROUP",

@@ -17,18 +17,6 @@ namespace ClinSchd.Tests.PatientSelection
     [Collection("Back end")]
     public class PatientInformationPresentationModelTests
     {
-        private static readonly string[] RecordColumns =
-        {
-            "IEN", "NAME", "DOB", "SSN", "GENDER", "HRN", "INSTITUTION", "WARD", "MARITAL_STATUS", "RELIGION",
-            "ETHNICITY_IEN", "ETHNICITY", "RACE_IEN", "RACE", "PRIORITY_GROUP", "ENROLLMENT_SUBGROUP",
-            "SERVICE_CONNECTED", "SC_PERCENT", "BAD_ADDRESS",
-            "STREET1", "STREET2", "CITY", "STATE_IEN", "ZIP", "COUNTY", "COUNTRY_IEN", "PHONE",
-            "HOME_PHONE", "WORK_PHONE", "CELL_PHONE", "PAGER", "TEMP_ACTIVE", "TEMP_START", "TEMP_END",
-            "TEMP_STREET1", "TEMP_STREET2", "TEMP_CITY", "TEMP_STATE_IEN", "TEMP_ZIP", "TEMP_COUNTY", "TEMP_COUNTRY_IEN", "TEMP_PHONE",
-            "NOK_NAME", "NOK_RELATIONSHIP",
-            "NOK_STREET1", "NOK_STREET2", "NOK_CITY", "NOK_STATE_IEN", "NOK_ZIP", "NOK_COUNTY", "NOK_COUNTRY_IEN", "NOK_PHONE"
-        };
-
         private readonly BackEnd _backEnd;
         private readonly DataAccessService _service = new DataAccessService();
 
@@ -47,8 +35,8 @@ namespace ClinSchd.Tests.PatientSelection
                 { "IEN", "7" }, { "NAME", "SMITH,ANN" }, { "ETHNICITY_IEN", "2" }, { "RACE_IEN", "5" }, { "STREET1", "1 MAIN ST" },
                 { "CITY", "ALBANY" }, { "STATE_IEN", "6" }, { "ZIP", "12208" }, { "COUNTRY_IEN", "1" }
             };
-            _backEnd.Reply("SDEC PTLOOKRS", BackEnd.Table(string.Join("^", RecordColumns.Select(c => "T00030" + c)),
-                string.Join("^", RecordColumns.Select(c => values.TryGetValue(c, out var v) ? v : ""))));
+            _backEnd.Reply("SDEC PTLOOKRS", BackEnd.Table(string.Join("^", DataAccess.PatientsTests.RecordColumns.Select(c => "T00030" + c)),
+                string.Join("^", DataAccess.PatientsTests.RecordColumns.Select(c => values.TryGetValue(c, out var v) ? v : ""))));
         }
 
         private class View : IPatientInformation
