@@ -1,10 +1,11 @@
 using System;
 using System.Globalization;
+using System.Linq;
 
 namespace ClinSchd.Infrastructure
 {
     /// <summary>
-    /// String and date helpers the infrastructure and the gateways call as extension methods.
+    /// String and date helpers the infrastructure, the gateways and the modules call as extension methods.
     /// </summary>
     public static class Extensions
     {
@@ -26,6 +27,35 @@ namespace ClinSchd.Infrastructure
         public static T DecryptSecureString<T>(this string value, Func<string, T> reader)
         {
             return reader(value);
+        }
+
+        /// <summary>
+        /// The same for a reader that returns nothing (the request service's sign-on builds its
+        /// form inside the readers).
+        /// </summary>
+        public static void DecryptSecureString(this string value, Action<string> reader)
+        {
+            reader(value);
+        }
+
+        /// <summary>
+        /// The text without control characters, keeping carriage returns and line feeds (null
+        /// gives an empty string).
+        /// </summary>
+        public static string RemoveNonPrintableCharactersKeepEndOfLine(this string text)
+        {
+            if (text == null)
+                return string.Empty;
+            return new string(text.Where(c => !char.IsControl(c) || c == '\r' || c == '\n').ToArray());
+        }
+
+        /// <summary>
+        /// The text as an integer, or the default when it is not one.
+        /// </summary>
+        public static int ToIntDef(this string text, int defaultValue)
+        {
+            int value;
+            return int.TryParse(text, out value) ? value : defaultValue;
         }
 
         /// <summary>
