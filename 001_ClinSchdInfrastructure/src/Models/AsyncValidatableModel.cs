@@ -49,6 +49,7 @@ namespace ClinSchd.Infrastructure.Models
         {
             if (!string.IsNullOrEmpty(busyTitle))
                 TraceLog.LogInfo(GetType().Name, busyTitle, busyMessage ?? string.Empty);
+            // No flag, no busy state: SetBusy names desktop types, and is left uncalled.
             if (!showWaitCursor && !lockMainWindow)
             {
                 DoWorkAsync(work, workCompleted);
