@@ -99,6 +99,15 @@ namespace ClinSchd.Tests.Ribbon
             Assert.Equal("SDEC ARCLOSE^123^DEATH", _backEnd.LastCall);
             Assert.Empty(model.AdmittedPatients);
             Assert.Null(model.SelectedAppointmentRequest);
+
+            var entry = new AppointmentRequest(DataAccessService) { AppointmentRequestType = "EWL", RequestManagmentIen = "88" };
+            model.AdmittedPatients.Add(entry);
+            _backEnd.Reply("SDEC WLCLOSE", BackEnd.Table(Set, "88^"));
+
+            Assert.True(model.RemoveAppointmentRequest(entry, Keys.WaitListDispositions.RemovedDeath));
+
+            Assert.Equal("SDEC WLCLOSE^88^DEATH", _backEnd.LastCall);
+            Assert.Empty(model.AdmittedPatients);
         }
 
         [Fact]

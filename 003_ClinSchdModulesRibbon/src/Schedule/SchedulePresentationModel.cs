@@ -193,7 +193,8 @@ namespace ClinSchd.Modules.Ribbon.Schedule
         }
 
         /// <summary>
-        /// Closes the request on the server with the disposition and takes it off the queue.
+        /// Closes the request on the server with the disposition (a wait-list entry through the
+        /// wait-list close) and takes it off the queue.
         /// Returns false, after telling the user, when the server refuses.
         /// </summary>
         public bool RemoveAppointmentRequest(AppointmentRequest appointmentRequest, string disposition)
@@ -208,7 +209,9 @@ namespace ClinSchd.Modules.Ribbon.Schedule
 
         private bool CloseRequest(AppointmentRequest appointmentRequest, string requestIen, string disposition)
         {
-            var result = DataAccessService.ARClose(requestIen, disposition);
+            var result = appointmentRequest.IsEwl
+                ? DataAccessService.WLClose(requestIen, disposition)
+                : DataAccessService.ARClose(requestIen, disposition);
             if (!string.IsNullOrEmpty(result))
             {
                 View.AlertUser(result, "Request Disposition");
