@@ -95,6 +95,7 @@ namespace ClinSchd.Infrastructure
         public static string WaitListQueryLastRec { get; set; }
         public static int WaitListQueryTotalRecords { get; set; }
         public static string WaitListCurrentFilter { get; set; }
+        public static string WaitListCurrentSort { get; set; }
         public static string QueryFormCurrentFilter { get; set; }
         public static string WaitListQueryType { get; set; }
         public static Window MainWindow { get; set; }
@@ -595,11 +596,11 @@ namespace ClinSchd.Infrastructure
         public static class AppointmentRequestWaitListTables
         {
             public static DataTable EwlWaitListTemp { get; set; }
-            public static DataTable EwlWaitList { get; set; }
-            public static DataTable PtCSchWaitList { get; set; }
+            public static DataTable EwlWaitList { get; set; } = new DataTable();
+            public static DataTable PtCSchWaitList { get; set; } = new DataTable();
             public static DataTable ConsultWaitList { get; set; }
             public static DataTable ApptWaitList { get; set; }
-            public static ObservableCollection<AppointmentRequest> AllAppointmentRequests { get; set; }
+            public static ObservableCollection<AppointmentRequest> AllAppointmentRequests { get; set; } = new ObservableCollection<AppointmentRequest>();
             public static bool AllAppointmentsLoaded { get; set; }
         }
 

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using ClinSchd.Infrastructure;
+using ClinSchd.Infrastructure.Events;
 using ClinSchd.Infrastructure.Interfaces;
 using ClinSchd.Infrastructure.Models;
 using ClinSchd.Modules.Ribbon.Schedule;
@@ -59,6 +60,18 @@ namespace ClinSchd.Tests.Ribbon
         }
 
         [Fact]
+        public void ASavedRequestReloadsItsPatientsRequests()
+        {
+            var model = Model();
+            _backEnd.Reply("SDECRMG RMG", BackEnd.Table(Requests, "PtCSch^41^^79^PATIENT,THREE^1^9005"));
+
+            model.EventAggregator.GetEvent<RefreshRMGridEvent>().Publish(new Patient(DataAccessService) { IEN = "79" });
+
+            Assert.Equal("SDECRMG RMG^PATIENTNAME^79^^" + Keys.MaxWaitListRecordsToReturn + "^", _backEnd.LastCall);
+            Assert.Equal("41", model.AdmittedPatients.Single().RequestManagmentIen);
+        }
+
+        [Fact]
         public void AnEmptyQueryEmptiesTheQueue()
         {
             var model = Model();
@@ -72,16 +85,17 @@ namespace ClinSchd.Tests.Ribbon
         }
 
         [Fact]
-        public void PagingPastTheLoadedRequestsAddsTheNextOnes()
+        public void PagingPastTheLoadedRequestsAddsTheNextOnesInTheQuerysSort()
         {
             var model = Model();
             _backEnd.Reply("SDECRMG RMG", BackEnd.Table(Requests, "APPT^123^123^77^PATIENT,ONE^2^9001"));
-            model.GetWaitListRecordsForSelectedPatient("77", string.Empty, true, false, "APPT", "123", null);
+            DataAccessService.GetFilteredWaitListRecords("WAITTIME^<30", string.Empty, true, "WAITTIME", new List<string>());
+            model.LoadWaitList();
             _backEnd.Reply("SDECRMG RMG", BackEnd.Table(Requests, "APPT^124^124^77^PATIENT,ONE^2^9003"));
 
             model.WaitList_Changing();
 
-            Assert.Equal("SDECRMG RMG^PATIENTNAME^77^9001^" + Keys.MaxWaitListRecordsToReturn + "^", _backEnd.LastCall);
+            Assert.Equal("SDECRMG RMG^WAITTIME^<30^9001^" + Keys.MaxWaitListRecordsToReturn + "^WAITTIME", _backEnd.LastCall);
             Assert.Equal(new[] { "123", "124" }, model.AdmittedPatients.Select(r => r.RequestManagmentIen));
         }
 
@@ -150,10 +164,12 @@ namespace ClinSchd.Tests.Ribbon
         }
 
         [Fact]
-        public void UserPreferencesSavedLinesLoadBackWithTheirFilters()
+        public void UserPreferencesSavedOnTheServerLoadBackWithTheirFilters()
         {
+            var model = Model();
             List<string> saved = null;
-            var viewModel = new UserPreferencesVM(DataAccessService) { CloseCallback = lines => saved = lines };
+            var viewModel = new UserPreferencesVM(DataAccessService) { CloseCallback = lines => model.SaveUserPreferences(saved = lines) };
+            _backEnd.Reply("SDECRMGP PUTRMGUP", BackEnd.Table(Set, "1^"));
             var clinic = viewModel.ColumnSettings.First(c => c.Name == "CLINIC/SERVICE");
             clinic.IsServiceList = true;
             clinic.IsFiltered = true;
@@ -167,9 +183,12 @@ namespace ClinSchd.Tests.Ribbon
 
             Assert.Equal(viewModel.ColumnSettings.Count, saved.Count);
             Assert.Equal("C;0;CLINIC/SERVICE; : F;1;CARDIOLOGY;1; : S;;", saved[0]);
+            Assert.StartsWith("SDECRMGP PUTRMGUP^1=" + saved[0] + "\u001D2=", _backEnd.LastCall);
 
+            Keys.UserPrefList = new List<string>();
+            _backEnd.Reply("SDECRMGP GETRMGUP", BackEnd.Table("T00250PREFERENCE", saved.ToArray()));
+            model.LoadUserPreferences();
             var reloaded = new UserPreferencesVM(DataAccessService);
-            reloaded.LoadUserPreferences(saved);
             var first = reloaded.ColumnSettings[0];
             Assert.Equal("CLINIC/SERVICE", first.Name);
             Assert.True(first.IsFiltered);

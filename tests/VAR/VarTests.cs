@@ -4,6 +4,7 @@ using System.Text.Json;
 using ClinSchd.Infrastructure;
 using ClinSchd.Infrastructure.Events;
 using ClinSchd.Infrastructure.Models;
+using ClinSchd.Modules.DataAccess.Services;
 using ClinSchd.Modules.VAR.Models;
 using ClinSchd.Modules.VAR.Rest;
 using ClinSchd.Modules.VAR.Services;
@@ -254,8 +255,12 @@ namespace ClinSchd.Tests.VAR
         }
 
         [Fact]
-        public void SelectedVeteranRequestGoesBackToTheRibbonWithItsPatient()
+        public void SelectedVeteranRequestIsFoundByItsIdAndGoesBackToTheRibbonWithItsPatient()
         {
+            _backEnd.Reply("SDEC GET REQ BY TYPE VET JSON", "{\"ApptReq\":[{\"ApptReqIEN\":\"901\",\"RequestTypeI\":\"A\",\"PatientIEN\":\"71\",\"VAOSRequestID\":\"R2\"}," +
+                "{\"ApptReqIEN\":\"902\",\"RequestTypeI\":\"A\",\"PatientIEN\":\"72\",\"VAOSRequestID\":\"R1\"}]}");
+            _backEnd.Reply("SDEC GETREGA", BackEnd.Table("T00030IEN^T00030NAME"));
+            _backEnd.Reply("DG SENSITIVE RECORD ACCESS", "0");
             SignOn();
             ListReply(Request("R1", "Submitted", "SMITH"));
             _vaos.Reply("GET", RequestPath, 200, Request("R1", "Submitted", "SMITH"));
@@ -263,15 +268,15 @@ namespace ClinSchd.Tests.VAR
             var requests = new List<VAR_RequestLookupEventPayload>();
             _eventAggregator.GetEvent<VAR_PatientLookupEvent>().Subscribe(patients.Add, ThreadOption.PublisherThread, true);
             _eventAggregator.GetEvent<VAR_RequestLookupEvent>().Subscribe(requests.Add, ThreadOption.PublisherThread, true);
-            var patient = new Patient(null) { IEN = "7" };
-            var found = new AppointmentRequest(null) { Patient = patient, VAOSRequestID = "R1" };
-            var gone = new AppointmentRequest(null) { Patient = patient, VAOSRequestID = "R9" };
+            var found = new DataAccessService().LoadAllVeteranAppointmentRequests().FirstOrDefault(request => request.VAOSRequestID == "R1");
+            var gone = new AppointmentRequest(null) { Patient = found.Patient, VAOSRequestID = "R9" };
 
             var service = new VARService(_eventAggregator, _api);
             service.NewVeteranRequestSelected(found);
             service.RequestLookup(gone);
 
-            Assert.Same(patient, patients.Single().Patient);
+            Assert.Equal("902", found.ApptRequestIen);
+            Assert.Equal("72", patients.Single().Patient.IEN);
             Assert.Same(found, patients.Single().AppointmentRequest);
             Assert.Equal(new[] { "VAOS_REQUEST_RETURN", "VAOS_REQUEST_RETURN" }, requests.Select(r => r.Sender));
             Assert.Same(found, requests[0].AppointmentRequest);

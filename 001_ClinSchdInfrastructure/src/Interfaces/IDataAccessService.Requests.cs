@@ -37,6 +37,8 @@ namespace ClinSchd.Infrastructure.Interfaces
         bool CheckConflictAppointment(string caption, string resourceName, string patientIen, string patientName,
             DateTime startTime, DateTime endTime, out bool displayConfirmPrompt, string appointmentId);
         string GetPrerequisites(string requestIen);
+        string SaveUserPreferences(List<string> lines);
+        List<string> GetUserPreferences();
         IList<AppointmentType> GetPtCSchAppointmentTypes();
         IList<ServiceSpecialty> GetEwlServiceSpecialties();
         IList<ServiceSpecialty> GetApptServiceSpecialties(string searchString);

@@ -22,12 +22,14 @@ namespace ClinSchd.Modules.Ribbon.Controllers
 
         /// <summary>
         /// Places the toolbar view and the patient queue view into their named shell regions; both
-        /// region names must already be registered, or the indexer lookup fails.
+        /// region names must already be registered, or the indexer lookup fails. Then reads the
+        /// user's saved column settings of the request grid.
         /// </summary>
         public void Run()
         {
             _regionManager.Regions["MainToolBarRegion"].Add(_schedulePresentationModel.View);
             _regionManager.Regions["RequestQueueRegion"].Add(_schedulePresentationModel.PatientQueueView);
+            _schedulePresentationModel.LoadUserPreferences();
         }
     }
 }

@@ -988,10 +988,10 @@ namespace ClinSchd.Modules.Ribbon.Schedule
             rpcParams.Add(AppointmentRequest.Patient.ServiceConnectionPercentage);
 
             // Joins the desired dates with "|" and drops the trailing separator. For example, two
-            // dates become "3/4/2025|3/18/2025".
+            // dates become "3/4/2025|3/18/2025"; an entry without a date sends them empty.
             var desiredApptDates = "";
             foreach (var desiredApptDate in AppointmentRequest.DesiredApptDates)
-                desiredApptDates += desiredApptDate.Value.ToShortDateString() + "|";
+                desiredApptDates += desiredApptDate?.ToShortDateString() + "|";
             desiredApptDates = desiredApptDates.Substring(0, desiredApptDates.Length - 1);
 
             // An EWL transfer of a series sends only its first desired date.

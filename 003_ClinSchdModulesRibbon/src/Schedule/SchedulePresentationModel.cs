@@ -37,6 +37,9 @@ namespace ClinSchd.Modules.Ribbon.Schedule
             // Published by the VAR module when a request or a patient is looked up.
             eventAggregator.GetEvent<VAR_RequestLookupEvent>().Subscribe(payload => PatientQueueView.HandleVAOSRequestFound(payload), ThreadOption.UIThread, true);
             eventAggregator.GetEvent<VAR_PatientLookupEvent>().Subscribe(payload => View.SelectPatient(payload.Patient, true, payload), ThreadOption.UIThread, true);
+            // Published after a request is saved or an appointment booked: the queue shows that
+            // patient's requests anew.
+            eventAggregator.GetEvent<RefreshRMGridEvent>().Subscribe(patient => GetWaitListRecordsForSelectedPatient(patient.IEN, string.Empty, true, false, null, null, null), ThreadOption.UIThread, true);
         }
 
         public IDataAccessService DataAccessService { get; private set; }
@@ -143,11 +146,23 @@ namespace ClinSchd.Modules.Ribbon.Schedule
         }
 
         /// <summary>
-        /// Keeps the request grid's column settings the user preferences window saved.
+        /// Saves the request grid's column settings the user preferences window hands over on
+        /// the server, and keeps them for the window's next opening.
         /// </summary>
         public void SaveUserPreferences(List<string> lines)
         {
             Keys.UserPrefList = lines;
+            var result = DataAccessService.SaveUserPreferences(lines);
+            if (!string.IsNullOrEmpty(result))
+                View.AlertUser(result, "User Preferences");
+        }
+
+        /// <summary>
+        /// Reads the user's saved column settings; the ribbon's controller calls it once at start.
+        /// </summary>
+        public void LoadUserPreferences()
+        {
+            Keys.UserPrefList = DataAccessService.GetUserPreferences();
         }
 
         /// <summary>
@@ -163,12 +178,13 @@ namespace ClinSchd.Modules.Ribbon.Schedule
         }
 
         /// <summary>
-        /// Loads the next records of the current query when the pager moves past the loaded ones.
+        /// Loads the next records of the current query, in its sort, when the pager moves past the
+        /// loaded ones.
         /// </summary>
         public void WaitList_Changing()
         {
             var errorMessages = new List<string>();
-            if (DataAccessService.GetFilteredWaitListRecords(Keys.WaitListCurrentFilter, Keys.WaitListQueryLastRec, false, string.Empty, errorMessages))
+            if (DataAccessService.GetFilteredWaitListRecords(Keys.WaitListCurrentFilter, Keys.WaitListQueryLastRec, false, Keys.WaitListCurrentSort, errorMessages))
                 LoadWaitList();
             else
                 View.AlertUser(string.Join("\n", errorMessages), "Request Query");

@@ -24,6 +24,7 @@ namespace ClinSchd.Modules.Ribbon.Schedule
         IPatientQueueView PatientQueueView { get; }
         bool IsManagerUser { get; set; }
         string Title { get; set; }
+        void LoadUserPreferences();
     }
 
 	/// <summary>

@@ -121,6 +121,7 @@ namespace ClinSchd.Modules.DataAccess.Services
 
             var requests = Requests(table);
             Keys.WaitListCurrentFilter = filters;
+            Keys.WaitListCurrentSort = sort;
             Keys.WaitListQueryTotalRecords = table.Rows.Count == 0 ? 0 : FactoryUtilities.IntParser(Col(table.Rows[0], "TOTAL"));
             Keys.WaitListQueryLastRec = table.Rows.Count == 0 ? string.Empty : Col(table.Rows[table.Rows.Count - 1], "LASTSUB");
             if (newQuery)
@@ -360,6 +361,21 @@ namespace ClinSchd.Modules.DataAccess.Services
             return Repository.CallVistaRpcString(PrerequisitesRpc, new List<string> { requestIen }, false);
         }
 
+        /// <summary>
+        /// The request grid's column lines (UserPreferencesVM's form), sent as one list parameter
+        /// (numbered from 1) for the signed-on user. Returns "" or the server's message.
+        /// </summary>
+        public string SaveUserPreferences(List<string> lines)
+        {
+            return Result(Repository.callOVIDRPC(Keys.RpcCalls.UserPreferencesSet, new List<object> { lines }));
+        }
+
+        /// <summary>The signed-on user's saved column lines, one row each.</summary>
+        public List<string> GetUserPreferences()
+        {
+            return Table(Keys.RpcCalls.UserPreferencesGet, new List<string>()).Rows.Cast<DataRow>().Select(row => row[0].ToString()).ToList();
+        }
+
         public IList<AppointmentType> GetPtCSchAppointmentTypes()
         {
             return Table(Keys.RpcCalls.PtCSchApptTypes, new List<string>()).Rows.Cast<DataRow>()
@@ -390,7 +406,11 @@ namespace ClinSchd.Modules.DataAccess.Services
         /// </summary>
         private static string Result(string rpcName, List<string> parameters)
         {
-            var table = Repository.callOVIDRPC(rpcName, parameters);
+            return Result(Repository.callOVIDRPC(rpcName, parameters));
+        }
+
+        private static string Result(DataTable table)
+        {
             if (table.Columns.Contains("RPCERRORTEXT"))
                 return table.Rows[0]["RPCERRORTEXT"].ToString();
             return table.Rows.Count == 0 ? string.Empty : Col(table.Rows[0], "ERRORTEXT");
@@ -514,7 +534,8 @@ namespace ClinSchd.Modules.DataAccess.Services
                 TextContactAttempts = (string)json["NumberOfTextContact"],
                 EmailContactAttempts = (string)json["NumberOfEmailContact"],
                 SecureMessageContactAttempts = (string)json["NumberOfSecureMessage"],
-                LetterContactDate = (string)json["DateOfLastLetterSent"]
+                LetterContactDate = (string)json["DateOfLastLetterSent"],
+                VAOSRequestID = (string)json["VAOSRequestID"]
             };
         }
     }
