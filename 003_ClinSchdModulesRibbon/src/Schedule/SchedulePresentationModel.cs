@@ -171,8 +171,6 @@ namespace ClinSchd.Modules.Ribbon.Schedule
         public void LoadWaitList()
         {
             AdmittedPatients.Clear();
-            if (Keys.AppointmentRequestWaitListTables.AllAppointmentRequests == null)
-                return;
             foreach (var request in Keys.AppointmentRequestWaitListTables.AllAppointmentRequests)
                 AdmittedPatients.Add(request);
         }
@@ -234,7 +232,7 @@ namespace ClinSchd.Modules.Ribbon.Schedule
                 return false;
             }
             AdmittedPatients.Remove(appointmentRequest);
-            Keys.AppointmentRequestWaitListTables.AllAppointmentRequests?.Remove(appointmentRequest);
+            Keys.AppointmentRequestWaitListTables.AllAppointmentRequests.Remove(appointmentRequest);
             if (SelectedAppointmentRequest == appointmentRequest)
                 SelectedAppointmentRequest = null;
             return true;
