@@ -133,9 +133,9 @@ namespace ClinSchd.Infrastructure.Controls
         {
             get
             {
-                // One extra child is counted whenever IsFlagged is true, even before the first
-                // size is known and DrawingVisual is still null.
-                return base.VisualChildrenCount + (this.IsFlagged ? 1 : 0);
+                // One extra child is counted only while IsFlagged is true and DrawingVisual has
+                // been created.
+                return base.VisualChildrenCount + (this.IsFlagged && _drawingVisual != null ? 1 : 0);
             }
         }
 
