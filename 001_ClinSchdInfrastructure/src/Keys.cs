@@ -901,8 +901,8 @@ namespace ClinSchd.Infrastructure
                 // or two-digit months and days.
                 var day = datePart[1].Replace(",", "");
                 var datapart = datePart[2];
-                var fmEwlDate = datapart + "-" + month + "-" + day + " " + theDateAndTimeSplit[1];
-                DateTime fmConvertedDate = DateTime.ParseExact(fmEwlDate, "yyyy-M-d HH:mm", System.Globalization.CultureInfo.InvariantCulture);
+                var fmEwlDate = datapart + "-" + month + "-" + day + (theDateAndTimeSplit.Length > 1 ? " " + theDateAndTimeSplit[1] : "");
+                DateTime fmConvertedDate = DateTime.ParseExact(fmEwlDate, new[] { "yyyy-M-d HH:mm:ss", "yyyy-M-d HH:mm", "yyyy-M-d" }, System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None);
                 return fmConvertedDate;
             }
 
