@@ -25,6 +25,11 @@ namespace ClinSchd.Tests
             Assert.Contains("Not a valid ACCESS CODE/VERIFY CODE pair", _backEnd.WrongCodesMessage);
             Assert.True(_backEnd.SignedOn);
             Assert.Equal(BackEnd.Duz, OVIDDataTableRepository.Instance.UserID);
+
+            // A later sign-in checks its codes again instead of reusing the open connection.
+            string message;
+            Assert.False(OVIDDataTableRepository.Instance.LoginUser(BackEnd.AccessCode, "WRONG", out message));
+            Assert.True(OVIDDataTableRepository.Instance.LoginUser(BackEnd.AccessCode, BackEnd.VerifyCode, out message));
         }
 
         [Fact]

@@ -46,13 +46,16 @@ namespace ClinSchd.Infrastructure.Models
         public static bool IsLoggedIn { get; private set; }
 
         /// <summary>
-        /// Closes the shared connection but leaves the field set and does not clear the stored
+        /// Closes and clears the shared connection but does not clear the stored
         /// credentials.
         /// </summary>
         public void Logout()
         {
             if (_rpcBrokerConnection != null)
+            {
                 _rpcBrokerConnection.close();
+                _rpcBrokerConnection = null;
+            }
         }
 
         private bool _adtDataExtType = true;
@@ -124,7 +127,7 @@ namespace ClinSchd.Infrastructure.Models
 
             for (int obIdx = 0, oLengh = columnNames.Length; obIdx < oLengh; obIdx++)
             {
-                if (columnNames[idx].Equals(column))
+                if (column != null && column.Equals(columnNames[idx]))
                 {
                     if (countColumnNames > 1)
                     {
@@ -412,8 +415,7 @@ namespace ClinSchd.Infrastructure.Models
             bool c = bsdxCall.Substring(HEADER_PARSE_RANGE_0,
                     HEADER_PARSE_RANGE_4).Equals(BMX_SDEC_RPC_HEADER)
                     && !bsdxCall.Contains("JSON");
-            bool d = bsdxCall.Substring(HEADER_PARSE_RANGE_0,
-                    HEADER_PARSE_RANGE_6).Equals("SD TELDANO");
+            bool d = bsdxCall.StartsWith("SD TELDANO", StringComparison.Ordinal);
             bool e = bsdxCall.Substring(HEADER_PARSE_RANGE_0,
                     HEADER_PARSE_RANGE_6).Equals(BMX_SELECT_RPC_HEADER);
             bool f = bsdxCall.Substring(HEADER_PARSE_RANGE_0,
@@ -803,8 +805,10 @@ namespace ClinSchd.Infrastructure.Models
 
             try
             {
-                // The codes are stored only after the connection succeeds and returns the user
-                // number. A failed sign-in keeps earlier codes and sets IsLoggedIn to false.
+                // An earlier connection is closed first, so the codes are checked again. The codes
+                // are stored only after the connection succeeds and returns the user number. A
+                // failed sign-in keeps earlier codes and sets IsLoggedIn to false.
+                Logout();
                 RPCBrokerConnection rpcCon = connection.Invoke(accessCode, verifyCode);
                 returnValue = rpcCon.getDUZ();
 
@@ -833,6 +837,7 @@ namespace ClinSchd.Infrastructure.Models
             {
                 // The token is stored only after a successful connection. Because it is checked
                 // first, once it is set it always takes priority over stored access/verify codes.
+                Logout();
                 RPCBrokerConnection rpcCon = connectionPIV.Invoke(token);
                 returnValue = rpcCon.getDUZ();
 
