@@ -35,6 +35,9 @@ namespace ClinSchd.Infrastructure.Models
         public              ContextorParticipant    Participant;
 
         public CCOWPatientInfo CCOWPatient { get; set; }
+
+        private CCOWPatientInfo _pendingPatient;
+        private bool _priorHaveData;
         
         /// <summary>
         /// Leaves the common context using the last coupon if a manager was set; Dispose does the
@@ -86,11 +89,13 @@ namespace ClinSchd.Infrastructure.Models
 
         #region CCOW Event Handlers
         /// <summary>
-        /// Another participant vetoed the change, so the patient data from the pending event is
-        /// left as it was.
+        /// Another participant vetoed the change, so the pending patient is dropped and CCOWPatient
+        /// is left as it was.
         /// </summary>
         private void ContextorCanceledEvent()
         {
+            _pendingPatient = null;
+            HaveCCOWPatientData = _priorHaveData;
             Console.WriteLine("CCOW Patient canceled");
         }
 
@@ -99,21 +104,26 @@ namespace ClinSchd.Infrastructure.Models
         /// </summary>
         private void ContextorCommittedEvent()
         {
+            if (_pendingPatient != null)
+                CCOWPatient = _pendingPatient;
+            _pendingPatient = null;
             HaveCCOWPatientData = true;
             Console.WriteLine("CCOW Patient committed");
         }
 
         /// <summary>
-        /// Rebuilds CCOWPatient from the proposed context; the flag stays false until parsing ends,
-        /// so readers never see a half-filled patient. A null collection leaves the flag false.
+        /// Builds the pending patient from the proposed context; it replaces CCOWPatient and the flag
+        /// is set only on commit. A null collection leaves the flag false.
         /// </summary>
         private void ContextorPendingEvent(object contextItemCollection)
         {
+            _priorHaveData = HaveCCOWPatientData;
+            _pendingPatient = null;
             HaveCCOWPatientData = false;
             if (contextItemCollection == null)
                 return;
 
-            CCOWPatient = new CCOWPatientInfo();
+            _pendingPatient = new CCOWPatientInfo();
             ContextItemCollection items = (ContextItemCollection)contextItemCollection;
 
             foreach (ContextItem item in items)
@@ -121,20 +131,19 @@ namespace ClinSchd.Infrastructure.Models
                 // The name value is caret-delimited; only the first two pieces are kept, e.g.
                 // "DOE^JOHN^Q" becomes "DOE,JOHN".
                 if (item.Name == CCOW_PATIENT_CO_NAME)
-                    CCOWPatient.Name = item.Value.Piece("^", 1) + "," + item.Value.Piece("^", 2);
+                    _pendingPatient.Name = item.Value.Piece("^", 1) + "," + item.Value.Piece("^", 2);
                 // StartsWith is used because the DFN item name ends with a site suffix appended
                 // when it is set.
                 if (item.Name.StartsWith(CCOW_PATIENT_ID_MRN_DFN))
-                    CCOWPatient.DFN = item.Value;
+                    _pendingPatient.DFN = item.Value;
 
                 if (item.Name.StartsWith(CCOW_PATIENT_ID_MRN_NATIONAL_ID_NUMBER))
-                    CCOWPatient.NationalID = item.Value;
+                    _pendingPatient.NationalID = item.Value;
             }
 
             // Accepts the proposed change conditionally so this app does not block other
             // participants.
             Contextor.SetSurveyResponse("accept_conditional");
-            HaveCCOWPatientData = true;
         }
         #endregion
 
@@ -193,7 +202,7 @@ namespace ClinSchd.Infrastructure.Models
             {
                 string msg = e.Message;
                 MessageBox.Show(msg, "CCOWSetPatient");
-                Console.WriteLine("CCOWSetPatient error is " + msg, "CCOWSetPatient");
+                Console.WriteLine("{0}", "CCOWSetPatient error is " + msg);
             }
         }
 
@@ -248,7 +257,7 @@ namespace ClinSchd.Infrastructure.Models
             catch (Exception e)
             {
                 string msg = e.Message;
-                Console.WriteLine("CCOWSetUser error is " + msg, "CCCOWSetUser");
+                Console.WriteLine("{0}", "CCOWSetUser error is " + msg);
             }
         }
 
@@ -291,6 +300,7 @@ namespace ClinSchd.Infrastructure.Models
 
     public void Dispose() {
         Manager?.LeaveCommonContext(Manager.MostRecentContextCoupon);
+        GC.SuppressFinalize(this);
     }
 #endregion CCOW Helpers
 }
