@@ -175,9 +175,9 @@ namespace ClinSchd.Infrastructure.Models
             if (item != null)
                 result = result + "^" + item.Value;
 
-            // Each found item appends "^" plus its value, so any present item makes the result
-            // non-empty.
-            return result == "";
+            // Each found item appends "^" plus its value; the context is pending when this differs
+            // from the values last seen or set.
+            return result != CCOWLogonIDValue + "^" + CCOWLogonIDValue + "^" + CCOWLogonNameValue + "^" + CCOWLogonVpidValue + "^" + CCOWLogonNameValue;
         }
 
         //--- method ''CCOWSetUser'' ---
