@@ -82,11 +82,11 @@ namespace ClinSchd.Infrastructure.Models
         /// Unknown codes, and codes that are not available, count as 0. Overbook letters are
         /// counted as available, but their index in the availability string is -1, so they give 0.
         /// </summary>
-        public int AvailabilityCount { get { int idx = AvailabilityCodes.IndexOf(SlotCount); return AccessType == AccessTypes.Available ? (idx < 0 ? 0 : idx) : 0; } }
+        public int AvailabilityCount { get { int idx = SlotCount == null ? -1 : AvailabilityCodes.IndexOf(SlotCount); return AccessType == AccessTypes.Available ? (idx < 0 ? 0 : idx) : 0; } }
         /// <summary>
         /// This returns -1 when the code is not an overbook code.
         /// </summary>
-        public int OverbookedCount {  get { return OverbookCodes.IndexOf(SlotCount); } }
+        public int OverbookedCount {  get { return SlotCount == null ? -1 : OverbookCodes.IndexOf(SlotCount); } }
 
         public string AccessType
         {
