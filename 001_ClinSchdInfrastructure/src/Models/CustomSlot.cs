@@ -190,9 +190,10 @@ namespace ClinSchd.Infrastructure.Models
             if (otherSlot != null)
             {
                 // The availability reference is shared, not cloned. The copy and the source then
-                // edit the same availability, and a source without one makes this setter throw.
-                this.SchdAvailability = otherSlot.SchdAvailability;
-                this.SlotCategory = otherSlot.SlotCategory;
+                // edit the same availability, and a source without one leaves this slot's as it is.
+                if (otherSlot.SchdAvailability != null) this.SchdAvailability = otherSlot.SchdAvailability;
+                Category otherCategory = otherSlot.SlotCategory;
+                if (otherCategory != null) this.SlotCategory = otherCategory;
                 this.SLOTS = otherSlot.SLOTS;
                 this.SlotCount = otherSlot.SlotCount;
 
