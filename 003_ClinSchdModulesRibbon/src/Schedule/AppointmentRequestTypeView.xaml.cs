@@ -53,11 +53,12 @@ namespace ClinSchd.Modules.Ribbon.Schedule
         }
 
         /// <summary>
-        /// Unloading counts as cancel, so DialogResult is false after the view leaves the tree.
+        /// Unloading without OK counts as cancel; a result already set by OK is kept.
         /// </summary>
         private void AppointmentRequestType_Unloaded(object sender, RoutedEventArgs e)
         {
-            Cancel_Click(sender, e);
+            if (!DialogResult)
+                Cancel_Click(sender, e);
         }
 
         private void ApptRequestType_Loaded(object sender, RoutedEventArgs e)

@@ -160,7 +160,6 @@ namespace ClinSchd.Modules.Ribbon.Schedule
             {
                 var requestTypeView = new AppointmentRequestTypeView();
                 CLaunchWindow.LaunchWindow(requestTypeView, "Request Type", 200, 150, "AppointmentRequestType", false, true, true, true);
-                // Read from the choice itself: the view's Unloaded handler resets DialogResult.
                 if (requestTypeView.NoneChecked)
                 {
                     Model.AppointmetRequestTypeViewNoneChecked = true;
