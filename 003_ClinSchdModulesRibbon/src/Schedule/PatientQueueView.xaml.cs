@@ -266,6 +266,7 @@ namespace ClinSchd.Modules.Ribbon.Schedule
                         Keys.WarnUser(this, errMess,
                            caption); ;
                         _lockedRecord = "";
+                        _waitListSelectionCancelled = true;
                         PatientQueueRadGridView.SelectedItem = null;
                         return;
                     }
@@ -895,8 +896,8 @@ namespace ClinSchd.Modules.Ribbon.Schedule
                 System.Windows.Forms.Application.DoEvents();
                 if (!requestManagement.DialogResult)
                 {
-                    // On cancel, the type is set to "APPT", not back to the original type.
-                    requestManagement.AppointmentRequest.AppointmentRequestType = "APPT";
+                    // On cancel, the type is set back to the original type.
+                    requestManagement.AppointmentRequest.AppointmentRequestType = orignalType;
                     Model.View2.UpdateSpecialNeedsFutureAppointmentsAndDemoInfo(selectedPatient);
                     Model.PatientList = patientList;
                     Model.PatientList.Add(selectedPatient);
@@ -1039,7 +1040,8 @@ namespace ClinSchd.Modules.Ribbon.Schedule
 
                 PatientContextMenu.IsEnabled = true;
                 // Within the loop, later checks override earlier ones for the same item. The
-                // consult and non-consult rule resets every item, and the MRTC, RTC and veteran
+                // consult and non-consult rule resets every item other than Transfer to EWL for
+                // non-consult requests, and the MRTC, RTC and veteran
                 // rules then turn items back off.
                 var apptMenu = PatientContextMenu.Items[0] as RadMenuItem;
 
@@ -1074,7 +1076,7 @@ namespace ClinSchd.Modules.Ribbon.Schedule
                                 menuItem.IsEnabled = false;
                             }
                         }
-                        else
+                        else if (header != "TRANSFER TO EWL")
                         {
                             menuItem.IsEnabled = true;
                         }
