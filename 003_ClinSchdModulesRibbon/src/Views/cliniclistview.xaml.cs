@@ -121,7 +121,8 @@ namespace ClinSchd.Modules.Ribbon.Views
         {
             // Switching between clinics and services drops all rows, so entries of both kinds,
             // which share the Ien key, never end up in one list.
-            ViewModel.ClinicServiceSelectionList.Clear();
+            ViewModel.ClinicServiceSelectionList = new List<ClinicServiceList>();
+            ClinicListGridView.ItemsSource = ViewModel.ClinicServiceSelectionList;
             ViewModel.IsServiceList = radServices.IsChecked == true;
         }
 
