@@ -131,7 +131,7 @@ namespace ClinSchd.Modules.Reports.Reports
             {
                 // Users are compared by Ien, not by reference, so picking the same scheduler again
                 // does not reload. A different Ien reloads straight away.
-                if (_selectedScheduleUser.Ien != value.Ien)
+                if (_selectedScheduleUser?.Ien != value?.Ien)
                 {
                     _selectedScheduleUser = value;
                     _criteriaHasChanged = true;

@@ -32,6 +32,8 @@ namespace ClinSchd.Tests.Reports
         {
             _backEnd.Reply("SDEC RESUSER", BackEnd.Table("T00010IEN^T00030NAME", "12^ZED,ZOE", "5^ABLE,AL"));
             var model = new AuditReportViewModel(_service);
+            // The picker pushes null when its item list is replaced, before any scheduler is set.
+            model.SelectedScheduleUser = null;
             model.ShowScheduleUsers(_service.GetSchedulers());
             Assert.Equal(new[] { "ALL", "ABLE,AL", "ZED,ZOE" }, model.ScheduleUsers.Select(u => u.Name));
 
