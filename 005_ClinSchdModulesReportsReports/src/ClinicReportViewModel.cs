@@ -108,9 +108,11 @@ namespace ClinSchd.Modules.Reports.Reports
                             }
                             catch (Exception e)
                             {
-                                // The cursor is reset before the error box; busy and export state
-                                // are left as they were.
+                                // The cursor, busy and export state are reset before the error box.
                                 Mouse.OverrideCursor = null;
+                                _isLoadingData = false;
+                                NotifyPropertyChanged("IsExportButtonEnabled");
+                                View.AsyncWrapper.HideBusyIndicator();
                                 MessageBox.Show(e.Message, @"Clinic Data Processing Error");
                                 throw;
                             }
