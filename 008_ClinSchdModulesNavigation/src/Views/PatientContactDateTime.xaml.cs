@@ -32,7 +32,9 @@ namespace ClinSchd.Modules.Navigation.Views
         private void OK_Click(object sender, RoutedEventArgs e)
         {
             DateTime? dateTime = PatContactDateTimePicker.SelectedDateTime;
-            viewModel.ContactDateTime = (DateTime)PatContactDateTimePicker.SelectedDateTime;
+            if (!dateTime.HasValue)
+                return;
+            viewModel.ContactDateTime = dateTime.Value;
             DialogResult = true;
             // GetWindow gives null when not hosted in a window; then only DialogResult changes.
             Window window = Window.GetWindow(this);
