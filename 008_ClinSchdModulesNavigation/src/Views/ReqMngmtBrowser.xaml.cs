@@ -75,9 +75,10 @@ namespace ClinSchd.Modules.Navigation.Views
             if (!TxtUrl.Text.StartsWith("http", StringComparison.Ordinal))
                 TxtUrl.Text = "http://" + TxtUrl.Text;
             // The prefixed text is written back first, so the box shows the address actually
-            // requested. new Uri throws UriFormatException if the text still is not an absolute
-            // URI.
-            var destination = new Uri(TxtUrl.Text);
+            // requested. Text that still is not an absolute URI is not navigated to.
+            Uri destination;
+            if (!Uri.TryCreate(TxtUrl.Text, UriKind.Absolute, out destination))
+                return;
             RequestManagementBrowser.Navigate(destination);
         }
 
