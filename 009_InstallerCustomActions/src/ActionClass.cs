@@ -19,10 +19,10 @@ namespace InstallerCustomActions
 
         protected override void OnAfterInstall(IDictionary savedState)
         {
-            // Give Users write access to the apps Directory
+            // Give Users read access to the apps Directory
             string sAppDirectory = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
             SecurityIdentifier everyone = new SecurityIdentifier(WellKnownSidType.BuiltinUsersSid, null);
-			FileSystemAccessRule writerule = new FileSystemAccessRule(everyone, FileSystemRights.Write, AccessControlType.Allow);
+			FileSystemAccessRule writerule = new FileSystemAccessRule(everyone, FileSystemRights.ReadAndExecute, AccessControlType.Allow);
 			if ((!string.IsNullOrEmpty(sAppDirectory) && Directory.Exists(sAppDirectory)))
 			{
 				DirectorySecurity ds = Directory.GetAccessControl(sAppDirectory);
