@@ -304,7 +304,10 @@ namespace BELBERIA.Data.WebServices
             {
                 // The certificate goes with the TLS handshake; the envelope says so with its
                 // wss:TLS Base element.
-                webRequest.ClientCertificates.Add(cert);
+                if (cert != null)
+                {
+                    webRequest.ClientCertificates.Add(cert);
+                }
                 webRequest.Headers.Add(@"SOAP:Action");
                 webRequest.ContentType = "text/xml; charset=\"utf-8\" ";
                 webRequest.Accept = "text/xml";
