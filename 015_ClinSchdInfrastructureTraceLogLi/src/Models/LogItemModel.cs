@@ -429,11 +429,11 @@ namespace ClinSchd.Infrastructure.TraceLogLibrary.Models
                         }
                         else
                         {
-                            // A null value reaches this branch, and value.GetType() would then
-                            // throw.
+                            // A null value also reaches this branch and is reported as
+                            // "<null>".
                             builder.Add(string.Format("#{0}: Unsupported RPC parameter type: {1}",
                                 key,
-                                value.GetType().Name));
+                                value?.GetType().Name ?? "<null>"));
                         }
                     }
                 }
