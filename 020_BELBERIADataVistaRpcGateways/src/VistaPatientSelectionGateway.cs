@@ -51,7 +51,7 @@ namespace BELBERIA.Data.VistaRpc.Gateways
             };
             var vistaResult = _adt.CallVistaRpcJson("SDES GET INSURANCE VERIFY REQ", parms, false);
             var result = vistaResult.ToObject<GetInsuranceValidationResponseRoot>();
-            if (result.Errors != null) throw new System.Exception(string.Join("\n", result.Errors));
+            if (result?.Errors != null) throw new System.Exception(string.Join("\n", result.Errors));
             // Only IsValidated is copied from the root response into the returned object.
             return result == null ? new GetInsuranceValidationResponse() : new GetInsuranceValidationResponse { IsValidated = result.InsuranceValidation.IsValidated };
         }
