@@ -21,6 +21,9 @@ namespace BELBERIA.Presentation.PatientSelection.ViewModels
     {
         private readonly int _maxPatientsToReturn;
 
+        // Counts searches started so that only the latest one updates the view.
+        private int _searchVersion;
+
         public SelectPatientViewModel(Window selectPatientWindow, Action<VistaPatientSelection> selectItemCallback) : base(selectPatientWindow)
         {
             SelectItemCallback = selectItemCallback;
@@ -45,7 +48,12 @@ namespace BELBERIA.Presentation.PatientSelection.ViewModels
             // The search runs off the UI thread. The length check uses SearchString as it is once
             // the search completes, so results appear only when it has at least
             // TriggerSearchLength characters.
+            var searchVersion = ++_searchVersion;
             var vistaPatientSelectionResponse = await Task.Run(() => { return _SearchVistaPatients(string.Empty); });
+            if (searchVersion != _searchVersion)
+            {
+                return;
+            }
             if (SearchString.Length >= TriggerSearchLength)
             {
                 FilteredItems = vistaPatientSelectionResponse?.VistaPatientSelections ?? new List<VistaPatientSelection>();
