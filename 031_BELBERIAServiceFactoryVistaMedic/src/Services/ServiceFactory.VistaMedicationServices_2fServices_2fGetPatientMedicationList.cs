@@ -30,14 +30,13 @@ namespace BELBERIA.ServiceFactory.VistaMedicationServices.Services
             {
                 var gateway = (IVistaMedicationGateway)_gateway;
                 // The gateway must implement IVistaMedicationGateway; otherwise the cast throws
-                // and is caught below, yielding null.
+                // and is caught below, then rethrown.
                 return new ServiceSuccessResponse(GetType().Name, gateway.GetListAllPatientMedications(Request.PatientDFN, Request.BeginDateTime, Request.EndDateTime));
             }
             catch (Exception ex) {
-                // Any failure is written to the console and the caller receives null instead of a
-                // response.
-                Console.Write(ex.Message, "Get Medication List Error");
-                return null;
+                // Any failure is written to the console and then rethrown to the caller.
+                Console.Write("{0}", ex.Message);
+                throw;
             }
         }
     }
