@@ -22,11 +22,11 @@ namespace InstallerCustomActions
             // Give Users read access to the apps Directory
             string sAppDirectory = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
             SecurityIdentifier everyone = new SecurityIdentifier(WellKnownSidType.BuiltinUsersSid, null);
-			FileSystemAccessRule writerule = new FileSystemAccessRule(everyone, FileSystemRights.ReadAndExecute, AccessControlType.Allow);
+			FileSystemAccessRule readrule = new FileSystemAccessRule(everyone, FileSystemRights.ReadAndExecute, AccessControlType.Allow);
 			if ((!string.IsNullOrEmpty(sAppDirectory) && Directory.Exists(sAppDirectory)))
 			{
 				DirectorySecurity ds = Directory.GetAccessControl(sAppDirectory);
-				ds.AddAccessRule(writerule);
+				ds.AddAccessRule(readrule);
 				Directory.SetAccessControl(sAppDirectory, ds);
 			}
             base.OnAfterInstall(savedState);
