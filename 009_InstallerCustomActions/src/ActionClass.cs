@@ -21,8 +21,8 @@ namespace InstallerCustomActions
         {
             // Give Users read access to the apps Directory
             string sAppDirectory = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
-            SecurityIdentifier everyone = new SecurityIdentifier(WellKnownSidType.BuiltinUsersSid, null);
-			FileSystemAccessRule readrule = new FileSystemAccessRule(everyone, FileSystemRights.ReadAndExecute, AccessControlType.Allow);
+            SecurityIdentifier users = new SecurityIdentifier(WellKnownSidType.BuiltinUsersSid, null);
+			FileSystemAccessRule readrule = new FileSystemAccessRule(users, FileSystemRights.ReadAndExecute, AccessControlType.Allow);
 			if ((!string.IsNullOrEmpty(sAppDirectory) && Directory.Exists(sAppDirectory)))
 			{
 				DirectorySecurity ds = Directory.GetAccessControl(sAppDirectory);
