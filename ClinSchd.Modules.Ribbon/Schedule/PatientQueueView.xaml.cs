@@ -1040,9 +1040,8 @@ namespace ClinSchd.Modules.Ribbon.Schedule
 
                 PatientContextMenu.IsEnabled = true;
                 // Within the loop, later checks override earlier ones for the same item. The
-                // consult and non-consult rule resets every item other than Transfer to EWL for
-                // non-consult requests, and the MRTC, RTC and veteran
-                // rules then turn items back off.
+                // consult rule turns off all but View Request, the non-consult rule turns on all but
+                // Transfer to EWL, and the MRTC, RTC and veteran rules then turn items back off.
                 var apptMenu = PatientContextMenu.Items[0] as RadMenuItem;
 
                 if (apptMenu == null) return;
