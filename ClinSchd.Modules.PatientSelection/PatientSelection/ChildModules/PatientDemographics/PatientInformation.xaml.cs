@@ -111,18 +111,18 @@ namespace ClinSchd.Modules.PatientSelection.PatientSelection.ChildModules.Patien
 
         private void OK_Click(object sender, RoutedEventArgs e)
         {
-            ShouldPublishEvent = false;
-            // When saving fails the window stays open, yet the check-in outcome below is still
-            // published.
+            // When saving fails the window stays open, and its later close still publishes a
+            // cancel.
             if (Model.SavePatientData())
             {
+                ShouldPublishEvent = false;
                 DialogResult = true;
                 CloseThisWindow();
-            }
 
-            if (this.Model.IsFromCheckinWindow)
-            {
-                Model.PublishDemographicEvent("OK");
+                if (this.Model.IsFromCheckinWindow)
+                {
+                    Model.PublishDemographicEvent("OK");
+                }
             }
         }
 
