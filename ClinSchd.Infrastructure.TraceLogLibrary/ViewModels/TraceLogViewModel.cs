@@ -616,11 +616,11 @@ namespace ClinSchd.Infrastructure.TraceLogLibrary.ViewModels
 					{
 						string searchType = LastSearchType;
 
-						if (SelectedType != null && SelectedType != _displayItemsList[0])
+						if (_displayItemsList.Count > 0)
 						{
-							// The search starts just after the selection. If the selection is not
-							// in the display list, LastIndexOf gives -1 and the search covers the
-							// whole list.
+							// The search starts just after the selection. With nothing selected,
+							// or a selection not in the display list, LastIndexOf gives -1 and the
+							// search covers the whole list.
 							int startIndex = _displayItemsList.LastIndexOf(SelectedType) + 1;
 							// The handler receives the last search string by ref and can replace
 							// it. A false return cancels. LastSearchType is stored only when a
@@ -651,7 +651,7 @@ namespace ClinSchd.Infrastructure.TraceLogLibrary.ViewModels
 					{
 						string searchType = LastSearchType;
 
-						if (SelectedType != null && SelectedType != _displayItemsList[0])
+						if (_displayItemsList.Count > 0)
 						{
 							int startIndex = _displayItemsList.LastIndexOf(SelectedType) + 1;
 							int index = PerformTypeSearch(searchType, startIndex, _displayItemsList.Count - 1);
@@ -677,7 +677,7 @@ namespace ClinSchd.Infrastructure.TraceLogLibrary.ViewModels
 					{
 						string searchText = LastSearchText;
 
-						if (SelectedType != null && SelectedType != _displayItemsList[0])
+						if (_displayItemsList.Count > 0)
 						{
 							int startIndex = _displayItemsList.LastIndexOf(SelectedType) + 1;
 							if (SearchTextRequestEvent(this, ref searchText))
@@ -706,7 +706,7 @@ namespace ClinSchd.Infrastructure.TraceLogLibrary.ViewModels
 					{
 						string searchText = LastSearchText;
 
-						if (SelectedType != null && SelectedType != _displayItemsList[0])
+						if (_displayItemsList.Count > 0)
 						{
 							int startIndex = _displayItemsList.LastIndexOf(SelectedType) + 1;
 							int index = PerformTextSearch(searchText, startIndex, _displayItemsList.Count - 1);
