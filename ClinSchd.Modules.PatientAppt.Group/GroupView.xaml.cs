@@ -599,7 +599,7 @@ namespace ClinSchd.Modules.PatientAppt.Group
             {
                 // The eligibility list comes from the request's patient when it has an IEN,
                 // otherwise from the globally selected patient.
-                if (Model.AppointmentRequest.Patient == null || string.IsNullOrWhiteSpace(Model.AppointmentRequest.Patient.IEN))
+                if (Model.AppointmentRequest?.Patient == null || string.IsNullOrWhiteSpace(Model.AppointmentRequest.Patient.IEN))
                 {
                     Model.PatientEligibilitiesList =
                         EligibilityFactory.CreateEligiblityList(Model.DataAccessService.GetPatientEligibilities(Keys.SelectedPatient.IEN));
@@ -620,7 +620,7 @@ namespace ClinSchd.Modules.PatientAppt.Group
                         Model.EventAggregator.GetEvent<PatientDisabilitiesEvent>().Publish(new PatientDisabilitiesArgs(window, Model.AppointmentRequest.Patient ?? Keys.SelectedPatient, false));
                 }
                 else
-                    Model.EventAggregator.GetEvent<PatientDisabilitiesEvent>().Publish(new PatientDisabilitiesArgs(window, Model.AppointmentRequest.Patient ?? Keys.SelectedPatient, false));
+                    Model.EventAggregator.GetEvent<PatientDisabilitiesEvent>().Publish(new PatientDisabilitiesArgs(window, Model.AppointmentRequest?.Patient ?? Keys.SelectedPatient, false));
             }
 
             window?.BringIntoView();
