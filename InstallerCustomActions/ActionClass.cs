@@ -109,8 +109,11 @@ namespace InstallerCustomActions
                 }
                 File.WriteAllLines(sAppDirectory + @"\VistaSchedulingGUI.exe.config", keeplines);
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                MessageBox.Show("There was a problem updating the VistaSchedulingGUI.exe.config file in the application folder:\n" +
+                                ex.Message + "\nThe host, port, namespace and VAOS settings must be entered in that file by hand.",
+                                "Configuration Update Error", MessageBoxButtons.OK, MessageBoxIcon.Warning);
             }
 
             // install certificates
