@@ -60,7 +60,7 @@ namespace BELBERIA.Data.VistaRpc.Gateways
 			string arizona = Domain.Entities.VideoVisit.Enums.TimeZoneEnums.ARIZONA.ToString().ToUpper();
 			// The zone is replaced with mountain only when the site zone is Arizona and the
 			// exception flag is exactly "1". Both sides of the zone comparison are uppercased.
-			if (info?.VistaVideoVisitInfo?.SystemInfo?.Timezone.ToUpper() == arizona && info?.VistaVideoVisitInfo?.SystemInfo?.TimeZoneException == "1")
+			if (info?.VistaVideoVisitInfo?.SystemInfo?.Timezone?.ToUpper() == arizona && info?.VistaVideoVisitInfo?.SystemInfo?.TimeZoneException == "1")
 			{
 				string mountain = Domain.Entities.VideoVisit.Enums.TimeZoneEnums.MOUNTAIN.ToString()?.ToUpper();
 				info.VistaVideoVisitInfo.SystemInfo.Timezone =mountain;

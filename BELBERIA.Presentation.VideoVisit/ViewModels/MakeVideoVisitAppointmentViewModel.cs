@@ -670,12 +670,12 @@ namespace BELBERIA.Presentation.VideoVisit.ViewModels
             var vandenbergAFEnum = Enum.GetName(typeof(TimeZoneEnums), 12)?.ToUpper();
             var arizonaEnum = Enum.GetName(typeof(TimeZoneEnums), 29)?.ToUpper();
 
-            if (VistaVideoVisitInfo.Patient.TimeZone.ToUpper() == vandenbergAFEnum && VistaVideoVisitInfo?.SystemInfo?.TimeZoneException == "1")
+            if (VistaVideoVisitInfo.Patient.TimeZone?.ToUpper() == vandenbergAFEnum && VistaVideoVisitInfo?.SystemInfo?.TimeZoneException == "1")
             {
                 VistaVideoVisitInfo.Patient.TimeZone = arizonaEnum;
             }
 
-            if (VistaVideoVisitInfo.Provider.TimeZone.ToUpper() == vandenbergAFEnum && VistaVideoVisitInfo?.SystemInfo?.TimeZoneException == "1")
+            if (VistaVideoVisitInfo.Provider.TimeZone?.ToUpper() == vandenbergAFEnum && VistaVideoVisitInfo?.SystemInfo?.TimeZoneException == "1")
             {
                 VistaVideoVisitInfo.Provider.TimeZone = arizonaEnum;
             }

@@ -97,6 +97,16 @@ namespace ClinSchd.Tests.VideoVisitWindows
         }
 
         [Fact]
+        public void ClinicWithoutTimeZoneStillBuildsTheFormForItsAlert()
+        {
+            _backEnd.Reply("SDEC GETVVSMAKEINFO JSON", "{\"VVSMakeInfo\":{\"Appointment\":{\"ApptDtTm\":\"2030-01-15T09:30:00-07:00\"}," +
+                "\"Patient\":{\"Icn\":\"" + Icn + "\",\"FirstName\":\"JANE\",\"LastName\":\"DOE\",\"PreferredContact\":\"Email\"}," +
+                "\"SystemInfo\":{\"StationID\":\"500\",\"FacilityName\":\"MAIN\",\"TimeZoneException\":\"1\"}}}");
+            var form = new MakeVideoVisitAppointmentViewModel("7", "44", new DateTime(2030, 1, 15, 9, 30, 0), "30", false, "", clinicName: "VIDEO CLINIC");
+            Assert.Null(form.SelectedPatientTimeZone);
+        }
+
+        [Fact]
         public void RefusedCreateReportsThePivError()
         {
             var form = NewVisitForm();
