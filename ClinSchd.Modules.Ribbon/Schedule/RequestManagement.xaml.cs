@@ -454,9 +454,9 @@ namespace ClinSchd.Modules.Ribbon.Schedule
                         txtAppointmentDuration.Focus();
                         return;
                     }
-                    // TryParse succeeded as long, so Convert.ToInt32 can still overflow for more
-                    // than 10 digits. Such input throws rather than reaching the message.
-                    if (Convert.ToInt32(txtAppointmentDuration.Text) < 10 || Convert.ToInt32(txtAppointmentDuration.Text) > 120)
+                    // Compared as long, the type it parsed as, so any length of digits reaches the
+                    // message.
+                    if (Convert.ToInt64(txtAppointmentDuration.Text) < 10 || Convert.ToInt64(txtAppointmentDuration.Text) > 120)
                     {
                         MessageBox.Show(Keys.AppointmentLengthValidationErrorMsg);
                         txtAppointmentDuration.Focus();
