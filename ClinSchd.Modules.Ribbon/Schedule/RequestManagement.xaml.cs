@@ -448,15 +448,13 @@ namespace ClinSchd.Modules.Ribbon.Schedule
                     
                     // NumberStyles.None rejects signs, spaces and separators, so "-15", " 30" and
                     // "1,000" fail here even if IsNumeric accepted them.
-                    if (!long.TryParse(txtAppointmentDuration.Text, NumberStyles.None, null, out _))
+                    if (!long.TryParse(txtAppointmentDuration.Text, NumberStyles.None, null, out long duration))
                     {
                         MessageBox.Show(Keys.AppointmentLengthValidationErrorMsg);
                         txtAppointmentDuration.Focus();
                         return;
                     }
-                    // Compared as long, the type it parsed as, so any length of digits reaches the
-                    // message.
-                    if (Convert.ToInt64(txtAppointmentDuration.Text) < 10 || Convert.ToInt64(txtAppointmentDuration.Text) > 120)
+                    if (duration < 10 || duration > 120)
                     {
                         MessageBox.Show(Keys.AppointmentLengthValidationErrorMsg);
                         txtAppointmentDuration.Focus();
