@@ -33,13 +33,19 @@ namespace ClinSchd.Tests.VideoVisitWindows
             Keys.AuthenticationCert = "00AB";
 
             // An Arizona clinic that keeps standard time; the patient has no zone of its own.
-            _backEnd.Reply("SDEC GETVVSMAKEINFO JSON", "{\"VVSMakeInfo\":{\"Appointment\":{\"ApptDtTm\":\"2030-01-15T09:30:00-07:00\"}," +
-                "\"Patient\":{\"Icn\":\"" + Icn + "\",\"FirstName\":\"JANE\",\"LastName\":\"DOE\",\"PreferredContact\":\"Email\"}," +
-                "\"SystemInfo\":{\"StationID\":\"500\",\"FacilityName\":\"MAIN\",\"TimeZone\":\"Arizona\",\"TimeZoneException\":\"1\"}}}");
+            _backEnd.Reply("SDEC GETVVSMAKEINFO JSON", MakeInfo("\"TimeZone\":\"Arizona\","));
             _backEnd.Reply("SDEC GET ICN", Icn);
             _web.Reply("POST", "sts", 200, Saml);
             _web.Reply("POST", "jwt/token", 200, "eyJhbGciOi.payload.sig");
             _web.Reply("GET", "gfe/devices", 200, "{\"data\":[]}");
+        }
+
+        /// <summary>The appointment's video visit information; the clinic's zone field, if any, leads its exception flag.</summary>
+        private static string MakeInfo(string clinicZoneField)
+        {
+            return "{\"VVSMakeInfo\":{\"Appointment\":{\"ApptDtTm\":\"2030-01-15T09:30:00-07:00\"}," +
+                "\"Patient\":{\"Icn\":\"" + Icn + "\",\"FirstName\":\"JANE\",\"LastName\":\"DOE\",\"PreferredContact\":\"Email\"}," +
+                "\"SystemInfo\":{\"StationID\":\"500\",\"FacilityName\":\"MAIN\"," + clinicZoneField + "\"TimeZoneException\":\"1\"}}}";
         }
 
         private static string Appointment(string guestEmail)
@@ -99,9 +105,7 @@ namespace ClinSchd.Tests.VideoVisitWindows
         [Fact]
         public void ClinicWithoutTimeZoneStillBuildsTheFormForItsAlert()
         {
-            _backEnd.Reply("SDEC GETVVSMAKEINFO JSON", "{\"VVSMakeInfo\":{\"Appointment\":{\"ApptDtTm\":\"2030-01-15T09:30:00-07:00\"}," +
-                "\"Patient\":{\"Icn\":\"" + Icn + "\",\"FirstName\":\"JANE\",\"LastName\":\"DOE\",\"PreferredContact\":\"Email\"}," +
-                "\"SystemInfo\":{\"StationID\":\"500\",\"FacilityName\":\"MAIN\",\"TimeZoneException\":\"1\"}}}");
+            _backEnd.Reply("SDEC GETVVSMAKEINFO JSON", MakeInfo(""));
             var form = new MakeVideoVisitAppointmentViewModel("7", "44", new DateTime(2030, 1, 15, 9, 30, 0), "30", false, "", clinicName: "VIDEO CLINIC");
             Assert.Null(form.SelectedPatientTimeZone);
         }
